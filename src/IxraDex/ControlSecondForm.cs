@@ -1,0 +1,23 @@
+using System.IO.Ports;
+using System.Windows.Forms;
+using Opc.Ua.Client;
+using Newtonsoft.Json;
+using Opc.Ua;
+using BasicData;
+using CMES;
+using System.Net.Sockets;
+using System.Net.NetworkInformation;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
+using NPOI.HSSF.UserModel;
+using ControlLink;
+using ConLink19;
+
+namespace IxraDex
+{
+    /// <summary>
+    /// Parameterless callback for the second control window; a handler gets no data, so any state
+    /// it needs must come from elsewhere.
+    /// </summary>
+    public delegate void ControlSecondForm();
+}

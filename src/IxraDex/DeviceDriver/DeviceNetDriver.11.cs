@@ -1,0 +1,462 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
+using OpcBasic;
+
+namespace IxraDex.DeviceDriver
+{
+    public partial class DeviceNetDriver : DriverInterface
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void StartServer(int delay)
+        {
+            // The flag is cleared before any monitor thread is created, so threads started below
+            // see it as false from the start.
+            this.gpjkHTmWBr = false;
+            try
+            {
+                ConcurrentDictionary<string, object> ncache = DriverCache[CacheType.Cache_IpGroupMonitorList];
+                foreach (KeyValuePair<string, object> keyValuePair in ncache)
+                {
+                    string ncache_Key = keyValuePair.Key.ToString();
+                    // QLSkP4e7g6 holds the isDemo value stored by LoadCache. When it is 1, every
+                    // address gets SJPkfUXMKQ whatever its device type, and the type lookup below
+                    // is skipped.
+                    if (this.QLSkP4e7g6 == 1)
+                    {
+                        try
+                        {
+                            // One thread is started per port key under this address. Its argument
+                            // is a two-item list: [address, port].
+                            foreach (KeyValuePair<string, object> keyPort in (ConcurrentDictionary<string, object>)(ncache[ncache_Key]))
+                            {
+                                string keyPort_Key = keyPort.Key.ToString();
+                                List<string> dll_LogicIpPort = new List<string>();
+                                dll_LogicIpPort.Add(ncache_Key);
+                                dll_LogicIpPort.Add(keyPort_Key);
+                                Thread thread_DLL = new Thread(new ParameterizedThreadStart(SJPkfUXMKQ));
+                                // Background threads do not keep the process alive after the forms
+                                // close.
+                                thread_DLL.IsBackground = true;
+                                // Every started thread is kept in Ujtk4YeQZn, so all monitors for
+                                // all addresses can be reached from one list.
+                                this.Ujtk4YeQZn.Add(thread_DLL);
+                                thread_DLL.Start(dll_LogicIpPort);
+                                // This only drops the local reference. The thread keeps the list
+                                // it was given in Start.
+                                dll_LogicIpPort = null;
+                            }
+                        }
+                        catch { }
+                    }
+                    else
+                    {
+                        string typeType = IpSeekDeviceType(ncache_Key);
+                        // The address and its type are kept in EVLkB4QtGR so the outer catch can
+                        // log which entry was being handled when it failed.
+                        this.EVLkB4QtGR = ncache_Key + global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20782) + typeType.ToUpper();
+                        // The type is upper-cased before matching. The cache value's case does not
+                        // matter, but each constant it is compared with must be upper-case to ever
+                        // match.
+                        string deviceType = typeType.ToUpper();
+                        ParameterizedThreadStart monitorStart;
+                        // Several device type names share the same monitor routine. Each branch
+                        // only picks the thread entry point, and the loop below starts it.
+                        if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(17680)
+                            || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(17692)
+                            || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(17714)
+                            || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(17726)
+                            || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(17738)
+                            || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(17752))
+                        {
+                            monitorStart = SJPkfUXMKQ;
+                        }
+                        else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19266))
+                        {
+                            monitorStart = NmokcaxAlP;
+                        }
+                        else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19278))
+                        {
+                            monitorStart = d0ZNX8rYur;
+                        }
+                        else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19290))
+                        {
+                            monitorStart = WdEmOOkFV4;
+                        }
+                        else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19304))
+                        {
+                            monitorStart = twgm248lA5;
+                        }
+                        else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19318))
+                        {
+                            monitorStart = QEcNdf3m9o;
+                        }
+                        else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19336))
+                        {
+                            monitorStart = RtMk2bA7J9;
+                        }
+                        else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19344))
+                        {
+                            monitorStart = wWFNYwf3YX;
+                        }
+                        else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19366))
+                        {
+                            monitorStart = ERGNNXysca;
+                        }
+                        else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(11394)
+                            || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(11408)
+                            || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(11418))
+                        {
+                            monitorStart = vkaNExCxev;
+                        }
+                        else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19382)
+                            || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19390)
+                            || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19400))
+                        {
+                            monitorStart = l3NmcuTdp2;
+                        }
+                        else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19410))
+                        {
+                            monitorStart = OIym0CQAxZ;
+                        }
+                        else
+                        {
+                            // An unrecognised device type starts no thread and writes no log
+                            // entry. Its address is silently left unmonitored.
+                            continue;
+                        }
+
+                        try
+                        {
+                            // Same per-port pattern as the demo branch, but using the entry point
+                            // chosen above.
+                            foreach (KeyValuePair<string, object> keyValuePair2 in (ConcurrentDictionary<string, object>)(ncache[ncache_Key]))
+                            {
+                                string text = keyValuePair2.Key.ToString();
+                                List<string> list = new List<string>();
+                                list.Add(ncache_Key);
+                                list.Add(text);
+                                Thread thread = new Thread(monitorStart);
+                                thread.IsBackground = true;
+                                this.Ujtk4YeQZn.Add(thread);
+                                thread.Start(list);
+                                list = null;
+                            }
+                        }
+                        catch { }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                MesMonitorLog.WriteLog(Enum_LogType.Alarm,
+                    global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9444), global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20792) + this.EVLkB4QtGR +
+                    global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(176) + ex.Message);
+            }
+            // The pause gives the monitor threads time to start before the online-status tags are
+            // built and the per-address threads below are launched.
+            Thread.Sleep(delay);
+            try
+            {
+                ConcurrentDictionary<string, object> cache_Device = DriverCache[CacheType.Cache_Device];
+                ConcurrentDictionary<string, object> mapIpAndPlcIPGroup =
+                    (ConcurrentDictionary<string, object>)cache_Device[
+                        CacheType.IpConnList];
+                ConcurrentDictionary<string, object> mapIPAndItemAddress =
+                    (ConcurrentDictionary<string, object>)cache_Device[
+                        CacheType.DeviceAndParam];
+                // The first pass fills cd_Ip_OnLineTag for every address before the second pass
+                // starts any hOvk0hg3fS thread. Those threads can therefore find every address's
+                // entry.
+                foreach (var item in mapIpAndPlcIPGroup)
+                {
+                    var onLineTagState = new gF5nsQG7SjBnAcGkZj();
+                    var key = item.Key.ToString();
+                    // When an address has no entry in the parameter map, the alarm is logged and
+                    // shown in a blocking dialog. The indexer on the next line then throws for
+                    // that key, ending both passes through the outer catch.
+                    if (mapIPAndItemAddress.ContainsKey(key) == false)
+                    {
+                        var err = global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20858) + key + global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20902);
+                        MesMonitorLog.WriteLog(Enum_LogType.Alarm,
+                            global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9444), err);
+                        MessageBox.Show(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20920) + err);
+                    }
+
+                    string json_m = mapIPAndItemAddress[key].ToString();
+                    var jO_JsonData = new JObject();
+                    // An empty JSON string leaves an empty JObject instead of making JObject.Parse
+                    // throw.
+                    if (json_m.Length > 0)
+                    {
+                        jO_JsonData = JObject.Parse(json_m);
+                    }
+
+                    onLineTagState.cIdwm60CWw = TiTkek58EG(jO_JsonData, global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20972));
+
+                    // AddOrUpdate lets a repeated StartServer call write over an address that
+                    // already has an entry, instead of failing on a duplicate key.
+                    cd_Ip_OnLineTag.AddOrUpdate(key, onLineTagState.cIdwm60CWw, onLineTagState.wc0waCR4KG);
+                }
+
+                // The second pass runs only after every address has its online tag recorded.
+                foreach (var item1 in mapIpAndPlcIPGroup)
+                {
+                    var _Key = item1.Key.ToString();
+                    if (mapIPAndItemAddress.ContainsKey(_Key) == false)
+                    {
+                        var err = global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20858) + _Key + global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20902);
+                        MesMonitorLog.WriteLog(Enum_LogType.Alarm,
+                            global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9444), err);
+                        MessageBox.Show(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20920) + err);
+                    }
+
+                    var json_ip = mapIPAndItemAddress[_Key].ToString();
+
+                    ParameterizedThreadStart _tsAddTempIP = hOvk0hg3fS;
+                    var _tAddTempIP = new Thread(_tsAddTempIP);
+                    _tAddTempIP.IsBackground = true;
+                    this.Ujtk4YeQZn.Add(_tAddTempIP);
+                    // The address and its JSON are passed as one string joined by a separator. The
+                    // receiving thread must split on the same separator, so an address must not
+                    // contain it.
+                    var _Lips = _Key + global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(18408) + json_ip;
+                    _tAddTempIP.Start(_Lips);
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool LoadCache(DataTable dt_BasicData, DataTable dt_DeviceData, int isDemo, int IsWriteMonitorLog)
+        {
+            try
+            {
+                // Removing the handler first means repeated LoadCache calls leave exactly one
+                // subscription. Removing a handler that is not attached does nothing.
+                E_WriteLog_Invoke -= MpwmVsaxQt;
+                E_WriteLog_Invoke += MpwmVsaxQt;
+                if (!Init.Initialization.Reflex003())
+                {
+                    // A failed check only shows a message. Loading carries on.
+                    MessageBox.Show(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20994));
+                }
+
+                // The join works on copies, so the caller's tables are not changed. From here on,
+                // dt_BasicData refers to the joined result.
+                DataTable dataTable =
+                    DataTableSelect.LeftJoin(dt_BasicData.Copy(), dt_DeviceData.Copy(),
+                        global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(10026),
+                        global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9364));
+                dt_BasicData = dataTable.Copy();
+                // Stored for StartServer, which reads it to choose demo mode.
+                this.QLSkP4e7g6 = isDemo;
+                this.ne5k5Y73K4 = IsWriteMonitorLog;
+                // File time counts 100-nanosecond ticks. It is paired with the reading at the end
+                // to log the elapsed load time.
+                long fileTimeUtc = DateTime.Now.ToFileTimeUtc();
+                MesMonitorLog.WriteLog(Enum_LogType.Load,
+                    global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9444),
+                    global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21050));
+                DataTable dataTable2 = DataTableSelect.SelectDistinct(dt_DeviceData,
+                    new string[] {global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9364)});
+                List<string> list = new List<string>();
+                for (int i = 0; i < dataTable2.Rows.Count; i++)
+                {
+                    string text = dataTable2.Rows[i][global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9364)]
+                        .ToString();
+                    // Each distinct value is wrapped in the same quoting token on both sides, then
+                    // joined into a list for the Select filter below. A value containing that
+                    // token would break the filter expression.
+                    list.Add(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(862) + text +
+                             global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(862));
+                }
+
+                string text2 = string.Join(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(176), list);
+                DataRow[] array =
+                    dt_BasicData.Select(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21126) + text2 +
+                                        global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(1456));
+                if (array != null)
+                {
+                    // With no matching rows, no cache is built, yet the method still logs
+                    // completion and returns true.
+                    if (array.Length != 0)
+                    {
+                        dt_BasicData = array.CopyToDataTable<DataRow>();
+                        string[] array2 =
+                        {
+                            global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(7514),
+                            global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(10026)
+                        };
+                        // The distinct rows are pairs of two columns. A first-column value paired
+                        // with several second-column values is processed once per pair in the loop
+                        // below.
+                        DataTable dataTable3 = DataTableSelect.SelectDistinct(dt_BasicData, array2);
+                        if (dataTable3.Rows.Count > 0)
+                        {
+                            for (int j = 0; j < dataTable3.Rows.Count; j++)
+                            {
+                                string text3 =
+                                    dataTable3.Rows[j][global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(7514)]
+                                        .ToString();
+                                DataTable dt =
+                                    DataTableSelect.SelectTable(dt_BasicData,
+                                        global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21144) + text3 +
+                                        global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(862));
+                                // Both loaders receive the same filtered rows, in this order.
+                                qTDNnDxp5Q(dt);
+                                LoadChannelOpTagTypeCodeIDTagIDIxradex(dt);
+                            }
+
+                            // A failure here stops the remaining channels of this pass but does
+                            // not fail the load.
+                            try
+                            {
+                                for (int k = 0; k < dataTable3.Rows.Count; k++)
+                                {
+                                    string text = dataTable3.Rows[k][global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(7514)].ToString();
+                                    var dataTableChannel = DataTableSelect.SelectTable(dt_BasicData,
+                                                global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21144) + text + global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(862));
+                                    var dtFilter = dataTableChannel.Select(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21158));
+                                    // Only channels with more than one row matching the filter are
+                                    // passed on. With zero or one matching row, the channel is
+                                    // skipped.
+                                    if (dtFilter.Length > 1)
+                                    {
+                                        // The filter is applied again on a copy, so ewLNmW7Iky
+                                        // gets a table detached from dataTableChannel.
+                                        var dt_second = dataTableChannel.Copy().Select(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21158)).CopyToDataTable<DataRow>();
+                                        ewLNmW7Iky(dt_second);
+                                    }
+                                    else
+                                    {
+                                        continue;
+                                    }
+                                }
+                            }
+                            catch (Exception)
+                            {
+                            }
+
+                        }
+
+                        string[] array3 = {global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(10026)};
+                        DataTable dataTable4 = DataTableSelect.SelectDistinct(dt_BasicData, array3);
+                        if (dataTable4.Rows.Count > 0)
+                        {
+                            for (int l = 0; l < dataTable4.Rows.Count; l++)
+                            {
+                                string text4 = dataTable4.Rows[l][global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(10026)]
+                                    .ToString();
+                                DataTable dataTable5 =
+                                    DataTableSelect.SelectTable(dt_BasicData,
+                                        global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19458) + text4 +
+                                        global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(862));
+                                // uXWNWZ7Fxb receives the key together with its rows, before
+                                // QkvN7MWOc7 handles the same rows.
+                                uXWNWZ7Fxb(text4, dataTable5);
+                                QkvN7MWOc7(dataTable5);
+                            }
+                        }
+
+                        // This runs only after both per-group loops have filled their caches.
+                        H6ZN8CPrne(dataTable3, dataTable4, dt_DeviceData);
+                    }
+                }
+
+                MesMonitorLog.WriteLog(Enum_LogType.Load,
+                    global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9444),
+                    global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21214));
+                long fileTimeUtc2 = DateTime.Now.ToFileTimeUtc();
+                // Dividing by 10,000,000 turns ticks into whole seconds, truncating. For example,
+                // 25,000,000 ticks gives "2".
+                string str = ((fileTimeUtc2 - fileTimeUtc) / 10000000L).ToString();
+                MesMonitorLog.WriteLog(Enum_LogType.Load,
+                    global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9444),
+                    global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21290) + str +
+                    global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21316));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                MesMonitorLog.WriteLog(Enum_LogType.Error,
+                    global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9444),
+                    global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21324) + ex);
+                // Any exception returns false after logging. Caches filled before the failure stay
+                // as they are.
+                return false;
+            }
+        }
+        /// <summary>
+        /// Parses an address string. Only the part after the first ']' is used, cut at ','. The
+        /// text before the ',' must contain 'B' followed by an integer. For example, "[x]DB5,..."
+        /// gives 5. The text after the ',' is cut at '.', and a regex strips it to an integer.
+        /// soft_offset stays 0 except in the second branch.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private string nSBNgc8hNj(string addressString_______, out int soft_offset)
+        {
+            string result = "";
+            // A string without ']' or ',' makes these indexers throw IndexOutOfRangeException.
+            // Text that cannot be read as a number after the regex makes Convert.ToInt32 throw
+            // FormatException.
+            string text = addressString_______.Split(new char[] {']'})[1].Split(new char[] {','})[0];
+            string text2 = addressString_______.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[0];
+            int num = Convert.ToInt32(text.Split(new char[] {'B'})[1]);
+            string input = Regex.Replace(
+                addressString_______.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[0],
+                global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21354),
+                "");
+            int num2 = Convert.ToInt32(
+                Regex.Replace(text2, global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21370), ""));
+            soft_offset = 0;
+            // The letters left after the regex decide the result. The first branch appends the
+            // number after '.', the second returns it through soft_offset, and any other kind
+            // ignores it.
+            if (input == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21388))
+            {
+                // This branch requires a '.' in the second part. Without one the index throws.
+                int num3 =
+                    Convert.ToInt32(
+                        addressString_______.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[1]);
+                result = global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19650) + num.ToString() +
+                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(5590) + num2.ToString() +
+                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(5590) + num3.ToString();
+            }
+            else if (input == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21394))
+            {
+                int num4 =
+                    Convert.ToInt32(
+                        addressString_______.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[1]);
+                soft_offset = num4;
+                result = global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19650) + num.ToString() +
+                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(5590) + num2.ToString();
+            }
+            else
+            {
+                result = global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19650) + num.ToString() +
+                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(5590) + num2.ToString();
+            }
+
+            return result;
+        }
+        /// <summary>
+        /// Throws KeyNotFoundException when the tag ID has not been loaded into the tag cache. The
+        /// cached value must be a TagFormat, or the cast throws.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string TagIDSeekIp(string tagID)
+        {
+            ConcurrentDictionary<string, object> concurrentDictionary =
+                DriverCache[CacheType.Cache_Tag];
+            return ((TagFormat) concurrentDictionary[tagID.ToString()]).IP;
+        }
+    }
+}

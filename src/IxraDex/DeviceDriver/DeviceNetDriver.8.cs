@@ -1,0 +1,385 @@
+using IxraDex.DeviceDriver.ModbusTcp;
+using OpcBasic;
+using Prirovan;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using static IxraDex.DeviceDriver.csAllDeviceWrapper;
+using NPOI.SS.Formula.Functions;
+
+namespace IxraDex.DeviceDriver
+{
+    public partial class DeviceNetDriver : OpcBasic.DriverInterface
+    {
+        /// <summary>
+        /// Looks up the per-ip tag list in the Cache_IpSeekList cache and refreshes every tag value
+        /// in it through the ModbusTcp reader.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool IpSeekTagAdrList_CacheRead(string ip, out System.Collections.Concurrent.ConcurrentDictionary<string, object> cdPlcTag)
+        {
+            bool result = false;
+            cdPlcTag = null;
+            string s;
+            // The indexer throws KeyNotFoundException when the ip has no cache entry, and nothing
+            // here catches it, so the exception reaches the caller. The group variant below
+            // catches it and returns false instead.
+            ConcurrentDictionary<string, object> _Cache_IpSeekList = DriverCache[CacheType.Cache_IpSeekList];
+            //先從IP取得IpSeekList
+            var _iplist = (ConcurrentDictionary<string, object>)_Cache_IpSeekList[ip];
+            //再從IpSeekList取得TagAdrListWithTagFormat
+            var _TagAdrListTagFormat = (ConcurrentDictionary<string, object>)_iplist[CacheType.TagAdrListTagFormat];
+            // The local is passed by ref, so only the local is swapped for the refreshed
+            // dictionary. The dictionary stored in DriverCache keeps its original reference.
+            ReadTagList_ModbusTcp(ref _TagAdrListTagFormat, out s);
+            cdPlcTag = _TagAdrListTagFormat;
+            result = true;
+            return result;
+        }
+        /// <summary>
+        /// Same as the per-ip lookup, but one level deeper: ip, then monitor group name, then the
+        /// tag list.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool IpSeekGroupMonitorTagAdrList_CacheRead(string ip, string groupMonitorName, out System.Collections.Concurrent.ConcurrentDictionary<string, object> cdPlcTag)
+        {
+            cdPlcTag = null;
+            // A missing ip or group key, or a failed cast, lands in the catch and returns false
+            // with cdPlcTag left null.
+            try
+            {
+                ConcurrentDictionary<string, object> _Cache_IpGroupMonitorList = DriverCache[CacheType.Cache_IpGroupMonitorList];
+                //先從IP取得Cache_IpGroupMonitorList
+                var _iplist = (ConcurrentDictionary<string, object>)_Cache_IpGroupMonitorList[ip];
+                var _gmlist = (ConcurrentDictionary<string, object>)_iplist[groupMonitorName];
+                //再從GmList取得TagAdrListTagFormat
+                var _TagAdrListTagFormat = (ConcurrentDictionary<string, object>)_gmlist[CacheType.TagAdrListTagFormat];
+
+                string errorMessage = "";
+                // Only the refreshed dictionary is handed out; errorMessage is not used here.
+                ReadTagList_ModbusTcp(ref _TagAdrListTagFormat, out errorMessage);
+
+                cdPlcTag = _TagAdrListTagFormat;
+                return true;
+            }
+            catch (Exception ex) { return false; }
+        }
+        #region  讀取 PLC Tag 的最後一次狀態
+        //--拉回快取資料--
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool ReadTagList_ModbusTcp(ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
+        {
+            // Results go into a fresh dictionary rather than the one being enumerated, so the
+            // source is not changed while the foreach runs over it.
+            var returnTagFormatListNotSort = new ConcurrentDictionary<string, object>();
+            try
+            {
+                foreach (var obj in cdPlcTag)
+                {
+                    var tagAdr = obj.Key.ToString();
+
+                    // Each value must be a TagFormat; any other type throws InvalidCastException,
+                    // and the whole call fails.
+                    TagFormat tagFormat = (TagFormat)obj.Value;
+
+                    //--轉換資料格式，並寫入--
+                    TagFormat tfWrite;
+                    // Every address goes through the ModbusTcp reader, whatever the device type.
+                    ReadPLC_Tag_ModbusTcp(tagAdr, out tfWrite);
+                    tagFormat.TagValue = tfWrite.TagValue;
+                    tagFormat.Code = tfWrite.Code;
+                    tagFormat.Message = tfWrite.Message;
+                    // Only Code 0 counts as online. Any other code, for example 3, sets IsOnLine
+                    // to false and keeps the returned Message.
+                    tagFormat.IsOnLine = tfWrite.Code == 0 ? true : false;
+                    //--回寫回TagList--
+                    returnTagFormatListNotSort.TryAdd(obj.Key, tagFormat);
+                }
+                errorMessage = "";
+                // Replacing the ref means callers that held the old dictionary keep their own copy
+                // of the reference.
+                cdPlcTag = returnTagFormatListNotSort;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                errorMessage = ex.ToString();
+                // On any failure the caller's dictionary becomes null, so the return value must be
+                // checked before the dictionary is used.
+                cdPlcTag = null;
+                return false;
+            }
+        }
+        /// <summary>
+        /// Resolves the device ip from the operation name, then writes the byte block through the
+        /// ip-based writer.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool WritePLC_Bytes_Op(string opName, string startAddr, byte[] bytes)
+        {
+            // A null opName throws here instead of returning false; only an empty string is
+            // rejected.
+            if (opName.Length < 1)
+            {
+                return false;
+            }
+            var _ip = OpSeekIp(opName);
+            //_ip 可能會有空值
+            bool _result = WritePLC_Bytes_Ip(_ip, startAddr, bytes);
+            return _result;
+        }
+        /// <summary>
+        /// Writes a byte block starting at startAddr, with the handler chosen by the device type
+        /// registered for the ip.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool WritePLC_Bytes_Ip(string ip, string startAddr, byte[] bytes)
+        {
+            bool _result = false;
+            // A null ip throws on Length; an empty ip returns false before any lookup.
+            if (ip.Length < 1)
+            {
+                _result = false;
+                return _result;
+            }
+            else
+            {
+                if (QLSkP4e7g6 == 1)
+                {
+                }
+                else
+                {
+                    var deviceType = IpSeekDeviceType(ip);
+                    // The type text is upper-cased before matching, so the DriverText constants
+                    // must be upper-case to be found. Types that are not listed fall to default
+                    // and write nothing.
+                    switch (deviceType.ToUpper())
+                    {
+                        case DriverText.TypeA1: _result = WritePLC_Bytes_Ip_TypeA(ip, startAddr, bytes); break;
+                        case DriverText.TypeA2: _result = WritePLC_Bytes_Ip_TypeA(ip, startAddr, bytes); break;
+                        case DriverText.TypeA3: _result = WritePLC_Bytes_Ip_TypeA(ip, startAddr, bytes); break;
+                        case DriverText.TypeA4: _result = WritePLC_Bytes_Ip_TypeA(ip, startAddr, bytes); break;
+                        case DriverText.TypeA5: _result = WritePLC_Bytes_Ip_TypeA(ip, startAddr, bytes); break;
+                        case DriverText.TypeA6: _result = WritePLC_Bytes_Ip_TypeA(ip, startAddr, bytes); break;
+                        case DriverText.TypeB: _result = WritePLC_Bytes_Ip_TypeB(ip, startAddr, bytes); break;
+                        case DriverText.TypeC: _result = WritePLC_Bytes_Ip_TypeC(ip, startAddr, bytes); break;
+                        case DriverText.TypeD: _result = WritePLC_Bytes_Ip_TypeD(ip, startAddr, bytes); break;
+                        case DriverText.TypeE: _result = WritePLC_Bytes_Ip_TypeE(ip, startAddr, bytes); break;
+                        case DriverText.TypeF: _result = WritePLC_Bytes_Ip_TypeF(ip, startAddr, bytes); break;
+                        case DriverText.TypeG: _result = WritePLC_Bytes_Ip_TypeG(ip, startAddr, bytes); break;
+                        case DriverText.ModbusTcp: _result = WritePLC_Bytes_Ip_ModbusTcp(ip, startAddr, bytes); break;
+                        case DriverText.TypeH: _result = WritePLC_Bytes_Ip_TypeH(ip, startAddr, bytes); break;
+                        case DriverText.TypeI1: break;
+                        case DriverText.TypeI2: break;
+                        case DriverText.TypeI3: break;
+                        case DriverText.TypeJ1: _result = WritePLC_Bytes_Ip_TypeJ(ip, startAddr, bytes); break;
+                        case DriverText.TypeJ2: _result = WritePLC_Bytes_Ip_TypeJ(ip, startAddr, bytes); break;
+                        case DriverText.TypeJ3: _result = WritePLC_Bytes_Ip_TypeJ(ip, startAddr, bytes); break;
+                        case DriverText.TypeK: _result = WritePLC_Bytes_Ip_TypeK(ip, startAddr, bytes); break;
+                        default: break;
+                    }
+                }
+                _result = true;
+            }
+
+            return _result;
+        }
+        /// <summary>
+        /// Writes one tag. When QLSkP4e7g6 is 1 the simulator takes the write; otherwise the
+        /// handler is chosen by the device type of the tag's ip.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool WritePLC(string tagID, object value)
+        {
+            bool _result = false;
+            if (tagID.Length < 1)
+            {
+                _result = false;
+                // This assigns only the local parameter; the caller's value does not change.
+                value = -1;
+                return _result;
+            }
+            else
+            {
+                if (QLSkP4e7g6 == 1)
+                {
+                    WritePLC_SIM(tagID, value);
+                }
+                else
+                {
+                    string ip = this.TagIDSeekIp(tagID);
+                    var deviceType = IpSeekDeviceType(ip);
+                    // The same upper-case matching applies here; an unknown type calls no handler.
+                    switch (deviceType.ToUpper())
+                    {
+                        case DriverText.TypeA1: _result = WritePLC_Tag_TypeA(tagID, value); break;
+                        case DriverText.TypeA2: _result = WritePLC_Tag_TypeA(tagID, value); break;
+                        case DriverText.TypeA3: _result = WritePLC_Tag_TypeA(tagID, value); break;
+                        case DriverText.TypeA4: _result = WritePLC_Tag_TypeA(tagID, value); break;
+                        case DriverText.TypeA5: _result = WritePLC_Tag_TypeA(tagID, value); break;
+                        case DriverText.TypeA6: _result = WritePLC_Tag_TypeA(tagID, value); break;
+                        case DriverText.TypeB: _result = WritePLC_Tag_TypeB(tagID, value); break;
+                        case DriverText.TypeC: _result = WritePLC_Tag_TypeC(tagID, value); break;
+                        case DriverText.TypeD: _result = WritePLC_Tag_TypeD(tagID, value); break;
+                        case DriverText.TypeE: _result = WritePLC_Tag_TypeE(tagID, value); break;
+                        case DriverText.TypeF: _result = WritePLC_Tag_TypeF(tagID, value); break;
+                        case DriverText.TypeG: _result = WritePLC_Tag_TypeG(tagID, value); break;
+                        case DriverText.ModbusTcp: _result = WritePLC_Tag_ModbusTcp(tagID, value); break;
+                        case DriverText.TypeH: _result = WritePLC_Tag_TypeH(tagID, value); break;
+                        case DriverText.TypeI1: _result = WritePLC_Tag_TypeI(tagID, value); break;
+                        case DriverText.TypeI2: _result = WritePLC_Tag_TypeI(tagID, value); break;
+                        case DriverText.TypeI3: _result = WritePLC_Tag_TypeI(tagID, value); break;
+                        case DriverText.TypeJ1: _result = WritePLC_Tag_TypeJ(tagID, value); break;
+                        case DriverText.TypeJ2: _result = WritePLC_Tag_TypeJ(tagID, value); break;
+                        case DriverText.TypeJ3: _result = WritePLC_Tag_TypeJ(tagID, value); break;
+                        case DriverText.TypeK: _result = WritePLC_Tag_TypeK(tagID, value); break;
+                        default: break;
+                    }
+                }
+                _result = true;
+            }
+
+            return _result;
+        }
+
+        /// <summary>
+        /// Convenience wrapper that returns only the value part of ReadPLC_TF.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool ReadPLC(string tagID, out object tagValue)
+        {
+            // This default is always overwritten by rr.TagValue below, because ReadPLC_TF assigns
+            // its out parameter on every path.
+            tagValue = DriverText.DefaultTagValue;
+            bool r;
+            TagFormat rr;
+            r = ReadPLC_TF(tagID, out rr);
+            // This is taken even when the read fails, so on failure the value is whatever the
+            // empty or partial TagFormat holds.
+            tagValue = rr.TagValue;
+            return r;
+        }
+        /// <summary>
+        /// Reads one tag into a full TagFormat, with value, code, message and online flag, from the
+        /// simulator or from the handler for the device type.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool ReadPLC_TF(string tagID, out TagFormat tf_r)
+        {
+            bool _result = false;
+            // Assigned up front so the out parameter is set on every path, including the default
+            // switch case, which leaves _result false.
+            tf_r = new TagFormat();
+            // A null tagID throws on Length; an empty one returns false with an empty TagFormat.
+            if (tagID.Length < 1)
+            {
+                _result = false;
+                tf_r = new TagFormat();
+                return _result;
+            }
+            else
+            {
+                if (QLSkP4e7g6 == 1)
+                {
+                    _result = ReadPLC_SIM(tagID, out tf_r);
+                }
+                else
+                {
+                    string ip = this.TagIDSeekIp(tagID);
+                    var deviceType = IpSeekDeviceType(ip);
+                    // Device types that are not listed keep the empty TagFormat and return false.
+                    switch (deviceType.ToUpper())
+                    {
+                        case DriverText.TypeA1: _result = ReadPLC_Tag_TypeA(tagID, out tf_r); break;
+                        case DriverText.TypeA2: _result = ReadPLC_Tag_TypeA(tagID, out tf_r); break;
+                        case DriverText.TypeA3: _result = ReadPLC_Tag_TypeA(tagID, out tf_r); break;
+                        case DriverText.TypeA4: _result = ReadPLC_Tag_TypeA(tagID, out tf_r); break;
+                        case DriverText.TypeA5: _result = ReadPLC_Tag_TypeA(tagID, out tf_r); break;
+                        case DriverText.TypeA6: _result = ReadPLC_Tag_TypeA(tagID, out tf_r); break;
+                        case DriverText.TypeB: _result = ReadPLC_Tag_TypeB(tagID, out tf_r); break;
+                        case DriverText.TypeC: _result = ReadPLC_Tag_TypeC(tagID, out tf_r); break;
+                        case DriverText.TypeD: _result = ReadPLC_Tag_TypeD(tagID, out tf_r); break;
+                        case DriverText.TypeE: _result = ReadPLC_Tag_TypeE(tagID, out tf_r); break;
+                        case DriverText.TypeF: _result = ReadPLC_Tag_TypeF(tagID, out tf_r); break;
+                        case DriverText.TypeG: _result = ReadPLC_Tag_TypeG(tagID, out tf_r); break;
+                        case DriverText.ModbusTcp: _result = ReadPLC_Tag_ModbusTcp(tagID, out tf_r); break;
+                        case DriverText.TypeH: _result = ReadPLC_Tag_TypeH(tagID, out tf_r); break;
+                        case DriverText.TypeI1: _result = ReadPLC_Tag_TypeI(tagID, out tf_r); break;
+                        case DriverText.TypeI2: _result = ReadPLC_Tag_TypeI(tagID, out tf_r); break;
+                        case DriverText.TypeI3: _result = ReadPLC_Tag_TypeI(tagID, out tf_r); break;
+                        case DriverText.TypeJ1: _result = ReadPLC_Tag_TypeJ(tagID, out tf_r); break;
+                        case DriverText.TypeJ2: _result = ReadPLC_Tag_TypeJ(tagID, out tf_r); break;
+                        case DriverText.TypeJ3: _result = ReadPLC_Tag_TypeJ(tagID, out tf_r); break;
+                        case DriverText.TypeK: _result = ReadPLC_Tag_TypeK(tagID, out tf_r); break;
+                        default: break;
+                    }
+                }
+            }
+            return _result;
+        }
+        #endregion
+        #region  量測資料讀取部分
+        #region  依Op名稱讀取
+        /// <summary>
+        /// Reads the data list for an operation; false selects the multi-tag mode of the shared
+        /// reader.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool ReadQualityDataList(string opName, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
+        {
+            bool _result = Call_ReadQualityDataList(false, opName, out value);
+            return _result;
+        }
+        /// <summary>
+        /// Same reader with true, the single-tag mode.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool ReadQualityDataList_SingleTag(string opName, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
+        {
+            bool _result = Call_ReadQualityDataList(true, opName, out value);
+            return _result;
+        }
+        /// <summary>
+        /// The Qd reader in multi-tag mode.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool ReadQualityDataList_Qd(string opName, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
+        {
+            bool _result = Call_ReadQualityDataList_Qd(false, opName, out value);
+            return _result;
+        }
+        /// <summary>
+        /// The Qd reader in single-tag mode.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool ReadQualityDataList_Qd_SingleTag(string opName, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
+        {
+            bool _result = Call_ReadQualityDataList_Qd(true, opName, out value);
+            return _result;
+        }
+        #endregion
+        #region  依Ip名稱讀取
+        /// <summary>
+        /// Reads the data list for a device ip; false selects the multi-tag mode.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool ReadIpDataList(string ip, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
+        {
+            bool _result = Call_ReadIpDataList(false, ip, out value);
+            return _result;
+        }
+        /// <summary>
+        /// Same ip reader with true, the single-tag mode.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool ReadIpDataList_SingleTag(string ip, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
+        {
+            bool _result = Call_ReadIpDataList(true, ip, out value);
+            return _result;
+        }
+        #endregion
+        #endregion
+    }
+}

@@ -1,0 +1,26 @@
+using CMES;
+using ControlLink;
+using DeviceDriver;
+using DeviceDriver.DeviceCommunication;
+using DeviceDriver.DeviceCommunication.MonitorTool;
+using DeviceDriver.FormUI.Model;
+using DeviceDriver.Model;
+using IxraDex;
+using Model;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Opc.Ua;
+using Opc.Ua.Client;
+using Opc.Ua.Configuration;
+using System.Data.SqlClient;
+using System.Net.NetworkInformation;
+using System.Windows.Forms;
+
+namespace IxraDex
+{
+    /// <summary>
+    /// Fetches data for the query window. With several subscribers, only the last handler's return
+    /// value reaches the caller, so callers should expect one provider.
+    /// </summary>
+    public delegate object QueryFormData(object obj);
+}

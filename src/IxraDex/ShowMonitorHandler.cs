@@ -1,0 +1,9 @@
+using DeviceDriver.FormUI.Model;
+
+namespace IxraDex
+{
+    /// <summary>
+    /// Shows the monitor for the work center identified by wc, passed through as given.
+    /// </summary>
+    public delegate void ShowMonitorHandler(string wc);
+}
