@@ -10,5 +10,7 @@ public enum Enum_LogType
     Alarm=5,
     Login=6,
     Load=7,
-    Connect=8
+    Connect=8,
+    Exception=9,
+    Error=10
 }

@@ -77,6 +77,17 @@ namespace IxraDex.DeviceDriver
         /// 重新调用一次，缓存区找不到tagID
         /// </summary>
         TagNotCaChe = -4,
+        OperateTimeout = -6,
+        GenericError = -7,
+        AlreadyExits = -8,
+        NotExits = -9,
+        InvalidParam = -10,
+        InternalError = -11,
+        UnImplemented = -12,
+        /// <summary>
+        /// Kept apart from NoError, since both stand as keys in the error text table.
+        /// </summary>
+        Success = 1,
     }
     public delegate void PlcStateEventHandle(object sender, DeviceDriver_BasicData.PlcStateEvetnArgs e);
     public delegate void DelegateClassHandle(object sender, DeviceDriver_BasicData.CustomeEvetnArgs e);

@@ -3,15 +3,11 @@ using System.Windows.Forms;
 using Opc.Ua.Client;
 using Newtonsoft.Json;
 using Opc.Ua;
-using BasicData;
-using CMES;
 using System.Net.Sockets;
 using System.Net.NetworkInformation;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using NPOI.HSSF.UserModel;
-using ControlLink;
-using ConLink19;
 
 namespace IxraDex
 {

@@ -1,17 +1,8 @@
-using CMES;
-using ControlLink;
-using DeviceDriver;
-using DeviceDriver.DeviceCommunication;
-using DeviceDriver.DeviceCommunication.MonitorTool;
-using DeviceDriver.FormUI.Model;
-using DeviceDriver.Model;
 using IxraDex;
-using Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Opc.Ua;
 using Opc.Ua.Client;
-using Opc.Ua.Configuration;
 using System.Data.SqlClient;
 using System.Net.NetworkInformation;
 using System.Windows.Forms;

@@ -1,4 +1,3 @@
-using DeviceDriver.FormUI.Model;
 
 namespace IxraDex
 {

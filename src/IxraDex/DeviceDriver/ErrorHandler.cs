@@ -14,7 +14,14 @@ namespace IxraDex.DeviceDriver
             { (int)ErrorCode.NotExits, "对象不存在" },
             { (int)ErrorCode.InvalidParam, "参数错误" },
             { (int)ErrorCode.InternalError, "调用错误" },
-            { (int)ErrorCode.UnImplemented, "功能未实现" }
+            { (int)ErrorCode.UnImplemented, "功能未实现" },
+            { (int)ErrorCode.NoError, "" },
+            { (int)ErrorCode.Offline, "通信断开" },
+            { (int)ErrorCode.GroupReadOverLength, "整块数据批量读取超出整机地址空间" },
+            { (int)ErrorCode.BuffToDicErr, "转化错误" },
+            { (int)ErrorCode.TagNotCaChe, "缓存区找不到tagID" },
+            { (int)ErrorCode.Undefined, "未定义" },
+            { (int)ErrorCode.SysRetuen, "系统返回值" }
         };
         #endregion
 
