@@ -312,11 +312,11 @@ namespace HslCommunication.Profinet.Inovance
 {
     public enum InovanceSeries { INOVANCE_TCP, INOVANCE_TCP_AM, INOVANCE_TCP_H }
 
-    public class InovanceTcpNet : Core.InMemoryDevice
+    /// <summary>A Modbus TCP device, as the driver casts its connection to ModbusTcpNet.</summary>
+    public class InovanceTcpNet : ModBus.ModbusTcpNet
     {
-        public InovanceTcpNet() : base(true, Core.DataFormat.CDAB) { Port = 502; }
+        public InovanceTcpNet() : base("127.0.0.1", 502, 1) { DataFormat = Core.DataFormat.CDAB; }
         public InovanceSeries Series { get; set; }
-        public Core.DataFormat DataFormat { get => ByteTransform.DataFormat; set => ByteTransform.DataFormat = value; }
     }
 }
 

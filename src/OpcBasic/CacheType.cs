@@ -68,5 +68,12 @@ namespace OpcBasic
 
         //Does the group start the trigger
         public static readonly string GroupIsMonitor= "GroupIsMonitor";
+
+        //Column of the operation name
+        public static readonly string OpName = "OpName";
+
+        //Group names of the Siemens group reads, by operation and by device
+        public static readonly string TypeName_Op = "TypeName_Op";
+        public static readonly string TypeName_IpSeek = "TypeName_IpSeek";
     }
 }

@@ -11,7 +11,7 @@ namespace IxraDex.DeviceDriver
 {
     /// <summary>
     /// One static converter per device family. Each walks the tag dictionary, decodes every tag
-    /// from recPlcBuffer according to its TagTypeID, and writes TagValue, Code, Message and
+    /// from recPlcBuffer according to its TagType name, and writes TagValue, Code, Message and
     /// IsOnLine into the tag. A decode failure marks only that tag. A failure outside the per-tag
     /// blocks fails the whole call, nulls the caller's dictionary and writes a log line.
     /// </summary>
@@ -57,7 +57,7 @@ namespace IxraDex.DeviceDriver
                     object recValue = "";
                     // Matching is exact and case-sensitive, so "B" and "W" are separate from
                     // "BOOL" and "WORD".
-                    switch (myTagFormat.TagTypeID.ToString())
+                    switch (myTagFormat.TagType)
                     {
                         case "21":
 
@@ -367,7 +367,7 @@ namespace IxraDex.DeviceDriver
                     // Stays "" for the empty cases and for unknown type IDs, whose Code and
                     // Message are not touched.
                     object recValue = "";
-                    switch (myTagFormat.TagTypeID.ToString())
+                    switch (myTagFormat.TagType)
                     {
                         case "21":
 
@@ -640,7 +640,7 @@ namespace IxraDex.DeviceDriver
                     // Stays true even when this tag's decode fails.
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     object recValue = "";
-                    switch (myTagFormat.TagTypeID.ToString())
+                    switch (myTagFormat.TagType)
                     {
                         case "21":
 
@@ -909,7 +909,7 @@ namespace IxraDex.DeviceDriver
                     // The empty cases and unknown IDs leave TagValue "" and keep the old Code and
                     // Message.
                     object recValue = "";
-                    switch (myTagFormat.TagTypeID.ToString())
+                    switch (myTagFormat.TagType)
                     {
                         case "21":
 
@@ -1178,7 +1178,7 @@ namespace IxraDex.DeviceDriver
                     TagFormat myTagFormat = ((TagFormat)tagName.Value);
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     object recValue = "";
-                    switch (myTagFormat.TagTypeID.ToString())
+                    switch (myTagFormat.TagType)
                     {
                         case "21":
 
@@ -1446,7 +1446,7 @@ namespace IxraDex.DeviceDriver
                     TagFormat myTagFormat = ((TagFormat)tagName.Value);
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     object recValue = "";
-                    switch (myTagFormat.TagTypeID.ToString())
+                    switch (myTagFormat.TagType)
                     {
                         case "21":
 
@@ -1712,7 +1712,7 @@ namespace IxraDex.DeviceDriver
                     TagFormat myTagFormat = ((TagFormat)tagName.Value);
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     object recValue = "";
-                    switch (myTagFormat.TagTypeID.ToString())
+                    switch (myTagFormat.TagType)
                     {
                         case "21":
 
@@ -1978,7 +1978,7 @@ namespace IxraDex.DeviceDriver
                     TagFormat myTagFormat = ((TagFormat)tagName.Value);
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     object recValue = "";
-                    switch (myTagFormat.TagTypeID.ToString())
+                    switch (myTagFormat.TagType)
                     {
                         case "21":
 
@@ -2243,7 +2243,7 @@ namespace IxraDex.DeviceDriver
                     TagFormat myTagFormat = ((TagFormat)tagName.Value);
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     object recValue = "";
-                    switch (myTagFormat.TagTypeID.ToString())
+                    switch (myTagFormat.TagType)
                     {
                         case "21":
 
@@ -2515,7 +2515,7 @@ namespace IxraDex.DeviceDriver
                     // BOOL#SEISEI) and unknown IDs end with TagValue "". Their Code and Message
                     // are left as they were.
                     object recValue = "";
-                    switch (myTagFormat.TagTypeID.ToString())
+                    switch (myTagFormat.TagType)
                     {
                         case "21":
 
@@ -2869,9 +2869,9 @@ namespace IxraDex.DeviceDriver
                     TagFormat myTagFormat = ((TagFormat)tagName.Value);
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     object recValue = "";
-                    // Matching is on the exact, case-sensitive text of TagTypeID, so "B" and "W"
+                    // Matching is on the exact, case-sensitive text of TagType, so "B" and "W"
                     // are separate from "BOOL" and "WORD".
-                    switch (myTagFormat.TagTypeID.ToString())
+                    switch (myTagFormat.TagType)
                     {
                         case "21":
 

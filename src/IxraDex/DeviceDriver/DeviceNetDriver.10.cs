@@ -15,20 +15,20 @@ namespace IxraDex.DeviceDriver
 
         public event DelegateClassHandle TagDataOnChange
         {
-            add { GJ9k68hPom += value; }
-            remove { GJ9k68hPom -= value; }
+            add { mesDelegateClassHandle += value; }
+            remove { mesDelegateClassHandle -= value; }
         }
 
         public event PlcStateEventHandle PlcStateEvent
         {
-            add { ov7kQ5xYm6 += value; }
-            remove { ov7kQ5xYm6 -= value; }
+            add { appExitDoDel += value; }
+            remove { appExitDoDel -= value; }
         }
 
         public event Action<Enum_LogType, string, string> E_WriteLog
         {
-            add { iAnkFB7QIs += value; }
-            remove { iAnkFB7QIs -= value; }
+            add { writeLogAction += value; }
+            remove { writeLogAction -= value; }
         }
 
         #endregion
@@ -56,7 +56,7 @@ namespace IxraDex.DeviceDriver
                 var cdTag = DriverCache[CacheType.Cache_Tag];
                 // A fresh dictionary replaces the previous one on each call, so a later call
                 // restarts first-value tracking for every monitored tag.
-                vAwkv7SwEk = new ConcurrentDictionary<string, object>();
+                staticCache = new ConcurrentDictionary<string, object>();
                 foreach (var keyValuePair in cdTag)
                 {
                     var tagKey = keyValuePair.Key;
@@ -66,7 +66,7 @@ namespace IxraDex.DeviceDriver
                     if (tagFormat.IsMonitor == 1)
                     {
                         tagFormat.IsFirstValue = 0;
-                        vAwkv7SwEk.AddOrUpdate(tagKey, tagFormat, (newKay, oldValue) => oldValue = tagFormat);
+                        staticCache.AddOrUpdate(tagKey, tagFormat, (newKay, oldValue) => oldValue = tagFormat);
                     }
                 }
                 // The retry loop runs on its own task so the caller returns at once. Errors inside
@@ -93,7 +93,7 @@ namespace IxraDex.DeviceDriver
                 {
                     //先检查是否全部监视一次
                     var ico = 0;
-                    foreach (var keyValuePair in vAwkv7SwEk)
+                    foreach (var keyValuePair in staticCache)
                     {
                         var tagFormat = (TagFormat)(keyValuePair.Value);
                         if (tagFormat.IsFirstValue == 0) ico++;
@@ -106,7 +106,7 @@ namespace IxraDex.DeviceDriver
                        return;
                     }
 
-                    foreach (var keyValuePair in vAwkv7SwEk)
+                    foreach (var keyValuePair in staticCache)
                     {
                         var tagKey = keyValuePair.Key;
                         var tagFormat = (TagFormat)(keyValuePair.Value);
@@ -119,7 +119,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 //修改1次监视信息
                                 tagFormat.IsFirstValue = 1;
-                                vAwkv7SwEk.AddOrUpdate(tagKey.ToString(), tagFormat, (newKay, oldValue) => oldValue = tagFormat);
+                                staticCache.AddOrUpdate(tagKey.ToString(), tagFormat, (newKay, oldValue) => oldValue = tagFormat);
                             }
 
                         }
@@ -204,9 +204,9 @@ namespace IxraDex.DeviceDriver
         public void InvokeTagData(DeviceDriver_BasicData.CustomeEvetnArgs e)
         {
             // When no handler is attached, the event is dropped.
-            if (GJ9k68hPom != null)
+            if (mesDelegateClassHandle != null)
             {
-                GJ9k68hPom.Invoke(this, e);
+                mesDelegateClassHandle.Invoke(this, e);
             }
 
         }
@@ -317,10 +317,10 @@ namespace IxraDex.DeviceDriver
             newValue.TagValueBefore = tagFormat2.TagValueBefore;
             newValue.TimeStampBefore = tagFormat2.TimeStampBefore;
 
-            // When QLSkP4e7g6 is 1, the event is always raised. Otherwise it is raised only when
+            // When currentReadType is 1, the event is always raised. Otherwise it is raised only when
             // both formats agree on IsOnLine and tagFormat2 is online, so any change in online
             // state suppresses the event.
-            if (QLSkP4e7g6 == 1)
+            if (currentReadType == 1)
             {
                 //触发服务器数据变化事件
                 InvokeTagData(newValue);
@@ -348,7 +348,7 @@ namespace IxraDex.DeviceDriver
         /// </summary>
         public int GetTime(string timeA)
         {
-            lock (THTkpjxjHG)
+            lock (lockObj)
             {
                 DateTime timeB = DateTime.Parse(timeA);//入库时间
                 DateTime timeC = DateTime.Now;   //现在时间
@@ -368,16 +368,16 @@ namespace IxraDex.DeviceDriver
         {
             // Setting the flag first and then waiting interval milliseconds gives the worker loops
             // a chance to exit by themselves before any thread is aborted.
-            gpjkHTmWBr = true;
+            isExitApp = true;
             Thread.Sleep(interval);
-            foreach (var t1 in Ujtk4YeQZn)
+            foreach (var t1 in threadList)
             {
-                // Threads still running after the wait are aborted one at a time. Ujtk4YeQZn is
+                // Threads still running after the wait are aborted one at a time. threadList is
                 // cleared afterwards so a later stop does not abort the same threads again.
                 t1.Abort();
                 Thread.Sleep(20);
             }
-            Ujtk4YeQZn.Clear();
+            threadList.Clear();
 
             Thread.Sleep(500);
 
@@ -400,7 +400,7 @@ namespace IxraDex.DeviceDriver
                     ((ConcurrentDictionary<String, object>)cdChannel[CacheType.HdConnState]).AddOrUpdate(ip, hdConnState, (newKey, oldValue) => oldValue = hdConnState);
 
                     //通知页面变灰
-                    ov7kQ5xYm6?.Invoke(this, new DeviceDriver_BasicData.PlcStateEvetnArgs()
+                    appExitDoDel?.Invoke(this, new DeviceDriver_BasicData.PlcStateEvetnArgs()
                     {
                         IP = ip,
                         OnLine = false
@@ -410,7 +410,7 @@ namespace IxraDex.DeviceDriver
                     var obPlc = IpSeekConn(ip);
                     // IpSeekConn may find no connection for this IP, in which case only the state
                     // and the cache are updated.
-                    if (obPlc != null) CloseConn(obPlc);
+                    if (obPlc != null) DisposeISDconnObj(obPlc);
 
                     //关闭连接
                     var ipResult = "关闭时间";

@@ -18,17 +18,17 @@ namespace IxraDex.DeviceDriver
         {
             // The flag is cleared before any monitor thread is created, so threads started below
             // see it as false from the start.
-            this.gpjkHTmWBr = false;
+            this.isExitApp = false;
             try
             {
                 ConcurrentDictionary<string, object> ncache = DriverCache[CacheType.Cache_IpGroupMonitorList];
                 foreach (KeyValuePair<string, object> keyValuePair in ncache)
                 {
                     string ncache_Key = keyValuePair.Key.ToString();
-                    // QLSkP4e7g6 holds the isDemo value stored by LoadCache. When it is 1, every
-                    // address gets SJPkfUXMKQ whatever its device type, and the type lookup below
+                    // currentReadType holds the isDemo value stored by LoadCache. When it is 1, every
+                    // address gets MonitorIpGroup whatever its device type, and the type lookup below
                     // is skipped.
-                    if (this.QLSkP4e7g6 == 1)
+                    if (this.currentReadType == 1)
                     {
                         try
                         {
@@ -40,13 +40,13 @@ namespace IxraDex.DeviceDriver
                                 List<string> dll_LogicIpPort = new List<string>();
                                 dll_LogicIpPort.Add(ncache_Key);
                                 dll_LogicIpPort.Add(keyPort_Key);
-                                Thread thread_DLL = new Thread(new ParameterizedThreadStart(SJPkfUXMKQ));
+                                Thread thread_DLL = new Thread(new ParameterizedThreadStart(MonitorIpGroup));
                                 // Background threads do not keep the process alive after the forms
                                 // close.
                                 thread_DLL.IsBackground = true;
-                                // Every started thread is kept in Ujtk4YeQZn, so all monitors for
+                                // Every started thread is kept in threadList, so all monitors for
                                 // all addresses can be reached from one list.
-                                this.Ujtk4YeQZn.Add(thread_DLL);
+                                this.threadList.Add(thread_DLL);
                                 thread_DLL.Start(dll_LogicIpPort);
                                 // This only drops the local reference. The thread keeps the list
                                 // it was given in Start.
@@ -58,9 +58,9 @@ namespace IxraDex.DeviceDriver
                     else
                     {
                         string typeType = IpSeekDeviceType(ncache_Key);
-                        // The address and its type are kept in EVLkB4QtGR so the outer catch can
+                        // The address and its type are kept in lastMessage so the outer catch can
                         // log which entry was being handled when it failed.
-                        this.EVLkB4QtGR = ncache_Key + global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20782) + typeType.ToUpper();
+                        this.lastMessage = ncache_Key + global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20782) + typeType.ToUpper();
                         // The type is upper-cased before matching. The cache value's case does not
                         // matter, but each constant it is compared with must be upper-case to ever
                         // match.
@@ -75,55 +75,55 @@ namespace IxraDex.DeviceDriver
                             || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(17738)
                             || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(17752))
                         {
-                            monitorStart = SJPkfUXMKQ;
+                            monitorStart = MonitorIpGroup;
                         }
                         else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19266))
                         {
-                            monitorStart = NmokcaxAlP;
+                            monitorStart = MonitorGroupThread_Fins;
                         }
                         else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19278))
                         {
-                            monitorStart = d0ZNX8rYur;
+                            monitorStart = MonitorGroupThread;
                         }
                         else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19290))
                         {
-                            monitorStart = WdEmOOkFV4;
+                            monitorStart = MonitorGroupByAddress;
                         }
                         else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19304))
                         {
-                            monitorStart = twgm248lA5;
+                            monitorStart = ReadPLCThread_ByIpGroup_First;
                         }
                         else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19318))
                         {
-                            monitorStart = QEcNdf3m9o;
+                            monitorStart = ReadPLCThread_ByIpGroup;
                         }
                         else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19336))
                         {
-                            monitorStart = RtMk2bA7J9;
+                            monitorStart = MonitorGroupThread_EIP;
                         }
                         else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19344))
                         {
-                            monitorStart = wWFNYwf3YX;
+                            monitorStart = MonitorIpGroupThread;
                         }
                         else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19366))
                         {
-                            monitorStart = ERGNNXysca;
+                            monitorStart = MonitorGroupThread_S7;
                         }
                         else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(11394)
                             || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(11408)
                             || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(11418))
                         {
-                            monitorStart = vkaNExCxev;
+                            monitorStart = NextStep;
                         }
                         else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19382)
                             || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19390)
                             || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19400))
                         {
-                            monitorStart = l3NmcuTdp2;
+                            monitorStart = MonitorIpGroupThread_Qd_Qs;
                         }
                         else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19410))
                         {
-                            monitorStart = OIym0CQAxZ;
+                            monitorStart = MonitorIpGroupThread_Qd;
                         }
                         else
                         {
@@ -144,7 +144,7 @@ namespace IxraDex.DeviceDriver
                                 list.Add(text);
                                 Thread thread = new Thread(monitorStart);
                                 thread.IsBackground = true;
-                                this.Ujtk4YeQZn.Add(thread);
+                                this.threadList.Add(thread);
                                 thread.Start(list);
                                 list = null;
                             }
@@ -156,7 +156,7 @@ namespace IxraDex.DeviceDriver
             catch (Exception ex)
             {
                 MesMonitorLog.WriteLog(Enum_LogType.Alarm,
-                    global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9444), global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20792) + this.EVLkB4QtGR +
+                    global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9444), global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20792) + this.lastMessage +
                     global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(176) + ex.Message);
             }
             // The pause gives the monitor threads time to start before the online-status tags are
@@ -172,11 +172,11 @@ namespace IxraDex.DeviceDriver
                     (ConcurrentDictionary<string, object>)cache_Device[
                         CacheType.DeviceAndParam];
                 // The first pass fills cd_Ip_OnLineTag for every address before the second pass
-                // starts any hOvk0hg3fS thread. Those threads can therefore find every address's
+                // starts any MaintainDeviceConn thread. Those threads can therefore find every address's
                 // entry.
                 foreach (var item in mapIpAndPlcIPGroup)
                 {
-                    var onLineTagState = new gF5nsQG7SjBnAcGkZj();
+                    var onLineTagState = new StringReplacer();
                     var key = item.Key.ToString();
                     // When an address has no entry in the parameter map, the alarm is logged and
                     // shown in a blocking dialog. The indexer on the next line then throws for
@@ -198,11 +198,11 @@ namespace IxraDex.DeviceDriver
                         jO_JsonData = JObject.Parse(json_m);
                     }
 
-                    onLineTagState.cIdwm60CWw = TiTkek58EG(jO_JsonData, global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20972));
+                    onLineTagState.Value = TryUsingNormalTagsTest(jO_JsonData, global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20972));
 
                     // AddOrUpdate lets a repeated StartServer call write over an address that
                     // already has an entry, instead of failing on a duplicate key.
-                    cd_Ip_OnLineTag.AddOrUpdate(key, onLineTagState.cIdwm60CWw, onLineTagState.wc0waCR4KG);
+                    cd_Ip_OnLineTag.AddOrUpdate(key, onLineTagState.Value, onLineTagState.Replace);
                 }
 
                 // The second pass runs only after every address has its online tag recorded.
@@ -219,10 +219,10 @@ namespace IxraDex.DeviceDriver
 
                     var json_ip = mapIPAndItemAddress[_Key].ToString();
 
-                    ParameterizedThreadStart _tsAddTempIP = hOvk0hg3fS;
+                    ParameterizedThreadStart _tsAddTempIP = MaintainDeviceConn;
                     var _tAddTempIP = new Thread(_tsAddTempIP);
                     _tAddTempIP.IsBackground = true;
-                    this.Ujtk4YeQZn.Add(_tAddTempIP);
+                    this.threadList.Add(_tAddTempIP);
                     // The address and its JSON are passed as one string joined by a separator. The
                     // receiving thread must split on the same separator, so an address must not
                     // contain it.
@@ -241,8 +241,8 @@ namespace IxraDex.DeviceDriver
             {
                 // Removing the handler first means repeated LoadCache calls leave exactly one
                 // subscription. Removing a handler that is not attached does nothing.
-                E_WriteLog_Invoke -= MpwmVsaxQt;
-                E_WriteLog_Invoke += MpwmVsaxQt;
+                E_WriteLog_Invoke -= OnWriteLog;
+                E_WriteLog_Invoke += OnWriteLog;
                 if (!Init.Initialization.Reflex003())
                 {
                     // A failed check only shows a message. Loading carries on.
@@ -257,7 +257,7 @@ namespace IxraDex.DeviceDriver
                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9364));
                 dt_BasicData = dataTable.Copy();
                 // Stored for StartServer, which reads it to choose demo mode.
-                this.QLSkP4e7g6 = isDemo;
+                this.currentReadType = isDemo;
                 this.ne5k5Y73K4 = IsWriteMonitorLog;
                 // File time counts 100-nanosecond ticks. It is paired with the reading at the end
                 // to log the elapsed load time.
@@ -311,7 +311,7 @@ namespace IxraDex.DeviceDriver
                                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21144) + text3 +
                                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(862));
                                 // Both loaders receive the same filtered rows, in this order.
-                                qTDNnDxp5Q(dt);
+                                TagCacheAddQualityDataTagList(dt);
                                 LoadChannelOpTagTypeCodeIDTagIDIxradex(dt);
                             }
 
@@ -330,10 +330,10 @@ namespace IxraDex.DeviceDriver
                                     // skipped.
                                     if (dtFilter.Length > 1)
                                     {
-                                        // The filter is applied again on a copy, so ewLNmW7Iky
+                                        // The filter is applied again on a copy, so TagCacheAddQualityDataTagList_Qd
                                         // gets a table detached from dataTableChannel.
                                         var dt_second = dataTableChannel.Copy().Select(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21158)).CopyToDataTable<DataRow>();
-                                        ewLNmW7Iky(dt_second);
+                                        TagCacheAddQualityDataTagList_Qd(dt_second);
                                     }
                                     else
                                     {
@@ -359,15 +359,15 @@ namespace IxraDex.DeviceDriver
                                     DataTableSelect.SelectTable(dt_BasicData,
                                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19458) + text4 +
                                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(862));
-                                // uXWNWZ7Fxb receives the key together with its rows, before
-                                // QkvN7MWOc7 handles the same rows.
-                                uXWNWZ7Fxb(text4, dataTable5);
-                                QkvN7MWOc7(dataTable5);
+                                // TagCacheAddDeviceGroupTag receives the key together with its rows, before
+                                // LoadChannelIPSeekTagIDIxradex handles the same rows.
+                                TagCacheAddDeviceGroupTag(text4, dataTable5);
+                                LoadChannelIPSeekTagIDIxradex(dataTable5);
                             }
                         }
 
                         // This runs only after both per-group loops have filled their caches.
-                        H6ZN8CPrne(dataTable3, dataTable4, dt_DeviceData);
+                        LoadRunChannelSet_MT4K(dataTable3, dataTable4, dt_DeviceData);
                     }
                 }
 

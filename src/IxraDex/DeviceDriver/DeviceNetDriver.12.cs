@@ -220,7 +220,7 @@ namespace IxraDex.DeviceDriver
                 {
                     // The flag is checked once per cycle, so a stop takes effect only after the
                     // current read and its Interval sleep finish.
-                    if (gpjkHTmWBr)
+                    if (isExitApp)
                     {
                         break;
                     }
@@ -270,7 +270,7 @@ namespace IxraDex.DeviceDriver
 
                 while (true)
                 {
-                    if (gpjkHTmWBr)
+                    if (isExitApp)
                     {
                         break;
                     }
@@ -300,13 +300,13 @@ namespace IxraDex.DeviceDriver
             stopwatch.Start();
 
             //调用PLC驱动读取PLC中的数据
-            if (QLSkP4e7g6 != 1)
+            if (currentReadType != 1)
             {
                 // The dictionary is an out parameter here, so the one passed in is always replaced
                 // by whatever the read returns, and null ends the cycle.
-                ReadPLC_ByIpGroup(plc_IP, Group_Name, out cache_TagDBNameAndNewTagListTagFormat);
+                ReadIpGroupMonitor(plc_IP, Group_Name, out cache_TagDBNameAndNewTagListTagFormat);
             }
-            else if (QLSkP4e7g6 == 1)
+            else if (currentReadType == 1)
             {
                 ReadPLC_ByIpGroup_SIM(plc_IP, Group_Name, out cache_TagDBNameAndNewTagListTagFormat);
             }
@@ -318,7 +318,7 @@ namespace IxraDex.DeviceDriver
                 newTag = (TagFormat)cache_TagDBNameAndNewTagListTagFormat[pair.Key.ToString()];
                 // In simulation mode, tags whose IsMonitor is not 1 are skipped, so they are never
                 // compared or pushed.
-                if (QLSkP4e7g6 == 1)
+                if (currentReadType == 1)
                 {
                     if (newTag.IsMonitor != 1)
                     {
@@ -347,7 +347,7 @@ namespace IxraDex.DeviceDriver
                     // This runs after the cache update, so anything it triggers that reads the
                     // cache sees the new value. The same dt string is used for both the stamp and
                     // the push.
-                    UpDataMesDBandWebSocket(dt, 0, oldTag, newTag);
+                    PushTag(dt, 0, oldTag, newTag);
 
 
                 }
@@ -368,14 +368,14 @@ namespace IxraDex.DeviceDriver
             stopwatch.Start();
 
             //调用PLC驱动读取PLC中的数据
-            if (QLSkP4e7g6 != 1)
+            if (currentReadType != 1)
             {
                 // Non-simulation reads pass the dictionary by ref together with the start address
                 // and length, so the caller's tag definitions are filled in place instead of being
                 // replaced.
                 ReadPLC_ByIpGroup(plc_IP, Group_Name, StartAdr, MaxLength, ref cache_TagDBNameAndNewTagListTagFormat);
             }
-            else if (QLSkP4e7g6 == 1)
+            else if (currentReadType == 1)
             {
                 ReadPLC_ByIpGroup_SIM(plc_IP, Group_Name, out cache_TagDBNameAndNewTagListTagFormat);
             }
@@ -388,7 +388,7 @@ namespace IxraDex.DeviceDriver
             {
                 oldTag = (TagFormat)DriverCache[CacheType.Cache_Tag][pair.Key.ToString()];//取缓存
                 newTag = (TagFormat)cache_TagDBNameAndNewTagListTagFormat[pair.Key.ToString()];
-                if (QLSkP4e7g6 == 1)
+                if (currentReadType == 1)
                 {
                     if (newTag.IsMonitor != 1)
                     {
@@ -409,7 +409,7 @@ namespace IxraDex.DeviceDriver
                     //缓存最新的点位值
                     UpDataCache(pair.Key.ToString(), newTag);
 
-                    UpDataMesDBandWebSocket(dt, 0, oldTag, newTag);
+                    PushTag(dt, 0, oldTag, newTag);
 
                 }
                 Thread.Sleep(1);
@@ -595,7 +595,7 @@ namespace IxraDex.DeviceDriver
                     tagFormat.TagDbAndStartAdrWrite = strTagDbAndStartAdrWrite;
                     tagFormat.TagType = dataTable.Rows[i]["TagType"].ToString();
                     tagFormat.TagTypeCodeID = Convert.ToInt32(dataTable.Rows[i]["TagTypeCodeID"]);
-                    tagFormat.TagValue = TagTypeIDToTgaValueDefault((EnumTagTypeID)(Convert.ToInt32(tagFormat.TagTypeID)));
+                    tagFormat.TagValue = GetDefaultValue((EnumTagTypeID)(Convert.ToInt32(tagFormat.TagTypeID)));
 
 
                     tagFormat.IsOnLine = false;

@@ -1,11 +1,9 @@
-using ConLink;
 using HslCommunication;
 using HslCommunication.Profinet.Melsec;
 using HslCommunication.Profinet.Omron;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using OpcBasic;
-using OpcBasic.OPCUA;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -235,29 +233,29 @@ namespace IxraDex.DeviceDriver
                     switch (typeID) {
                         case 2:
                             OperateResult<short> int16Result = plc.ReadInt16(address);
-                            result = VfHkbPFelb<short>(int16Result, ref tag);
+                            result = templatereadtag<short>(int16Result, ref tag);
                             break;
                         case 3:
                             OperateResult<int> int32Result = plc.ReadInt32(address);
-                            result = VfHkbPFelb<int>(int32Result, ref tag);
+                            result = templatereadtag<int>(int32Result, ref tag);
                             break;
                         case 4:
                             OperateResult<float> floatResult = plc.ReadFloat(address);
-                            result = VfHkbPFelb<float>(floatResult, ref tag);
+                            result = templatereadtag<float>(floatResult, ref tag);
                             break;
                         case 7:
                             OperateResult<UInt64> uint64Result = plc.ReadUInt64(address);
-                            result = VfHkbPFelb<UInt64>(uint64Result, ref tag);
+                            result = templatereadtag<UInt64>(uint64Result, ref tag);
                             break;
                         case 8:
                             // Length is cast to ushort, so values above 65535 wrap; for example
                             // 65536 becomes 0.
                             OperateResult<string> stringResult = plc.ReadString(address, (ushort)tag.Length);
-                            result = VfHkbPFelb<string>(stringResult, ref tag);
+                            result = templatereadtag<string>(stringResult, ref tag);
                             break;
                         case 11:
                             OperateResult<bool> boolResult = plc.ReadBool(address);
-                            result = VfHkbPFelb<bool>(boolResult, ref tag);
+                            result = templatereadtag<bool>(boolResult, ref tag);
                             break;
                         case 16:
                             break;
@@ -265,15 +263,15 @@ namespace IxraDex.DeviceDriver
                             break;
                         case 18:
                             OperateResult<ushort> uint16Result = plc.ReadUInt16(address);
-                            result = VfHkbPFelb<ushort>(uint16Result, ref tag);
+                            result = templatereadtag<ushort>(uint16Result, ref tag);
                             break;
                         case 19:
                             OperateResult<double> doubleResult = plc.ReadDouble(address);
-                            result = VfHkbPFelb<double>(doubleResult, ref tag);
+                            result = templatereadtag<double>(doubleResult, ref tag);
                             break;
                         case 21:
                             OperateResult<byte[]> bytesResult = plc.Read(address, (ushort)tag.Length);
-                            result = VfHkbPFelb<byte[]>(bytesResult, ref tag);
+                            result = templatereadtag<byte[]>(bytesResult, ref tag);
                             break;
                     }
                     // Any nonzero code, including the preset Undefined code, replaces the message

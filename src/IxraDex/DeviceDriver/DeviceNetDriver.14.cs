@@ -7,7 +7,6 @@ using DeviceDriver_BasicData;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using OpcBasic;
-using Node_DiagTag;
 
 namespace IxraDex.DeviceDriver
 {
@@ -430,9 +429,9 @@ namespace IxraDex.DeviceDriver
             {
                 while (true)//循环
                 {
-                    // The loop stops only when gpjkHTmWBr is true; exceptions from a read are
+                    // The loop stops only when isExitApp is true; exceptions from a read are
                     // logged and polling continues.
-                    if (gpjkHTmWBr)
+                    if (isExitApp)
                     {
                         break;
                     }
@@ -462,11 +461,11 @@ namespace IxraDex.DeviceDriver
             sw.Start();
 
             //读取组内Tag 结果至传入对象 temp，ReadResult 里面存的是值
-            if (QLSkP4e7g6 != 1)
+            if (currentReadType != 1)
             {
-                ReadSingleGroup_AddTag(strIP, Group, out trgSingleTagGroup);
+                GetGroupAllTagList(strIP, Group, out trgSingleTagGroup);
             }
-            else if (QLSkP4e7g6 == 1)
+            else if (currentReadType == 1)
             {
                 ReadPLC_ByIpGroup_SIM(strIP, Group, out trgSingleTagGroup);
             }
@@ -484,7 +483,7 @@ namespace IxraDex.DeviceDriver
                 _trgEValue = (TagFormat)trgSingleTagGroup[kv.Key.ToString()];
 
                 // Only in the simulated mode are tags with IsMonitor other than 1 skipped.
-                if (QLSkP4e7g6 == 1)
+                if (currentReadType == 1)
                 {
                     if (_trgEValue.IsMonitor != 1)
                     {
@@ -505,10 +504,10 @@ namespace IxraDex.DeviceDriver
                     _trgEValue.TimeStamp = timeStamp;
 
                     //把对象增加到标签变化队列里
-                    AddItemValue(kv.Key.ToString(), _trgEValue);
+                    UpDataCache(kv.Key.ToString(), _trgEValue);
 
                     //把对象增加到标签变化记录
-                    CreateTagChangeRecord(timeStamp, 0, _trgVValue, _trgEValue);
+                    PushTag(timeStamp, 0, _trgVValue, _trgEValue);
                 }
 
                 // A 1 ms pause per tag spreads the work; a group of 200 tags adds at least about
@@ -572,13 +571,13 @@ namespace IxraDex.DeviceDriver
             sw.Start();
 
             //读取组内Tag 结果至传入对象 temp，ReadResult 里面存的是值
-            if (QLSkP4e7g6 != 1)
+            if (currentReadType != 1)
             {
                 // This overload reads using the start address and maximum length and fills the
                 // group dictionary in place by ref.
-                ReadSingleGroup_AddTag(strIP, Group, strStart, iMaxLen, ref trgSingleTagGroup);
+                ReadPLC_ByIpGroup(strIP, Group, strStart, iMaxLen, ref trgSingleTagGroup);
             }
-            else if (QLSkP4e7g6 == 1)
+            else if (currentReadType == 1)
             {
                 ReadPLC_ByIpGroup_SIM(strIP, Group, out trgSingleTagGroup);
             }
@@ -591,7 +590,7 @@ namespace IxraDex.DeviceDriver
                 _trgVValue = (TagFormat)DriverCache[CacheType.Cache_Tag][kv.Key.ToString()];
                 _trgEValue = (TagFormat)trgSingleTagGroup[kv.Key.ToString()];
 
-                if (QLSkP4e7g6 == 1)
+                if (currentReadType == 1)
                 {
                     if (_trgEValue.IsMonitor != 1)
                     {
@@ -608,10 +607,10 @@ namespace IxraDex.DeviceDriver
                     _trgEValue.TimeStamp = timeStamp;
 
                     //把对象增加到标签变化队列里
-                    AddItemValue(kv.Key.ToString(), _trgEValue);
+                    UpDataCache(kv.Key.ToString(), _trgEValue);
 
                     //把对象增加到标签变化记录
-                    CreateTagChangeRecord(timeStamp, 0, _trgVValue, _trgEValue);
+                    PushTag(timeStamp, 0, _trgVValue, _trgEValue);
                 }
 
                 Thread.Sleep(1);
@@ -646,7 +645,7 @@ namespace IxraDex.DeviceDriver
                 {
                     try
                     {
-                        if (gpjkHTmWBr)
+                        if (isExitApp)
                         {
                             break;
                         }
@@ -666,7 +665,7 @@ namespace IxraDex.DeviceDriver
                             });
                             // The online event is raised every second while the device stays
                             // online, not only on a change.
-                            ov7kQ5xYm6(this, new PlcStateEvetnArgs { IP = IP, OnLine = true });
+                            appExitDoDel(this, new PlcStateEvetnArgs { IP = IP, OnLine = true });
                             Thread.Sleep(1000);
                         }
                         else
@@ -681,13 +680,13 @@ namespace IxraDex.DeviceDriver
 
                                 return oldVaule;
                             });
-                            ov7kQ5xYm6(this, new PlcStateEvetnArgs { IP = IP, OnLine = false });
+                            appExitDoDel(this, new PlcStateEvetnArgs { IP = IP, OnLine = false });
                             // The old connection is closed before a new one is created, so two
                             // live connections for one IP are not held at once.
                             object objconn = IpSeekConn(IP);
                             if (objconn != null) //旧的删除
                             {
-                                DeleSingle_CloseConn(objconn);
+                                DisposeISDconnObj(objconn);
                             }
                             object objnewconn = CreateConn_Device(IP, PlcName); //创建新连接
                             // The new connection replaces any entry for this IP, and the list is
@@ -712,7 +711,7 @@ namespace IxraDex.DeviceDriver
 
                             return oldVaule;
                         });
-                        ov7kQ5xYm6(this, new PlcStateEvetnArgs { IP = IP, OnLine = false });
+                        appExitDoDel(this, new PlcStateEvetnArgs { IP = IP, OnLine = false });
 
                         Thread.Sleep(5000);
                     }

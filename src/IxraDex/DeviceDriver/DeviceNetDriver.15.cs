@@ -1,6 +1,5 @@
 using HslCommunication;
 using HslCommunication.ModBus;
-using HslCommunication.Serial;
 using Newtonsoft.Json.Linq;
 using Opc.Ua;
 using OpcBasic;
@@ -24,9 +23,9 @@ namespace IxraDex.DeviceDriver
                 return isOnLine;
             }
 
-            // When QLSkP4e7g6 equals 1, every registered IP reports online without any read being
+            // When currentReadType equals 1, every registered IP reports online without any read being
             // sent to the device.
-            if (QLSkP4e7g6 == 1)
+            if (currentReadType == 1)
             {
                 return isOnLine = true;
             }

@@ -44,13 +44,13 @@ namespace IxraDex.DeviceDriver
                 }
                 // Port, station and the serial settings are read once here and passed only to the
                 // creators that use them; an empty value means "keep that creator's default".
-                string _port = TiTkek58EG(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22474));
-                string _DataFormat = TiTkek58EG(jo, "DataFormat");
-                string _station = TiTkek58EG(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22486));
-                string _BaudRate = TiTkek58EG(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22504));
-                string _DataBits = TiTkek58EG(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22524));
-                string _StopBits = TiTkek58EG(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22544));
-                string _Parity = TiTkek58EG(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22564));
+                string _port = TryUsingNormalTagsTest(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22474));
+                string _DataFormat = TryUsingNormalTagsTest(jo, "DataFormat");
+                string _station = TryUsingNormalTagsTest(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22486));
+                string _BaudRate = TryUsingNormalTagsTest(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22504));
+                string _DataBits = TryUsingNormalTagsTest(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22524));
+                string _StopBits = TryUsingNormalTagsTest(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22544));
+                string _Parity = TryUsingNormalTagsTest(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22564));
                 try
                 {
                     // Kinds are matched without regard to case, but the original devicetype string
@@ -579,7 +579,7 @@ namespace IxraDex.DeviceDriver
                 {
                     // The stop flag is checked once per cycle, so stopping can take up to one
                     // interval plus the time of one poll.
-                    if (gpjkHTmWBr == true)
+                    if (isExitApp == true)
                     {
                         break;
                     }
@@ -587,7 +587,7 @@ namespace IxraDex.DeviceDriver
                     // keeps failing is retried every interval rather than ending the monitor.
                     try
                     {
-                        UWGkA1OHU9(ip, groupname, tagAdrList, tagAdrListLength, tagAdrListTagFormatDic);
+                        ReadPLC_ByIpGroupStart(ip, groupname, tagAdrList, tagAdrListLength, tagAdrListTagFormatDic);
                     }
                     catch (Exception eeee)
                     {

@@ -33,15 +33,15 @@ namespace IxraDex.DeviceDriver
             stopWatch.Start();
 
 
-            // QLSkP4e7g6 selects the source: 1 fills tagFormatList from simulated data and
+            // currentReadType selects the source: 1 fills tagFormatList from simulated data and
             // replaces the caller's dictionary through the out parameter, while any other value
             // reads the PLC group in place, updating the same dictionary that was passed in.
-            if (QLSkP4e7g6 != 1)
+            if (currentReadType != 1)
             {
                 //组法读取PLC
                 ReadPLC_ByIpGroup(ip, dbName, arrayTagCode, arrayTagLength, ref tagFormatList);
             }
-            else if (QLSkP4e7g6 == 1)
+            else if (currentReadType == 1)
             {
                 //模拟数据
                 ReadPLC_ByIpGroup_SIM(ip, dbName, out tagFormatList);
@@ -71,7 +71,7 @@ namespace IxraDex.DeviceDriver
 
                 // Only in simulation mode are unmonitored tags (IsMonitor other than 1) skipped.
                 // Values read from a real PLC are compared and pushed for every tag in the group.
-                if (QLSkP4e7g6 == 1)
+                if (currentReadType == 1)
                 {
                     //模拟数据
                     if (tagFormatNew.IsMonitor != 1)
@@ -89,18 +89,18 @@ namespace IxraDex.DeviceDriver
                     string nowtime = DateTime.Now.ToString(TimeHandle.FormatDate_Standard);
 
                     // The keep time and the "before" fields come from the cached entry, so they
-                    // must be set before SaveRealData replaces that entry with tagFormatNew.
+                    // must be set before UpDataCache replaces that entry with tagFormatNew.
                     tagFormatNew.TagKeepTime = GetTime(tagFormat.TimeStamp);
                     tagFormatNew.TagValueBefore = tagFormat.TagValue;
                     tagFormatNew.TimeStampBefore = tagFormat.TimeStamp;
                     tagFormatNew.TimeStamp = nowtime;
 
 
-                    SaveRealData(kvp.Key.ToString(), tagFormatNew);
+                    UpDataCache(kvp.Key.ToString(), tagFormatNew);
 
                     // Code 0 and the old entry are passed so the receiver can see both the old and
                     // the new state.
-                    PushData(nowtime, 0, tagFormat, tagFormatNew);
+                    PushTag(nowtime, 0, tagFormat, tagFormatNew);
                 }
 
                 // This pauses 1 ms for every tag, so a group of 500 tags adds at least about half
@@ -347,62 +347,62 @@ namespace IxraDex.DeviceDriver
                                 {
                                     // Bool tags are read from the write address, unlike the other
                                     // types, which are read from TagDbAndStartAdr.
-                                    blnReturn = OperateResult(siemplc.ReadBool(tagformat.TagDbAndStartAdrWrite), ref tagformat);
+                                    blnReturn = templatereadtag(siemplc.ReadBool(tagformat.TagDbAndStartAdrWrite), ref tagformat);
 
                                     break;
                                 }
 
                             case 17:// NetTagFormat.TypeByte: 
                                 {
-                                    blnReturn = OperateResult(siemplc.ReadByte(address), ref tagformat);
+                                    blnReturn = templatereadtag(siemplc.ReadByte(address), ref tagformat);
                                     break;
                                 }
 
                             case 18:// NetTagFormat.TypeUshort: 
                                 {
-                                    blnReturn = OperateResult(siemplc.ReadUInt16(address), ref tagformat);
+                                    blnReturn = templatereadtag(siemplc.ReadUInt16(address), ref tagformat);
                                     break;
                                 }
 
                             case 19:// NetTagFormat.TypeDouble: 
                                 {
-                                    blnReturn = OperateResult(siemplc.ReadDouble(address), ref tagformat);
+                                    blnReturn = templatereadtag(siemplc.ReadDouble(address), ref tagformat);
                                     break;
                                 }
 
                             case 16:// NetTagFormat.TypeByteBit: 
                                 {
-                                    blnReturn = OperateResult(siemplc.ReadByte(address), ref tagformat);
+                                    blnReturn = templatereadtag(siemplc.ReadByte(address), ref tagformat);
                                     break;
                                 }
 
                             case 2:// NetTagFormat.TypeShort: 
                                 {
-                                    blnReturn = OperateResult(siemplc.ReadInt16(address), ref tagformat);
+                                    blnReturn = templatereadtag(siemplc.ReadInt16(address), ref tagformat);
                                     break;
                                 }
 
                             case 3:// NetTagFormat.TypeInteger: 
                                 {
-                                    blnReturn = OperateResult(siemplc.ReadInt32(address), ref tagformat);
+                                    blnReturn = templatereadtag(siemplc.ReadInt32(address), ref tagformat);
                                     break;
                                 }
 
                             case 4:// NetTagFormat.TypeFloat: 
                                 {
-                                    blnReturn = OperateResult(siemplc.ReadFloat(address), ref tagformat);
+                                    blnReturn = templatereadtag(siemplc.ReadFloat(address), ref tagformat);
                                     break;
                                 }
 
                             case 8:// NetTagFormat.TypeString: 
                                 {
-                                    blnReturn = OperateResult(siemplc.ReadString(address), ref tagformat);
+                                    blnReturn = templatereadtag(siemplc.ReadString(address), ref tagformat);
                                     break;
                                 }
 
                             case 7:// NetTagFormat.TypeULong: 
                                 {
-                                    blnReturn = OperateResult(siemplc.ReadUInt64(address), ref tagformat);
+                                    blnReturn = templatereadtag(siemplc.ReadUInt64(address), ref tagformat);
                                     break;
                                 }
 
@@ -410,7 +410,7 @@ namespace IxraDex.DeviceDriver
                                 {
                                     // A byte-array read takes tagformat.Length bytes, cast to
                                     // ushort. Lengths above 65535 wrap around.
-                                    blnReturn = OperateResult(siemplc.Read(address, (ushort)tagformat.Length), ref tagformat);
+                                    blnReturn = templatereadtag(siemplc.Read(address, (ushort)tagformat.Length), ref tagformat);
                                     break;
                                 }
                         }
@@ -835,7 +835,7 @@ namespace IxraDex.DeviceDriver
 
         //读取结果转换到标签
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        private bool OperateResult<T>(OperateResult<T> result, ref TagFormat tagformat)
+        private bool templatereadtag<T>(OperateResult<T> result, ref TagFormat tagformat)
         {
             int code = -5;
             string message = "";
@@ -863,7 +863,7 @@ namespace IxraDex.DeviceDriver
                 // value.
                 if (tagformat.DbName == "DoubleArray")
                 {
-                    double[] values = ParseDoubleArray(result.Content.ToString());
+                    double[] values = StringToDouble(result.Content.ToString());
                     tagformat.TagValue = JsonConvert.SerializeObject(values);
                 }
             }

@@ -5,17 +5,7 @@ using System.IO.Ports;
 using System.Net.NetworkInformation;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using AbLibrary.Common;
 using ConLink;
-using ConLink.Extensions.Enums;
-using ConLink.Library.Ethernet;
-using ConLink.Library.Serial;
-using ConLink.Library.Serial.Enums;
-using IxraDex.Common.Extensions;
-using IxraDex.Common.File;
-using IxraDex.Common.Log;
-using IxraDex.Common.String;
-using IxraDex.Entities.Devices;
 using Newtonsoft.Json;
 using OpcBasic;
 
@@ -45,7 +35,7 @@ namespace IxraDex.DeviceDriver
 					// dictionary.
 					TagFormat tagFormat = (TagFormat)keyValuePair.Value;
 					TagFormat tagFormat2;
-					this.I1Ekj34sQB(str, out tagFormat2);
+					this.ReadTagObject(str, out tagFormat2);
 					tagFormat.TagValue = tagFormat2.TagValue;
 					tagFormat.Code = tagFormat2.Code;
 					tagFormat.Message = tagFormat2.Message;
@@ -77,11 +67,11 @@ namespace IxraDex.DeviceDriver
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public DeviceNetDriver()
 		{
-			this.QLSkP4e7g6 = 0;
+			this.currentReadType = 0;
 			this.ne5k5Y73K4 = 0;
-			this.Ujtk4YeQZn = new List<Thread>();
-			this.gpjkHTmWBr = false;
-			this.THTkpjxjHG = new object();
+			this.threadList = new List<Thread>();
+			this.isExitApp = false;
+			this.lockObj = new object();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -93,8 +83,8 @@ namespace IxraDex.DeviceDriver
 			// This map pairs one string key with one string value. Writing the same key again
 			// replaces the previous value rather than adding a second entry.
 			DeviceNetDriver.cd_Ip_OnLineTag = new ConcurrentDictionary<string, string>();
-			DeviceNetDriver.VQ9kGUNUn2 = false;
-			DeviceNetDriver.vAwkv7SwEk = null;
+			DeviceNetDriver.isStaticInit = false;
+			DeviceNetDriver.staticCache = null;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -102,12 +92,12 @@ namespace IxraDex.DeviceDriver
 		{
 			// The flag is static, so while one instance is inside the call below, calls from every
 			// other instance are skipped, not queued.
-			if (!DeviceNetDriver.VQ9kGUNUn2)
+			if (!DeviceNetDriver.isStaticInit)
 			{
-				DeviceNetDriver.VQ9kGUNUn2 = true;
-				this.FCoN32mCMh();
+				DeviceNetDriver.isStaticInit = true;
+				this.First_TarMonitor_Task();
 				// The flag is cleared only after the call returns normally.
-				DeviceNetDriver.VQ9kGUNUn2 = false;
+				DeviceNetDriver.isStaticInit = false;
 			}
 		}
 

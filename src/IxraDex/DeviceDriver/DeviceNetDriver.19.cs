@@ -1,4 +1,3 @@
-using Common;
 using Opc.Ua;
 using Opc.Ua.Client;
 using OpcBasic;

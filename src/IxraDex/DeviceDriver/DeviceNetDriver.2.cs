@@ -170,7 +170,7 @@ namespace IxraDex.DeviceDriver
         /// <param name="buffer"></param>
         /// <returns></returns>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private bool ReadBytes_Fins(string ipAddress, string startAdr, ushort length, out byte[] buffer)
+        private bool ReadBytes_Fins3(string ipAddress, string startAdr, ushort length, out byte[] buffer)
         {
             buffer = null;
 
@@ -227,7 +227,7 @@ namespace IxraDex.DeviceDriver
                     string sAdr = kp.Key.ToString();
                     TagFormat value = (TagFormat)kp.Value;
                     TagFormat returnValue;
-                    ReadTag_Fins(sAdr, out returnValue);
+                    ReadTagByID(sAdr, out returnValue);
 
                     value.TagValue = returnValue.TagValue;
                     value.Code = returnValue.Code;
@@ -348,7 +348,7 @@ namespace IxraDex.DeviceDriver
         /// <param name="writeValue"></param>
         /// <returns></returns>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private bool WriteTag_Fins(string tagName, object writeValue)
+        private bool WriteTag_Fins2(string tagName, object writeValue)
         {
             //声明返回值
             bool isSuccess = false;
@@ -551,47 +551,47 @@ namespace IxraDex.DeviceDriver
                     switch (typeID)
                     {
                         case 11:
-                            isSuccess = this.GetOperateValue<bool>(ofnsUdp.ReadBool(adr), ref tagValue);
+                            isSuccess = this.GetOperateValue_Fins<bool>(ofnsUdp.ReadBool(adr), ref tagValue);
                             break;
 
                         case 17:
                             break;
 
                         case 18:
-                            isSuccess = this.GetOperateValue<UInt16>(ofnsUdp.ReadUInt16(adr), ref tagValue);
+                            isSuccess = this.GetOperateValue_Fins<UInt16>(ofnsUdp.ReadUInt16(adr), ref tagValue);
                             break;
 
                         case 19:
-                            isSuccess = this.GetOperateValue<Double>(ofnsUdp.ReadDouble(adr), ref tagValue);
+                            isSuccess = this.GetOperateValue_Fins<Double>(ofnsUdp.ReadDouble(adr), ref tagValue);
                             break;
 
                         case 16:   //这是UBYTE型
                             break;
 
                         case 2:
-                            isSuccess = this.GetOperateValue<Int16>(ofnsUdp.ReadInt16(adr), ref tagValue);
+                            isSuccess = this.GetOperateValue_Fins<Int16>(ofnsUdp.ReadInt16(adr), ref tagValue);
                             break;
 
                         case 3:
-                            isSuccess = this.GetOperateValue<Int32>(ofnsUdp.ReadInt32(adr), ref tagValue);
+                            isSuccess = this.GetOperateValue_Fins<Int32>(ofnsUdp.ReadInt32(adr), ref tagValue);
                             break;
 
                         case 4:
-                            isSuccess = this.GetOperateValue<Single>(ofnsUdp.ReadFloat(adr), ref tagValue);
+                            isSuccess = this.GetOperateValue_Fins<Single>(ofnsUdp.ReadFloat(adr), ref tagValue);
                             break;
 
                         case 8:
                             // For strings and byte arrays the configured tag Length sets how much
                             // is read. It is cast to ushort, so it must lie from 0 to 65535.
-                            isSuccess = this.GetOperateValue<String>(ofnsUdp.ReadString(adr, (ushort)tagValue.Length), ref tagValue);
+                            isSuccess = this.GetOperateValue_Fins<String>(ofnsUdp.ReadString(adr, (ushort)tagValue.Length), ref tagValue);
                             break;
 
                         case 7:
-                            isSuccess = this.GetOperateValue<UInt64>(ofnsUdp.ReadUInt64(adr), ref tagValue);
+                            isSuccess = this.GetOperateValue_Fins<UInt64>(ofnsUdp.ReadUInt64(adr), ref tagValue);
                             break;
 
                         case 21:
-                            isSuccess = this.GetOperateValue<byte[]>(ofnsUdp.Read(adr, (ushort)tagValue.Length), ref tagValue);
+                            isSuccess = this.GetOperateValue_Fins<byte[]>(ofnsUdp.Read(adr, (ushort)tagValue.Length), ref tagValue);
                             break;
                     }
 
@@ -763,7 +763,7 @@ namespace IxraDex.DeviceDriver
 
 
             //判断IP是否在线
-            bool bool_IsLinked = this.IsOnLinePLC(omronfins.IpAddress);
+            bool bool_IsLinked = IsOnLinePLC(omronfins.IpAddress);
 
             if (bool_IsLinked == true)
             {

@@ -6,21 +6,14 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using HslCommunication;
-using HslCommunication.Core.Net;
-using HslCommunication.Profinet.AllenBradley;
-using HslCommunication.Profinet.ModBus;
 using HslCommunication.Profinet.Omron;
 using HslCommunication.Profinet.Siemens;
 using OpcBasic;
-using TSAOpcConnection;
-using AdvancedHMIDrivers;
 using ConLink;
 using HslCommunication.Robot.KUKA;
 using Opc.Ua.Client;
 using Opc.Ua;
-using Opc.Ua.Configuration;
 using System.Windows.Forms;
-using VisionBasicClass;
 
 namespace IxraDex.DeviceDriver
 {
@@ -102,7 +95,7 @@ namespace IxraDex.DeviceDriver
                     TagFormat tagFormat = ((TagFormat)kvPlcTag.Value);
 
                     TagFormat tagFormat_new = new TagFormat();
-                    ReadPLC_Default_ByTagAdr(TagAdr, out tagFormat_new);
+                    ReadTag_Fins3(TagAdr, out tagFormat_new);
 
                     tagFormat.TagValue = tagFormat_new.TagValue;
                     tagFormat.Code = tagFormat_new.Code;
@@ -540,9 +533,9 @@ namespace IxraDex.DeviceDriver
             bool IsOk = false;
             value = null;
 
-            // When QLSkP4e7g6 is 1 every operation is read through ReadPLC_ByOp_SIM and reported
+            // When currentReadType is 1 every operation is read through ReadPLC_ByOp_SIM and reported
             // as successful, whatever device type is configured.
-            if (QLSkP4e7g6 == 1)
+            if (currentReadType == 1)
             {
                 ReadPLC_ByOp_SIM(opName, out value);
                 IsOk = true;
@@ -552,74 +545,53 @@ namespace IxraDex.DeviceDriver
                 var conMesOp = OpSeekIp(opName);
                 var device = IpSeekDeviceType(conMesOp);
 
-                // The device type is upper-cased before the match, so the CacheType constants must
+                // The device type is upper-cased before the match, so the DriverText constants must
                 // be upper-case to be matched.
                 switch (device.ToUpper())
                 {
-
-                    case CacheType.Device_FINS:
-                        IsOk = ReadPLC_StaticGroup_Fins1(isSingleTagRead, opName, out value);
+                    case DriverText.TypeA1:
+                    case DriverText.TypeA2:
+                    case DriverText.TypeA3:
+                    case DriverText.TypeA4:
+                    case DriverText.TypeA5:
+                    case DriverText.TypeA6:
+                        IsOk = ReadOpList(isSingleTagRead, opName, out value);
                         break;
-
-                    case CacheType.Device_FINS2:
-                        IsOk = ReadPLC_WithIp_Fins2(isSingleTagRead, opName, out value);
+                    case DriverText.TypeB:
+                        IsOk = ReadOpQualityData_Fins(opName, out value);
                         break;
-
-                    case CacheType.Device_MODBUS:
-                        IsOk = ReadPLC_ByOp_ModBus(opName, out value);
+                    case DriverText.TypeC:
+                        IsOk = ReadOpQualityTagGroup_Omron(isSingleTagRead, opName, out value);
                         break;
-
-                    case CacheType.Device_MODBUS_RTU:
-                        IsOk = ReadPLC_ByOp_ModBus_RTU(opName, out value);
+                    case DriverText.TypeD:
+                        IsOk = ReadOpQualityData_Fins3(opName, out value);
                         break;
-
-                    case CacheType.Device_MODBUS_TCP:
-                        IsOk = ReadPLC_ByOp_ModBus_TCP(opName, out value);
+                    case DriverText.TypeE:
+                        IsOk = ReadTagList_OpQualityDataList(opName, out value);
                         break;
-
-                    case CacheType.Device_MODBUS_TCP_ASCII:
-                        IsOk = ReadPLC_ByOp_ModBus_TCP_ASCII(opName, out value);
+                    case DriverText.TypeF:
+                        IsOk = ReadOpQualityData(opName, out value);
                         break;
-
-                    case CacheType.Device_EIP:
-                        IsOk = ReadPLC_ByOp_EIP(opName, out value);
+                    case DriverText.TypeG:
+                        IsOk = ReadOpQualityTagGroup(opName, out value);
                         break;
-
-                    case CacheType.Device_SIEMENS:
-                        IsOk = ReadPLC_ByOp_Siemens(opName, out value);
+                    case DriverText.ModbusTcp:
+                        IsOk = ReadQualityData_ModbusTcp(opName, out value);
                         break;
-
-                    case CacheType.Device_TSA:
-                        IsOk = ReadPlc_ByOp_TSA(opName, out value);
+                    case DriverText.TypeH:
+                        IsOk = ReadQualityData_WebApi(opName, out value);
                         break;
-
-                    case CacheType.Device_Conlink:
-                        IsOk = ReadPLC_ByOp_ConLink(opName, out value);
+                    case DriverText.TypeI1:
+                    case DriverText.TypeI2:
+                    case DriverText.TypeI3:
+                        IsOk = ReadAllPlcTags(opName, out value);
                         break;
-
-                    case CacheType.Device_RockwellAB:
-                        IsOk = ReadPLC_ByOp_RockwellAB(opName, out value);
+                    case DriverText.TypeJ1:
+                    case DriverText.TypeJ2:
+                    case DriverText.TypeJ3:
+                        IsOk = Inovance_ActiveReportIpReadQualityDataList(opName, out value);
                         break;
-
-                    case CacheType.Device_OPCUA:
-                        IsOk = ReadPLC_ByOp_OPCUA(opName, out value);
-                        break;
-
-                    case CacheType.Device_PHLEX_AST:
-                        IsOk = ReadPLC_ByOp_PHLEX_AST(isSingleTagRead, opName, out value);
-                        break;
-
-                    case CacheType.Device_VsionAgent:
-                        IsOk = ReadPLC_WithCache_VsionAgent(opName, out value);
-                        break;
-
-                    case CacheType.Device_VisionResult:
-                        IsOk = ReadPLC_WithCache_VisionResult(opName, out value);
-                        break;
-
-                    // KUKA operations read through the Cache_OpQualityDataList cache, which always
-                    // returns true unless a lookup throws.
-                    case CacheType.Device_KUKA:
+                    case DriverText.TypeK:
                         IsOk = ReadPLC_WithCache_OpQualityDataList(opName, out value);
                         break;
                     // An unknown device type leaves value null and returns false.

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using HslCommunication;
 using HslCommunication.ModBus;
 using HslCommunication.Profinet.Inovance;
-using static OpcBasic.ExcelHelper;
 
 namespace IxraDex.DeviceDriver
 {
@@ -17,7 +16,7 @@ namespace IxraDex.DeviceDriver
             value = null;
             // Simulation mode: the simulated reader fills value and the call always counts as a
             // successful read.
-            if (QLSkP4e7g6 == 1)
+            if (currentReadType == 1)
             {
                 ReadPLC_ByOp_SIM_Qd(opName, out value);
                 _machineReadValueFlag = true;
@@ -30,52 +29,50 @@ namespace IxraDex.DeviceDriver
                 // upper-case. An unmatched type leaves value null and returns false.
                 switch (tmpStr.ToUpper())
                 {
-                    // Six device types share one reader and pass isSingleTagRead on; the readers
-                    // further down ignore that flag.
-                    case Call_ReadQualityDataList_Qd_0:
-                    case Call_ReadQualityDataList_Qd_1:
-                    case Call_ReadQualityDataList_Qd_2:
-                    case Call_ReadQualityDataList_Qd_3:
-                    case Call_ReadQualityDataList_Qd_4:
-                    case Call_ReadQualityDataList_Qd_5:
-                        _machineReadValueFlag = Isc_Card_ReadQualityDataList_Qd(isSingleTagRead, opName, out value);
+                    case DriverText.TypeA1:
+                    case DriverText.TypeA2:
+                    case DriverText.TypeA3:
+                    case DriverText.TypeA4:
+                    case DriverText.TypeA5:
+                    case DriverText.TypeA6:
+                        _machineReadValueFlag = ReadOpList_Qd(isSingleTagRead, opName, out value);
                         break;
-                    case Call_ReadQualityDataList_Qd_6:
-                        _machineReadValueFlag = Odc_Card_ReadQualityDataList_Qd(isSingleTagRead, opName, out value);
+                    case DriverText.TypeB:
+                        _machineReadValueFlag = ReadOpQualityDataQd_Fins(opName, out value);
                         break;
-                    case Call_ReadQualityDataList_Qd_7:
-                        _machineReadValueFlag = Mkp_ReadQualityDataList_Qd(opName, out value);
+                    case DriverText.TypeC:
+                        _machineReadValueFlag = ReadOpQualityTagGroupQd_Omron(isSingleTagRead, opName, out value);
                         break;
-                    case Call_ReadQualityDataList_Qd_8:
-                        _machineReadValueFlag = Gnj_ReadQualityDataList_Qd(opName, out value);
+                    case DriverText.TypeD:
+                        _machineReadValueFlag = ReadOpQualityData_Qd(opName, out value);
                         break;
-                    case Call_ReadQualityDataList_Qd_9:
-                        _machineReadValueFlag = Lywl_ReadQualityDataList_Qd(opName, out value);
+                    case DriverText.TypeE:
+                        _machineReadValueFlag = ReadTagList_OpQualityDataListQd(opName, out value);
                         break;
-                    case Call_ReadQualityDataList_Qd_10:
-                        _machineReadValueFlag = Pnhy_ReadQualityDataList_Qd(opName, out value);
+                    case DriverText.TypeF:
+                        _machineReadValueFlag = ReadOpQualityDataQd(opName, out value);
                         break;
-                    case Call_ReadQualityDataList_Qd_11:
-                        _machineReadValueFlag = Sy_ReadQualityDataList_Qd(opName, out value);
+                    case DriverText.TypeG:
+                        _machineReadValueFlag = ReadOpQualityTagGroupQd(opName, out value);
                         break;
-                    case Call_ReadQualityDataList_Qd_12:
-                    case Call_ReadQualityDataList_Qd_13:
-                    case Call_ReadQualityDataList_Qd_14:
-                        _machineReadValueFlag = Shc_ReadQualityDataList_Qd(opName, out value);
+                    case DriverText.ModbusTcp:
+                        _machineReadValueFlag = ReadQualityDataQd_ModbusTcp(opName, out value);
                         break;
-                    case Call_ReadQualityDataList_Qd_15:
-                        _machineReadValueFlag = Hxy_ReadQualityDataList_Qd(opName, out value);
+                    case DriverText.TypeH:
+                        _machineReadValueFlag = ReadQualityDataQd_WebApi(opName, out value);
                         break;
-                    case Call_ReadQualityDataList_Qd_16:
-                        _machineReadValueFlag = Ha_ReadQualityDataList_Qd(opName, out value);
+                    case DriverText.TypeI1:
+                    case DriverText.TypeI2:
+                    case DriverText.TypeI3:
+                        _machineReadValueFlag = ReadAllPlcTags_Qd(opName, out value);
                         break;
-                    case Call_ReadQualityDataList_Qd_17:
-                    case Call_ReadQualityDataList_Qd_18:
-                    case Call_ReadQualityDataList_Qd_19:
+                    case DriverText.TypeJ1:
+                    case DriverText.TypeJ2:
+                    case DriverText.TypeJ3:
                         _machineReadValueFlag = Gzg_Card_ReadQualityDataList_Qd(opName, out value);
                         break;
-                    case Call_ReadQualityDataList_Qd_20:
-                        _machineReadValueFlag = Ieg_ReadQualityDataList_Qd(opName, out value);
+                    case DriverText.TypeK:
+                        _machineReadValueFlag = ReadPLC_WithCache_OpQualityDataList_Qd(opName, out value);
                         break;
                 }
             }
@@ -90,7 +87,7 @@ namespace IxraDex.DeviceDriver
             bool _machineReadValueFlag = false;
             value = null;
             // Same simulation switch as the operation reader: the device is not contacted.
-            if (QLSkP4e7g6 == 1)
+            if (currentReadType == 1)
             {
                 ReadPLC_ByIp_SIM(ip, out value);
                 _machineReadValueFlag = true;
@@ -102,50 +99,50 @@ namespace IxraDex.DeviceDriver
                 // false with a null value.
                 switch (tmpStr.ToUpper())
                 {
-                    case Call_ReadIpDataList_0:
-                    case Call_ReadIpDataList_1:
-                    case Call_ReadIpDataList_2:
-                    case Call_ReadIpDataList_3:
-                    case Call_ReadIpDataList_4:
-                    case Call_ReadIpDataList_5:
-                        _machineReadValueFlag = Official_card_ReadIpDataList(isSingleTagRead, ip, out value);
+                    case DriverText.TypeA1:
+                    case DriverText.TypeA2:
+                    case DriverText.TypeA3:
+                    case DriverText.TypeA4:
+                    case DriverText.TypeA5:
+                    case DriverText.TypeA6:
+                        _machineReadValueFlag = ReadIpSeekList(isSingleTagRead, ip, out value);
                         break;
-                    case Call_ReadIpDataList_6:
-                        _machineReadValueFlag = Official_card2_ReadIpDataList(isSingleTagRead, ip, out value);
+                    case DriverText.TypeB:
+                        _machineReadValueFlag = ReadIpTagList_Fins(ip, out value);
                         break;
-                    case Call_ReadIpDataList_7:
-                        _machineReadValueFlag = Mkp_01_ReadIpDataList(ip, out value);
+                    case DriverText.TypeC:
+                        _machineReadValueFlag = ReadPlcIpTag_Omron(isSingleTagRead, ip, out value);
                         break;
-                    case Call_ReadIpDataList_8:
-                        _machineReadValueFlag = Gnj_01_ReadIpDataList(ip, out value);
+                    case DriverText.TypeD:
+                        _machineReadValueFlag = ReadTagListByIp(ip, out value);
                         break;
-                    case Call_ReadIpDataList_9:
-                        _machineReadValueFlag = Lywl_01_ReadIpDataList(ip, out value);
+                    case DriverText.TypeE:
+                        _machineReadValueFlag = ReadTagList_IpSeekList(ip, out value);
                         break;
-                    case Call_ReadIpDataList_10:
-                        _machineReadValueFlag = Pnhy_01_ReadIpDataList(ip, out value);
+                    case DriverText.TypeF:
+                        _machineReadValueFlag = ReadIpMonitor(ip, out value);
                         break;
-                    case Call_ReadIpDataList_11:
-                        _machineReadValueFlag = sy_Card_ReadIpDataList(ip, out value);
+                    case DriverText.TypeG:
+                        _machineReadValueFlag = ReadPlcIpTag(ip, out value);
                         break;
-                    case Call_ReadIpDataList_12:
-                    case Call_ReadIpDataList_13:
-                    case Call_ReadIpDataList_14:
-                        _machineReadValueFlag = Shc_Card_ReadIpDataList(ip, out value);
+                    case DriverText.ModbusTcp:
+                        _machineReadValueFlag = IpSeekTagAdrList_CacheRead(ip, out value);
                         break;
-                    case Call_ReadIpDataList_15:
-                        _machineReadValueFlag = Hxy_Card_ReadIpDataList(ip, out value);
+                    case DriverText.TypeH:
+                        _machineReadValueFlag = ReadStationData_WebApi(ip, out value);
                         break;
-                    case Call_ReadIpDataList_16:
-                        _machineReadValueFlag = Ha_Card_ReadIpDataList(ip, out value);
+                    case DriverText.TypeI1:
+                    case DriverText.TypeI2:
+                    case DriverText.TypeI3:
+                        _machineReadValueFlag = GetPlugInTagList(ip, out value);
                         break;
-                    case Call_ReadIpDataList_17:
-                    case Call_ReadIpDataList_18:
-                    case Call_ReadIpDataList_19:
+                    case DriverText.TypeJ1:
+                    case DriverText.TypeJ2:
+                    case DriverText.TypeJ3:
                         _machineReadValueFlag = Gzg_Card_ReadIpDataList(ip, out value);
                         break;
-                    case Call_ReadIpDataList_20:
-                        _machineReadValueFlag = Ieg_Card_ReadIpDataList(ip, out value);
+                    case DriverText.TypeK:
+                        _machineReadValueFlag = ReadPLC_WithCache_IpSeekConn(ip, out value);
                         break;
                 }
             }
@@ -315,33 +312,33 @@ namespace IxraDex.DeviceDriver
                         case (int)Tag_DataType_Enum.String:
                             // Length is cast to ushort, so a configured length above 65535 wraps
                             // around; the same holds for the ByteArray read.
-                            _returnFlag = WriteStringResults(tmpConnSig.ReadString(tmpAdr, (ushort)tmpValue.Length), ref tmpValue);
+                            _returnFlag = templatereadtag(tmpConnSig.ReadString(tmpAdr, (ushort)tmpValue.Length), ref tmpValue);
                             break;
                         case (int)Tag_DataType_Enum.ULLLong:
-                            _returnFlag = WriteStringResults(tmpConnSig.ReadUInt64(tmpAdr), ref tmpValue);
+                            _returnFlag = templatereadtag(tmpConnSig.ReadUInt64(tmpAdr), ref tmpValue);
                             break;
                         case (int)Tag_DataType_Enum.UShort:
-                            _returnFlag = WriteStringResults(tmpConnSig.ReadUInt16(tmpAdr), ref tmpValue);
+                            _returnFlag = templatereadtag(tmpConnSig.ReadUInt16(tmpAdr), ref tmpValue);
                             break;
                         case (int)Tag_DataType_Enum.Double:
-                            _returnFlag = WriteStringResults(tmpConnSig.ReadDouble(tmpAdr), ref tmpValue);
+                            _returnFlag = templatereadtag(tmpConnSig.ReadDouble(tmpAdr), ref tmpValue);
                             break;
                         case (int)Tag_DataType_Enum.Bool:
                             break;
                         case (int)Tag_DataType_Enum.Int_16:
-                            _returnFlag = WriteStringResults(tmpConnSig.ReadInt16(tmpAdr), ref tmpValue);
+                            _returnFlag = templatereadtag(tmpConnSig.ReadInt16(tmpAdr), ref tmpValue);
                             break;
                         case (int)Tag_DataType_Enum.Int:
-                            _returnFlag = WriteStringResults(tmpConnSig.ReadInt32(tmpAdr), ref tmpValue);
+                            _returnFlag = templatereadtag(tmpConnSig.ReadInt32(tmpAdr), ref tmpValue);
                             break;
                         case (int)Tag_DataType_Enum.Float:
-                            _returnFlag = WriteStringResults(tmpConnSig.ReadFloat(tmpAdr), ref tmpValue);
+                            _returnFlag = templatereadtag(tmpConnSig.ReadFloat(tmpAdr), ref tmpValue);
                             break;
                         case (int)Tag_DataType_Enum.Coil:
-                            _returnFlag = WriteStringResults(tmpConnSig.ReadCoil(tmpAdr), ref tmpValue);
+                            _returnFlag = templatereadtag(tmpConnSig.ReadCoil(tmpAdr), ref tmpValue);
                             break;
                         case (int)Tag_DataType_Enum.ByteArray:
-                            _returnFlag = WriteStringResults(tmpConnSig.Read(tmpAdr, (ushort)tmpValue.Length), ref tmpValue);
+                            _returnFlag = templatereadtag(tmpConnSig.Read(tmpAdr, (ushort)tmpValue.Length), ref tmpValue);
                             break;
                     };
                     // Only reads that reached the device and returned a non-zero code are logged

@@ -1,24 +1,17 @@
 using HslCommunication;
-using HslCommunication.Enthernet;
-using HslCommunication.LogNet;
 using HslCommunication.ModBus;
 using HslCommunication.Profinet.Melsec;
 using HslCommunication.Profinet.Omron;
 using HslCommunication.Profinet.Siemens;
-using HslCommunication.Profinet.AllenBradley;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Collections.Concurrent;
 using OpcBasic;
-using IxraDex.OPCConnect;
 using System.Text;
-using NG304;
 using HslCommunication.Core;
 using IxraDex;
-using IxraDex.Frames.IxraDex;
-using HslCommunication.LogNet.DBLog;
 
 namespace IxraDex.DeviceDriver
 {
@@ -371,7 +364,7 @@ namespace IxraDex.DeviceDriver
 
                     // When this flag is 1, each device address gets a success message up front.
                     // Otherwise it gets null, so the connection status reads as unset.
-                    if (QLSkP4e7g6 == 1)
+                    if (currentReadType == 1)
                     {
                         cdIpConnList.TryAdd(_IpAdrrHardware, "Connection for device[" + _IpAdrrHardware + "] successful!");
                     }
@@ -495,7 +488,7 @@ namespace IxraDex.DeviceDriver
                 ushort startOffset, endOffset, maxLength;
                 // The first argument is true. tagAdrList, tagAdrLengthList and tagFormatList are
                 // filled by reference, and the offsets and max length come back as out values.
-                fAiNtdHcfE(true, dtItems, ref tagAdrList, ref tagAdrLengthList, ref tagFormatList, out startOffset, out endOffset, out maxLength);
+                CollectTagListFromFile(true, dtItems, ref tagAdrList, ref tagAdrLengthList, ref tagFormatList, out startOffset, out endOffset, out maxLength);
 
                 cdSeek.TryAdd(CacheType.TagAdrList, tagAdrList.ToArray());
                 cdSeek.TryAdd(CacheType.TagAdrListLength, tagAdrLengthList.ToArray());

@@ -88,7 +88,7 @@ namespace IxraDex.DeviceDriver
                         // False selects the group-table form of the address build. The
                         // quality-data tables pass true. The total length comes out but is not
                         // cached.
-                        GetPlcGroupTagListAndTotalLength(false, TableTemp, ref Eqpt_Group_TagAdr_List, ref Eqpt_Group_TagAdr_Lengths_List, ref Eqpt_Group_Cache, out TagStartCollectAdr, out TagTotalLength, out TagMaxDataLength);
+                        CollectTagListFromFile(false, TableTemp, ref Eqpt_Group_TagAdr_List, ref Eqpt_Group_TagAdr_Lengths_List, ref Eqpt_Group_Cache, out TagStartCollectAdr, out TagTotalLength, out TagMaxDataLength);
                         Eqpt_Cache_List.TryAdd(OpcBasic.CacheType.TagAdrList, Eqpt_Group_TagAdr_List.ToArray());
                         Eqpt_Cache_List.TryAdd(OpcBasic.CacheType.TagAdrListLength, Eqpt_Group_TagAdr_Lengths_List.ToArray());
                         Eqpt_Cache_List.TryAdd(OpcBasic.CacheType.TagAdrListTagFormat, Eqpt_Group_Cache);
@@ -194,7 +194,7 @@ namespace IxraDex.DeviceDriver
                 ushort TagMaxDataLength;
                 // True selects the quality-data form of the address build, unlike the false used
                 // for device groups.
-                GetPlcGroupTagListAndTotalLength(true, TagTable, ref TagAdrList, ref TagAdrListLengths, ref TagAdrListTagFormat, out TagStartCollectAdr, out TagTotalLength, out TagMaxDataLength);
+                CollectTagListFromFile(true, TagTable, ref TagAdrList, ref TagAdrListLengths, ref TagAdrListTagFormat, out TagStartCollectAdr, out TagTotalLength, out TagMaxDataLength);
                 TableCache.TryAdd(OpcBasic.CacheType.TagAdrList, TagAdrList.ToArray()); //以下对TagAdrList\TagLengths\TagFormat数组进行缓存
                 TableCache.TryAdd(OpcBasic.CacheType.TagAdrListLength, TagAdrListLengths.ToArray());
                 TableCache.TryAdd(OpcBasic.CacheType.TagAdrListTagFormat, TagAdrListTagFormat);
@@ -290,7 +290,7 @@ namespace IxraDex.DeviceDriver
                 ushort TagStartCollectAdr;
                 ushort TagTotalLength;
                 ushort TagMaxDataLength;
-                GetPlcGroupTagListAndTotalLength(true, TagTable, ref TagAdrList, ref TagAdrListLengths, ref TagAdrListTagFormat, out TagStartCollectAdr, out TagTotalLength, out TagMaxDataLength);
+                CollectTagListFromFile(true, TagTable, ref TagAdrList, ref TagAdrListLengths, ref TagAdrListTagFormat, out TagStartCollectAdr, out TagTotalLength, out TagMaxDataLength);
                 TableCache.TryAdd(OpcBasic.CacheType.TagAdrList, TagAdrList.ToArray()); //以下对TagAdrList\TagLengths\TagFormat数组进行缓存
                 TableCache.TryAdd(OpcBasic.CacheType.TagAdrListLength, TagAdrListLengths.ToArray());
                 TableCache.TryAdd(OpcBasic.CacheType.TagAdrListTagFormat, TagAdrListTagFormat);
@@ -382,7 +382,7 @@ namespace IxraDex.DeviceDriver
                 {
                     // The stop flag is checked once per cycle, so stopping can take up to one full
                     // interval plus one read.
-                    if (gpjkHTmWBr)
+                    if (isExitApp)
                     {
                         break;
                     }
@@ -416,11 +416,11 @@ namespace IxraDex.DeviceDriver
 
             // The reader writes a fresh dictionary into the out parameter, so the tag cache passed
             // in by the thread is never used for the comparison.
-            if (QLSkP4e7g6 != 1)
+            if (currentReadType != 1)
             {   //设备连接正常
-                MonitorTagAdr(IpText, GroupChannelName, out UsableTagData);
+                IpSeekGroupMonitorTagAdrList_CacheRead(IpText, GroupChannelName, out UsableTagData);
             }
-            else if (QLSkP4e7g6 == 1)
+            else if (currentReadType == 1)
             {   //线下模拟
                 ReadPLC_ByIpGroup_SIM(IpText, GroupChannelName, out UsableTagData);
             }
@@ -434,7 +434,7 @@ namespace IxraDex.DeviceDriver
                 usableTag = (TagFormat)UsableTagData[tag.Key.ToString()];
                 // The IsMonitor filter applies only to simulated data. For live reads, every
                 // returned tag is compared.
-                if (QLSkP4e7g6 == 1)
+                if (currentReadType == 1)
                 {
                     if (usableTag.IsMonitor != 1)
                     {
@@ -457,9 +457,9 @@ namespace IxraDex.DeviceDriver
                     // The cache is updated before the change check. HistoryTagFormat still holds
                     // the object read before the update, so the check sees the old and new values
                     // side by side.
-                    TagCacheUpdateOne(tag.Key.ToString(), usableTag);
+                    UpDataCache(tag.Key.ToString(), usableTag);
 
-                    ChangeVariantCheck(tempTime, 0, HistoryTagFormat, usableTag);
+                    PushTag(tempTime, 0, HistoryTagFormat, usableTag);
                 }
 
                 // The 1 ms sleep per tag adds about one millisecond per tag to each cycle. For
@@ -501,7 +501,7 @@ namespace IxraDex.DeviceDriver
             {
                 while (true)
                 {
-                    if (gpjkHTmWBr)
+                    if (isExitApp)
                     {
                         break;
                     }
@@ -533,12 +533,12 @@ namespace IxraDex.DeviceDriver
             OpPerfomanceTimeWatch.Start();
 
             // The only difference from SocketMonitorOneIpLoop is the live reader,
-            // MonitorTagAdr_Qd. Simulation and change handling are the same.
-            if (QLSkP4e7g6 != 1)
+            // ReadPLC_WithCache_Default_IgnoreOffLine. Simulation and change handling are the same.
+            if (currentReadType != 1)
             {   //设备连接正常
-                MonitorTagAdr_Qd(IpText, GroupChannelName, out UsableTagData);
+                ReadPLC_WithCache_Default_IgnoreOffLine(IpText, GroupChannelName, out UsableTagData);
             }
-            else if (QLSkP4e7g6 == 1)
+            else if (currentReadType == 1)
             {   //线下模拟
                 ReadPLC_ByIpGroup_SIM(IpText, GroupChannelName, out UsableTagData);
             }
@@ -547,7 +547,7 @@ namespace IxraDex.DeviceDriver
             {
                 HistoryTagFormat = (TagFormat)DriverCache[OpcBasic.CacheType.Cache_Tag][tag.Key.ToString()];
                 usableTag = (TagFormat)UsableTagData[tag.Key.ToString()];
-                if (QLSkP4e7g6 == 1)
+                if (currentReadType == 1)
                 {
                     if (usableTag.IsMonitor != 1)
                     {
@@ -565,9 +565,9 @@ namespace IxraDex.DeviceDriver
                     usableTag.TagValueBefore = HistoryTagFormat.TagValue;
                     usableTag.TimeStampBefore = HistoryTagFormat.TimeStamp;
                     usableTag.TimeStamp = tempTime.ToString();
-                    TagCacheUpdateOne(tag.Key.ToString(), usableTag);
+                    UpDataCache(tag.Key.ToString(), usableTag);
 
-                    ChangeVariantCheck(tempTime, 0, HistoryTagFormat, usableTag);
+                    PushTag(tempTime, 0, HistoryTagFormat, usableTag);
                 }
 
                 Thread.Sleep(1);
@@ -603,7 +603,7 @@ namespace IxraDex.DeviceDriver
             {
                 while (true)
                 {
-                    if (gpjkHTmWBr)
+                    if (isExitApp)
                     {
                         break;
                     }
@@ -633,13 +633,13 @@ namespace IxraDex.DeviceDriver
             Stopwatch OpPerfomanceTimeWatch = new Stopwatch();
             OpPerfomanceTimeWatch.Start();
 
-            if (QLSkP4e7g6 != 1)
+            if (currentReadType != 1)
             {   //设备连接正常
-                // The live data comes from SocketMonitorOneIpLoop_NeedUpdateTagsOne. Only the tags
+                // The live data comes from Gzg_Card_ReadIpDataList_Single. Only the tags
                 // it returns are compared in this cycle.
-                SocketMonitorOneIpLoop_NeedUpdateTagsOne(IpText, GroupChannelName, out UsableTagData);
+                Gzg_Card_ReadIpDataList_Single(IpText, GroupChannelName, out UsableTagData);
             }
-            else if (QLSkP4e7g6 == 1)
+            else if (currentReadType == 1)
             {   //线下模拟
                 ReadPLC_ByIpGroup_SIM(IpText, GroupChannelName, out UsableTagData);
             }
@@ -650,7 +650,7 @@ namespace IxraDex.DeviceDriver
                 // as in the other loops.
                 HistoryTagFormat = (TagFormat)DriverCache[OpcBasic.CacheType.Cache_Tag][tag.Key.ToString()];
                 usableTag = (TagFormat)UsableTagData[tag.Key.ToString()];
-                if (QLSkP4e7g6 == 1)
+                if (currentReadType == 1)
                 {
                     if (usableTag.IsMonitor != 1)
                     {
@@ -668,9 +668,9 @@ namespace IxraDex.DeviceDriver
                     usableTag.TagValueBefore = HistoryTagFormat.TagValue;
                     usableTag.TimeStampBefore = HistoryTagFormat.TimeStamp;
                     usableTag.TimeStamp = tempTime.ToString();
-                    TagCacheUpdateOne(tag.Key.ToString(), usableTag);
+                    UpDataCache(tag.Key.ToString(), usableTag);
 
-                    ChangeVariantCheck(tempTime, 0, HistoryTagFormat, usableTag);
+                    PushTag(tempTime, 0, HistoryTagFormat, usableTag);
                 }
 
                 Thread.Sleep(1);

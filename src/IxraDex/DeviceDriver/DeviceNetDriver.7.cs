@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using HslCommunication.Core;
 using HslCommunication.ModBus;
-using ExternalDataSync;
 using System.Net.Sockets;
 using System.Text;
 using System.Windows.Forms;
@@ -514,37 +513,37 @@ namespace IxraDex.DeviceDriver
                     switch (tagFormat.TagTypeID)
                     {
                         case 11:
-                            result = VfHkbPFelb(device.ReadBool(address), ref tagFormat);
+                            result = templatereadtag(device.ReadBool(address), ref tagFormat);
                             break;
                         case 17: //int8
                             break;
                         case 18://uint16   
-                            result = VfHkbPFelb(device.ReadUInt16(address), ref tagFormat);
+                            result = templatereadtag(device.ReadUInt16(address), ref tagFormat);
                             break;
                         case 19://double
-                            result = VfHkbPFelb(device.ReadDouble(address), ref tagFormat); 
+                            result = templatereadtag(device.ReadDouble(address), ref tagFormat); 
                             break;
                         case 16://int64
                             break;
                         case 2://int16   
-                            result = VfHkbPFelb(device.ReadInt16(address), ref tagFormat);
+                            result = templatereadtag(device.ReadInt16(address), ref tagFormat);
                             break;
                         case 3://int32 
-                            result = VfHkbPFelb(device.ReadInt32(address), ref tagFormat);
+                            result = templatereadtag(device.ReadInt32(address), ref tagFormat);
                             break;
                         case 4://float  
-                            result = VfHkbPFelb(device.ReadFloat(address), ref tagFormat);
+                            result = templatereadtag(device.ReadFloat(address), ref tagFormat);
                             break;
                         case 8://string     
                             // Length is cast to ushort, so a configured length above 65535 wraps;
                             // 65536 becomes 0.
-                            result = VfHkbPFelb(device.ReadString(address, (ushort)tagFormat.Length), ref tagFormat);
+                            result = templatereadtag(device.ReadString(address, (ushort)tagFormat.Length), ref tagFormat);
                             break;
                         case 7:    //uint64
-                            result = VfHkbPFelb(device.ReadUInt64(address), ref tagFormat);
+                            result = templatereadtag(device.ReadUInt64(address), ref tagFormat);
                             break;
                         case 21: //byte[]  
-                            result = VfHkbPFelb(device.Read(address, (ushort)tagFormat.Length), ref tagFormat);
+                            result = templatereadtag(device.Read(address, (ushort)tagFormat.Length), ref tagFormat);
                             break;
                     }
                     if (tagFormat.Code != 0)
@@ -591,35 +590,35 @@ namespace IxraDex.DeviceDriver
                 switch (tagFormat.TagTypeID)
                 {
                     case 11:
-                        result = VfHkbPFelb(device.ReadBool(address), ref tagFormat);
+                        result = templatereadtag(device.ReadBool(address), ref tagFormat);
                         break;
                     case 17: //int8
                         break;
                     case 18://uint16   
-                        result = VfHkbPFelb(device.ReadUInt16(address), ref tagFormat);
+                        result = templatereadtag(device.ReadUInt16(address), ref tagFormat);
                         break;
                     case 19://double
-                        result = VfHkbPFelb(device.ReadDouble(address), ref tagFormat);
+                        result = templatereadtag(device.ReadDouble(address), ref tagFormat);
                         break;
                     case 16://int64
                         break;
                     case 2://int16   
-                        result = VfHkbPFelb(device.ReadInt16(address), ref tagFormat);
+                        result = templatereadtag(device.ReadInt16(address), ref tagFormat);
                         break;
                     case 3://int32 
-                        result = VfHkbPFelb(device.ReadInt32(address), ref tagFormat);
+                        result = templatereadtag(device.ReadInt32(address), ref tagFormat);
                         break;
                     case 4://float  
-                        result = VfHkbPFelb(device.ReadFloat(address), ref tagFormat);
+                        result = templatereadtag(device.ReadFloat(address), ref tagFormat);
                         break;
                     case 8://string     
-                        result = VfHkbPFelb(device.ReadString(address, (ushort)tagFormat.Length), ref tagFormat);
+                        result = templatereadtag(device.ReadString(address, (ushort)tagFormat.Length), ref tagFormat);
                         break;
                     case 7:    //uint64
-                        result = VfHkbPFelb(device.ReadUInt64(address), ref tagFormat);
+                        result = templatereadtag(device.ReadUInt64(address), ref tagFormat);
                         break;
                     case 21: //byte[]  
-                        result = VfHkbPFelb(device.Read(address, (ushort)tagFormat.Length), ref tagFormat);
+                        result = templatereadtag(device.Read(address, (ushort)tagFormat.Length), ref tagFormat);
                         break;
                 }
                 if (tagFormat.Code != 0)

@@ -1,12 +1,9 @@
-using IxraDex.DeviceDriver.ModbusTcp;
 using OpcBasic;
-using Prirovan;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using static IxraDex.DeviceDriver.csAllDeviceWrapper;
 using NPOI.SS.Formula.Functions;
 
 namespace IxraDex.DeviceDriver
@@ -87,7 +84,7 @@ namespace IxraDex.DeviceDriver
                     //--轉換資料格式，並寫入--
                     TagFormat tfWrite;
                     // Every address goes through the ModbusTcp reader, whatever the device type.
-                    ReadPLC_Tag_ModbusTcp(tagAdr, out tfWrite);
+                    ReadTagValue_ModbusTcp(tagAdr, out tfWrite);
                     tagFormat.TagValue = tfWrite.TagValue;
                     tagFormat.Code = tfWrite.Code;
                     tagFormat.Message = tfWrite.Message;
@@ -146,7 +143,7 @@ namespace IxraDex.DeviceDriver
             }
             else
             {
-                if (QLSkP4e7g6 == 1)
+                if (currentReadType == 1)
                 {
                 }
                 else
@@ -157,27 +154,27 @@ namespace IxraDex.DeviceDriver
                     // and write nothing.
                     switch (deviceType.ToUpper())
                     {
-                        case DriverText.TypeA1: _result = WritePLC_Bytes_Ip_TypeA(ip, startAddr, bytes); break;
-                        case DriverText.TypeA2: _result = WritePLC_Bytes_Ip_TypeA(ip, startAddr, bytes); break;
-                        case DriverText.TypeA3: _result = WritePLC_Bytes_Ip_TypeA(ip, startAddr, bytes); break;
-                        case DriverText.TypeA4: _result = WritePLC_Bytes_Ip_TypeA(ip, startAddr, bytes); break;
-                        case DriverText.TypeA5: _result = WritePLC_Bytes_Ip_TypeA(ip, startAddr, bytes); break;
-                        case DriverText.TypeA6: _result = WritePLC_Bytes_Ip_TypeA(ip, startAddr, bytes); break;
-                        case DriverText.TypeB: _result = WritePLC_Bytes_Ip_TypeB(ip, startAddr, bytes); break;
-                        case DriverText.TypeC: _result = WritePLC_Bytes_Ip_TypeC(ip, startAddr, bytes); break;
-                        case DriverText.TypeD: _result = WritePLC_Bytes_Ip_TypeD(ip, startAddr, bytes); break;
-                        case DriverText.TypeE: _result = WritePLC_Bytes_Ip_TypeE(ip, startAddr, bytes); break;
-                        case DriverText.TypeF: _result = WritePLC_Bytes_Ip_TypeF(ip, startAddr, bytes); break;
-                        case DriverText.TypeG: _result = WritePLC_Bytes_Ip_TypeG(ip, startAddr, bytes); break;
-                        case DriverText.ModbusTcp: _result = WritePLC_Bytes_Ip_ModbusTcp(ip, startAddr, bytes); break;
-                        case DriverText.TypeH: _result = WritePLC_Bytes_Ip_TypeH(ip, startAddr, bytes); break;
+                        case DriverText.TypeA1: _result = WriteTagByte(ip, startAddr, bytes); break;
+                        case DriverText.TypeA2: _result = WriteTagByte(ip, startAddr, bytes); break;
+                        case DriverText.TypeA3: _result = WriteTagByte(ip, startAddr, bytes); break;
+                        case DriverText.TypeA4: _result = WriteTagByte(ip, startAddr, bytes); break;
+                        case DriverText.TypeA5: _result = WriteTagByte(ip, startAddr, bytes); break;
+                        case DriverText.TypeA6: _result = WriteTagByte(ip, startAddr, bytes); break;
+                        case DriverText.TypeB: _result = WriteBytes_Fins(ip, startAddr, bytes); break;
+                        case DriverText.TypeC: _result = WriteTagData(ip, startAddr, bytes); break;
+                        case DriverText.TypeD: _result = WriteBytesByIp(ip, startAddr, bytes); break;
+                        case DriverText.TypeE: _result = WriteTag_Fins(ip, startAddr, bytes); break;
+                        case DriverText.TypeF: _result = WriteHostLinkBytes(ip, startAddr, bytes); break;
+                        case DriverText.TypeG: _result = WriteBytes_Melsec(ip, startAddr, bytes); break;
+                        case DriverText.ModbusTcp: _result = WriteBytes_ModbusTcp(ip, startAddr, bytes); break;
+                        case DriverText.TypeH: break;
                         case DriverText.TypeI1: break;
                         case DriverText.TypeI2: break;
                         case DriverText.TypeI3: break;
-                        case DriverText.TypeJ1: _result = WritePLC_Bytes_Ip_TypeJ(ip, startAddr, bytes); break;
-                        case DriverText.TypeJ2: _result = WritePLC_Bytes_Ip_TypeJ(ip, startAddr, bytes); break;
-                        case DriverText.TypeJ3: _result = WritePLC_Bytes_Ip_TypeJ(ip, startAddr, bytes); break;
-                        case DriverText.TypeK: _result = WritePLC_Bytes_Ip_TypeK(ip, startAddr, bytes); break;
+                        case DriverText.TypeJ1: _result = Inovance_WriteBit(ip, startAddr, bytes); break;
+                        case DriverText.TypeJ2: _result = Inovance_WriteBit(ip, startAddr, bytes); break;
+                        case DriverText.TypeJ3: _result = Inovance_WriteBit(ip, startAddr, bytes); break;
+                        case DriverText.TypeK: _result = WriteEx_KukaAvarProxyNet(ip, startAddr, bytes); break;
                         default: break;
                     }
                 }
@@ -187,7 +184,7 @@ namespace IxraDex.DeviceDriver
             return _result;
         }
         /// <summary>
-        /// Writes one tag. When QLSkP4e7g6 is 1 the simulator takes the write; otherwise the
+        /// Writes one tag. When currentReadType is 1 the simulator takes the write; otherwise the
         /// handler is chosen by the device type of the tag's ip.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -203,38 +200,38 @@ namespace IxraDex.DeviceDriver
             }
             else
             {
-                if (QLSkP4e7g6 == 1)
+                if (currentReadType == 1)
                 {
                     WritePLC_SIM(tagID, value);
                 }
                 else
                 {
-                    string ip = this.TagIDSeekIp(tagID);
+                    string ip = TagIDSeekIp(tagID);
                     var deviceType = IpSeekDeviceType(ip);
                     // The same upper-case matching applies here; an unknown type calls no handler.
                     switch (deviceType.ToUpper())
                     {
-                        case DriverText.TypeA1: _result = WritePLC_Tag_TypeA(tagID, value); break;
-                        case DriverText.TypeA2: _result = WritePLC_Tag_TypeA(tagID, value); break;
-                        case DriverText.TypeA3: _result = WritePLC_Tag_TypeA(tagID, value); break;
-                        case DriverText.TypeA4: _result = WritePLC_Tag_TypeA(tagID, value); break;
-                        case DriverText.TypeA5: _result = WritePLC_Tag_TypeA(tagID, value); break;
-                        case DriverText.TypeA6: _result = WritePLC_Tag_TypeA(tagID, value); break;
-                        case DriverText.TypeB: _result = WritePLC_Tag_TypeB(tagID, value); break;
-                        case DriverText.TypeC: _result = WritePLC_Tag_TypeC(tagID, value); break;
-                        case DriverText.TypeD: _result = WritePLC_Tag_TypeD(tagID, value); break;
-                        case DriverText.TypeE: _result = WritePLC_Tag_TypeE(tagID, value); break;
-                        case DriverText.TypeF: _result = WritePLC_Tag_TypeF(tagID, value); break;
-                        case DriverText.TypeG: _result = WritePLC_Tag_TypeG(tagID, value); break;
-                        case DriverText.ModbusTcp: _result = WritePLC_Tag_ModbusTcp(tagID, value); break;
-                        case DriverText.TypeH: _result = WritePLC_Tag_TypeH(tagID, value); break;
-                        case DriverText.TypeI1: _result = WritePLC_Tag_TypeI(tagID, value); break;
-                        case DriverText.TypeI2: _result = WritePLC_Tag_TypeI(tagID, value); break;
-                        case DriverText.TypeI3: _result = WritePLC_Tag_TypeI(tagID, value); break;
-                        case DriverText.TypeJ1: _result = WritePLC_Tag_TypeJ(tagID, value); break;
-                        case DriverText.TypeJ2: _result = WritePLC_Tag_TypeJ(tagID, value); break;
-                        case DriverText.TypeJ3: _result = WritePLC_Tag_TypeJ(tagID, value); break;
-                        case DriverText.TypeK: _result = WritePLC_Tag_TypeK(tagID, value); break;
+                        case DriverText.TypeA1: _result = WriteTag(tagID, value); break;
+                        case DriverText.TypeA2: _result = WriteTag(tagID, value); break;
+                        case DriverText.TypeA3: _result = WriteTag(tagID, value); break;
+                        case DriverText.TypeA4: _result = WriteTag(tagID, value); break;
+                        case DriverText.TypeA5: _result = WriteTag(tagID, value); break;
+                        case DriverText.TypeA6: _result = WriteTag(tagID, value); break;
+                        case DriverText.TypeB: _result = WriteTag_Fins(tagID, value); break;
+                        case DriverText.TypeC: _result = WriteTagData(tagID, value); break;
+                        case DriverText.TypeD: _result = WriteTagByID(tagID, value); break;
+                        case DriverText.TypeE: _result = WriteTag_Fins2(tagID, value); break;
+                        case DriverText.TypeF: _result = WriteHostLinkTag(tagID, value); break;
+                        case DriverText.TypeG: _result = WriteTag_Melsec(tagID, value); break;
+                        case DriverText.ModbusTcp: _result = WriteTagValue_ModbusTcp(tagID, value); break;
+                        case DriverText.TypeH: _result = WriteTagValue_WebApi(tagID, value); break;
+                        case DriverText.TypeI1: _result = WriteOpcUaTag(tagID, value); break;
+                        case DriverText.TypeI2: _result = WriteOpcUaTag(tagID, value); break;
+                        case DriverText.TypeI3: _result = WriteOpcUaTag(tagID, value); break;
+                        case DriverText.TypeJ1: _result = Inovance_WriteTag(tagID, value); break;
+                        case DriverText.TypeJ2: _result = Inovance_WriteTag(tagID, value); break;
+                        case DriverText.TypeJ3: _result = Inovance_WriteTag(tagID, value); break;
+                        case DriverText.TypeK: _result = WriteTag_KUKA(tagID, value); break;
                         default: break;
                     }
                 }
@@ -281,38 +278,38 @@ namespace IxraDex.DeviceDriver
             }
             else
             {
-                if (QLSkP4e7g6 == 1)
+                if (currentReadType == 1)
                 {
                     _result = ReadPLC_SIM(tagID, out tf_r);
                 }
                 else
                 {
-                    string ip = this.TagIDSeekIp(tagID);
+                    string ip = TagIDSeekIp(tagID);
                     var deviceType = IpSeekDeviceType(ip);
                     // Device types that are not listed keep the empty TagFormat and return false.
                     switch (deviceType.ToUpper())
                     {
-                        case DriverText.TypeA1: _result = ReadPLC_Tag_TypeA(tagID, out tf_r); break;
-                        case DriverText.TypeA2: _result = ReadPLC_Tag_TypeA(tagID, out tf_r); break;
-                        case DriverText.TypeA3: _result = ReadPLC_Tag_TypeA(tagID, out tf_r); break;
-                        case DriverText.TypeA4: _result = ReadPLC_Tag_TypeA(tagID, out tf_r); break;
-                        case DriverText.TypeA5: _result = ReadPLC_Tag_TypeA(tagID, out tf_r); break;
-                        case DriverText.TypeA6: _result = ReadPLC_Tag_TypeA(tagID, out tf_r); break;
-                        case DriverText.TypeB: _result = ReadPLC_Tag_TypeB(tagID, out tf_r); break;
-                        case DriverText.TypeC: _result = ReadPLC_Tag_TypeC(tagID, out tf_r); break;
-                        case DriverText.TypeD: _result = ReadPLC_Tag_TypeD(tagID, out tf_r); break;
-                        case DriverText.TypeE: _result = ReadPLC_Tag_TypeE(tagID, out tf_r); break;
-                        case DriverText.TypeF: _result = ReadPLC_Tag_TypeF(tagID, out tf_r); break;
-                        case DriverText.TypeG: _result = ReadPLC_Tag_TypeG(tagID, out tf_r); break;
-                        case DriverText.ModbusTcp: _result = ReadPLC_Tag_ModbusTcp(tagID, out tf_r); break;
-                        case DriverText.TypeH: _result = ReadPLC_Tag_TypeH(tagID, out tf_r); break;
-                        case DriverText.TypeI1: _result = ReadPLC_Tag_TypeI(tagID, out tf_r); break;
-                        case DriverText.TypeI2: _result = ReadPLC_Tag_TypeI(tagID, out tf_r); break;
-                        case DriverText.TypeI3: _result = ReadPLC_Tag_TypeI(tagID, out tf_r); break;
-                        case DriverText.TypeJ1: _result = ReadPLC_Tag_TypeJ(tagID, out tf_r); break;
-                        case DriverText.TypeJ2: _result = ReadPLC_Tag_TypeJ(tagID, out tf_r); break;
-                        case DriverText.TypeJ3: _result = ReadPLC_Tag_TypeJ(tagID, out tf_r); break;
-                        case DriverText.TypeK: _result = ReadPLC_Tag_TypeK(tagID, out tf_r); break;
+                        case DriverText.TypeA1: _result = ReadTagObject(tagID, out tf_r); break;
+                        case DriverText.TypeA2: _result = ReadTagObject(tagID, out tf_r); break;
+                        case DriverText.TypeA3: _result = ReadTagObject(tagID, out tf_r); break;
+                        case DriverText.TypeA4: _result = ReadTagObject(tagID, out tf_r); break;
+                        case DriverText.TypeA5: _result = ReadTagObject(tagID, out tf_r); break;
+                        case DriverText.TypeA6: _result = ReadTagObject(tagID, out tf_r); break;
+                        case DriverText.TypeB: _result = ReadTag_Fins(tagID, out tf_r); break;
+                        case DriverText.TypeC: _result = ReadTagData_Omron(tagID, out tf_r); break;
+                        case DriverText.TypeD: _result = ReadTagByID(tagID, out tf_r); break;
+                        case DriverText.TypeE: _result = ReadTag_Fins3(tagID, out tf_r); break;
+                        case DriverText.TypeF: _result = ReadHostLinkTag(tagID, out tf_r); break;
+                        case DriverText.TypeG: _result = ReadTagData(tagID, out tf_r); break;
+                        case DriverText.ModbusTcp: _result = ReadTagValue_ModbusTcp(tagID, out tf_r); break;
+                        case DriverText.TypeH: _result = ReadTagValue_WebApi(tagID, out tf_r); break;
+                        case DriverText.TypeI1: _result = ReadSingleTag_NoNeed_AddTag(tagID, out tf_r); break;
+                        case DriverText.TypeI2: _result = ReadSingleTag_NoNeed_AddTag(tagID, out tf_r); break;
+                        case DriverText.TypeI3: _result = ReadSingleTag_NoNeed_AddTag(tagID, out tf_r); break;
+                        case DriverText.TypeJ1: _result = Inovance_ReadTag(tagID, out tf_r); break;
+                        case DriverText.TypeJ2: _result = Inovance_ReadTag(tagID, out tf_r); break;
+                        case DriverText.TypeJ3: _result = Inovance_ReadTag(tagID, out tf_r); break;
+                        case DriverText.TypeK: _result = GetVar_KukaAvarProxyNet(tagID, out tf_r); break;
                         default: break;
                     }
                 }

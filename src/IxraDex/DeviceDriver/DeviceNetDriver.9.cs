@@ -4,8 +4,6 @@ using Newtonsoft.Json.Linq;
 using System.Net.NetworkInformation;
 using OpcBasic;
 using System.Collections.Concurrent;
-using static IxraDex.DeviceDriver.DeviceBasicFunction;
-using static IxraDex.DeviceDriver.OtherBasicFunction;
 using System.Runtime.CompilerServices;
 
 namespace IxraDex.DeviceDriver
@@ -30,9 +28,9 @@ namespace IxraDex.DeviceDriver
             bool readFlag = false;
             value = null;
 
-            // When QLSkP4e7g6 equals 1 the method returns true without looking up the device type,
+            // When currentReadType equals 1 the method returns true without looking up the device type,
             // so no device is contacted and the result of ReadPLC_ByIpGroup_SIM is ignored.
-            if (QLSkP4e7g6 == 1)
+            if (currentReadType == 1)
             {
                 ReadPLC_ByIpGroup_SIM(ip, group, out value);
                 readFlag = true;
@@ -44,49 +42,50 @@ namespace IxraDex.DeviceDriver
             string deviceType = IpSeekDeviceType(ip);
             switch (deviceType.ToUpper())
             {
-                // These three types share the 4E reader. A new type that speaks the same frame
-                // format can be added here as another label.
-                case Mxcomponent3deviceType:
-                case Mxcomponent4deviceType:
-                case "Mitsubishi_X86_4E":
-                    readFlag = ReadIpGroupDataList_4E(ip, group, out value);
+                case DriverText.TypeA1:
+                case DriverText.TypeA2:
+                case DriverText.TypeA3:
+                case DriverText.TypeA4:
+                case DriverText.TypeA5:
+                case DriverText.TypeA6:
+                    readFlag = ReadIpGroupMonitorList(ip, group, out value);
                     break;
-                case "BeckHoff_X86":
-                    readFlag = ReadIpGroupDataList_X86_BecKoff(ip, group, out value);
+                case DriverText.TypeB:
+                    readFlag = ReadIpGroupMonitor_Fins(ip, group, out value);
                     break;
-                case "权利文CT":
-                    readFlag = ReadStartAdrAndLength_4E_QLWCT(ip, group, out value);
+                case DriverText.TypeC:
+                    readFlag = ReadPlcIpGroupTag_Omron(ip, group, out value);
                     break;
-                case "批量读设备":
-                    readFlag = ReadStartAdrAndLength_BatchSocket(ip, group, out value);
+                case DriverText.TypeD:
+                    readFlag = ReadTagList_IpGroupMonitorList(ip, group, out value);
                     break;
-                case "Siemens_X86":
-                    readFlag = ReadIpGroupDataList_X86_Siemems(ip, group, out value);
+                case DriverText.TypeE:
+                    readFlag = ReadTagList_IpGroupMonitorList2(ip, group, out value);
                     break;
-                case "三菱DZJ":
-                    readFlag = ReadStartAdrAndLength_DZJ_4E(ip, group, out value);
+                case DriverText.TypeF:
+                    readFlag = ReadIpGroupMonitor(ip, group, out value);
                     break;
-                case "欧姆龙Modbus_Tcp":
-                    readFlag = ReadIpGroupDataList_OMLMoldbus_TCP_Ip(ip, group, out value);
+                case DriverText.TypeG:
+                    readFlag = ReadPlcIpGroupTag(ip, group, out value);
                     break;
-                case "Mitsubishi_X86_4C":
-                    readFlag = ReadIpGroupDataList_X86_MitSerial_4C(ip, group, out value);
+                case DriverText.ModbusTcp:
+                    readFlag = IpSeekGroupMonitorTagAdrList_CacheRead(ip, group, out value);
                     break;
-
-                case "兆易创新Gd32":
-                    readFlag = ReadIpGroupDataList_X86_GD32(ip, group, out value);
+                case DriverText.TypeH:
+                    readFlag = ReadMonitorGroupData_WebApi(ip, group, out value);
                     break;
-                case "斯沃瓶":
-                    readFlag = ReadIpGroupDataList_X86_ScrewBottle(ip, group, out value);
+                case DriverText.TypeI1:
+                case DriverText.TypeI2:
+                case DriverText.TypeI3:
+                    readFlag = GetGroupAllTagList(ip, group, out value);
                     break;
-                // These three types share the 8E reader.
-                case "三菱8E":
-                case "OSS_7R":
-                case "slmp_sw":
-                    readFlag = ReadIpGroupDataList_8E(ip, group, out value);
+                case DriverText.TypeJ1:
+                case DriverText.TypeJ2:
+                case DriverText.TypeJ3:
+                    readFlag = Gzg_Card_ReadIpDataList_Single(ip, group, out value);
                     break;
-                case "KK_Robot":
-                    readFlag = ReadIpGroupDataList_KK_Robot(ip, group, out value);
+                case DriverText.TypeK:
+                    readFlag = ReadPLC_WithCache_Default_IgnoreOffLine(ip, group, out value);
                     break;
             }
 
@@ -118,7 +117,7 @@ namespace IxraDex.DeviceDriver
 
             // In simulation only value is filled. recPlcBuffer stays null even though the method
             // returns true, so callers that use the buffer must handle null.
-            if (QLSkP4e7g6 == 1)
+            if (currentReadType == 1)
             {
                 ReadPLC_ByOp_SIM(opName, out value);
                 readFlag = true;
@@ -132,42 +131,25 @@ namespace IxraDex.DeviceDriver
 
             switch (deviceType.ToUpper())
             {
-
-                // This overload has readers only for the 4E, Beckhoff, CT, batch-socket and
-                // Siemens types. Every other listed type falls through with false and null
-                // outputs.
-                case Mxcomponent3deviceType:
-                case Mxcomponent4deviceType:
-                case "Mitsubishi_X86_4E":
-                    readFlag = ReadStartAdrAndLength_4E(opName, startAdrr, length, out recPlcBuffer, out value);
+                case DriverText.TypeA1:
+                case DriverText.TypeA2:
+                case DriverText.TypeA3:
+                case DriverText.TypeA4:
+                case DriverText.TypeA5:
+                case DriverText.TypeA6:
+                    readFlag = ReadPLC(opName, startAdrr, length, out recPlcBuffer, out value);
                     break;
-                case "BeckHoff_X86":
-                    readFlag = ReadStartAdrAndLength_X86_BeckHoff(opName, startAdrr, length, out recPlcBuffer, out value);
+                case DriverText.TypeB:
+                    readFlag = ReadOpBlock_Fins(opName, startAdrr, length, out recPlcBuffer, out value);
                     break;
-                case "权利文CT":
-                    readFlag = ReadStartAdrAndLength_4E_QLWCT(opName, startAdrr, length, out recPlcBuffer, out value);
+                case DriverText.TypeC:
+                    readFlag = ReadFinsGroupByOp(opName, startAdrr, length, out recPlcBuffer, out value);
                     break;
-                case "批量读设备":
-                    readFlag = ReadStartAdrAndLength_BatchSocket(opName, startAdrr, length, out recPlcBuffer, out value);
+                case DriverText.TypeD:
+                    readFlag = ReadByte_StartAdr(opName, startAdrr, length, out recPlcBuffer, out value);
                     break;
-                case "Siemens_X86":
-                    readFlag = ReadStartAdrAndLength_X86_SiemensPLC(opName, startAdrr, length, out recPlcBuffer, out value);
-                    break;
-                // These cases break without reading, so the method returns false for these types
-                // just as for an unknown type.
-                case "三菱DZJ":
-                    break;
-                case "欧姆龙Modbus_Tcp":
-                    break;
-                case "兆易创新Gd32":
-                    break;
-                case "斯沃瓶":
-                    break;
-                case "三菱8E":
-                case "OSS_7R":
-                case "slmp_sw":
-                    break;
-                case "KK_Robot":
+                case DriverText.TypeE:
+                    readFlag = ReadByte_StartAdr_Udp(opName, startAdrr, length, out recPlcBuffer, out value);
                     break;
             }
 
@@ -196,7 +178,7 @@ namespace IxraDex.DeviceDriver
 
             // In simulation the buffer comes from MakeSimulationBytes sized by length, and the
             // operation name is not resolved to an IP.
-            if (QLSkP4e7g6 == 1)
+            if (currentReadType == 1)
             {
                 recPlcBuffer = MakeSimulationBytes(length);
                 readFlag = true;
@@ -208,48 +190,32 @@ namespace IxraDex.DeviceDriver
             /*通过IP获取在新版本中获取设备对应的数据格式*/
             string deviceType = IpSeekDeviceType(ip);
 
-            // Unlike ReadStartAdrAndLength, this overload also reads from the DZJ type. It calls
+            // Unlike ReadStartAdrAndLength, this overload also reads from the HostLink type. It calls
             // the IP-based readers with the IP resolved from the operation.
             switch (deviceType.ToUpper())
             {
-
-                case Mxcomponent3deviceType:
-                case Mxcomponent4deviceType:
-                case "Mitsubishi_X86_4E":
-                    readFlag = ReadStartAdrAndLength_Ip_4E(ip, startAdrr, length, out recPlcBuffer);
+                case DriverText.TypeA1:
+                case DriverText.TypeA2:
+                case DriverText.TypeA3:
+                case DriverText.TypeA4:
+                case DriverText.TypeA5:
+                case DriverText.TypeA6:
+                    readFlag = ReadPLC(ip, startAdrr, length, out recPlcBuffer);
                     break;
-                case "BeckHoff_X86":
-                    readFlag = ReadStartAdrAndLength_Ip_X86_BeckHoff(ip, startAdrr, length, out recPlcBuffer);
+                case DriverText.TypeB:
+                    readFlag = ReadBytes_Fins(ip, startAdrr, length, out recPlcBuffer);
                     break;
-                case "权利文CT":
-                    readFlag = ReadStartAdrAndLength_Ip_4E_QLWCT(ip, startAdrr, length, out recPlcBuffer);
+                case DriverText.TypeC:
+                    readFlag = ReadFinsByIp(ip, startAdrr, length, out recPlcBuffer);
                     break;
-
-                case "批量读设备":
-                    readFlag = ReadStartAdrAndLength_Ip_BatchSocket(ip, startAdrr, length, out recPlcBuffer);
+                case DriverText.TypeD:
+                    readFlag = ReadBytes_Fins3(ip, startAdrr, length, out recPlcBuffer);
                     break;
-
-                case "Siemens_X86":
-                    readFlag =ReadStartAdrAndLength_Ip_X86_SiemensPLC(ip, startAdrr, length, out recPlcBuffer);    
+                case DriverText.TypeE:
+                    readFlag = EmailRead_Fins(ip, startAdrr, length, out recPlcBuffer);
                     break;
-                case "三菱DZJ":
-                    readFlag = ReadStartAdrAndLength_Ip_DZJ_4E(ip, startAdrr, length, out recPlcBuffer);
-                    break;
-                // These types have no byte reader here, so the call returns false with a null
-                // buffer.
-                case "欧姆龙Modbus_Tcp":
-                    break;
-                case "兆易创新Gd32":
-                    break;
-
-                case "斯沃瓶":
-                    break;
-
-                case "三菱8E":
-                case "OSS_7R":
-                case "slmp_sw":
-                    break;
-                case "KK_Robot":
+                case DriverText.TypeF:
+                    readFlag = ReadHostLinkByIp(ip, startAdrr, length, out recPlcBuffer);
                     break;
             }
             return readFlag;
@@ -279,7 +245,7 @@ namespace IxraDex.DeviceDriver
 
             // The simulation path returns true before the IP is used, so an unknown or unreachable
             // IP still yields generated data.
-            if (QLSkP4e7g6 == 1)
+            if (currentReadType == 1)
             {
                 recPlcBuffer = MakeSimulationBytes(length);
                 readFlag = true;
@@ -291,45 +257,85 @@ namespace IxraDex.DeviceDriver
 
             switch (deviceType.ToUpper())
             {
-
-                case Mxcomponent3deviceType:
-                case Mxcomponent4deviceType:
-                case "Mitsubishi_X86_4E":
-                    readFlag = ReadStartAdrAndLength_Ip_4E(ip, startAdrr, length, out recPlcBuffer);
+                case DriverText.TypeA1:
+                case DriverText.TypeA2:
+                case DriverText.TypeA3:
+                case DriverText.TypeA4:
+                case DriverText.TypeA5:
+                case DriverText.TypeA6:
+                    readFlag = ReadPLC(ip, startAdrr, length, out recPlcBuffer);
                     break;
-                case "BeckHoff_X86":
-                    readFlag = ReadStartAdrAndLength_Ip_X86_BeckHoff(ip, startAdrr, length, out recPlcBuffer);
+                case DriverText.TypeB:
+                    readFlag = ReadBytes_Fins(ip, startAdrr, length, out recPlcBuffer);
                     break;
-                case "权利文CT":
-                    readFlag = ReadStartAdrAndLength_Ip_4E_QLWCT(ip, startAdrr, length, out recPlcBuffer);
+                case DriverText.TypeC:
+                    readFlag = ReadFinsByIp(ip, startAdrr, length, out recPlcBuffer);
                     break;
-
-                case "批量读设备":
-                    readFlag = ReadStartAdrAndLength_Ip_BatchSocket(ip, startAdrr, length, out recPlcBuffer);
+                case DriverText.TypeD:
+                    readFlag = ReadBytes_Fins3(ip, startAdrr, length, out recPlcBuffer);
                     break;
-
-                case "Siemens_X86":
-                    readFlag =ReadStartAdrAndLength_Ip_X86_SiemensPLC(ip, startAdrr, length, out recPlcBuffer);
+                case DriverText.TypeE:
+                    readFlag = EmailRead_Fins(ip, startAdrr, length, out recPlcBuffer);
                     break;
-                case "三菱DZJ":
-                    readFlag = ReadStartAdrAndLength_Ip_DZJ_4E(ip, startAdrr, length, out recPlcBuffer);
-                    break;
-                // These types return false with a null buffer because no reader is wired for them.
-                case "欧姆龙Modbus_Tcp":
-                    break;
-                case "兆易创新Gd32":
-                    break;
-
-                case "斯沃瓶":
-                    break;
-                case "三菱8E":
-                case "OSS_7R":
-                case "slmp_sw":
-                    break;
-                case "KK_Robot":
+                case DriverText.TypeF:
+                    readFlag = ReadHostLinkByIp(ip, startAdrr, length, out recPlcBuffer);
                     break;
             }
             return readFlag;
+        }
+        #endregion
+
+        #region 按设备类型把byte[]拆分为Tag值
+        /// <summary>
+        /// Splits a raw block, as ReadStartAdrAndLength_Op gives it, into the tags of the
+        /// dictionary with the converter of the operation's device family.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool BufferTransformationTagBytes(string opName, byte[] recPlcBuffer, ref ConcurrentDictionary<string, object> cdOpTagTemp, out string errorMessage)
+        {
+            return SplitBufferToTags(IpSeekDeviceType(OpSeekIp(opName)), recPlcBuffer, ref cdOpTagTemp, out errorMessage);
+        }
+
+        /// <summary>
+        /// The split of BufferTransformationTagBytes for a device type: BufferSplit's converter
+        /// of its family; false for a family without one.
+        /// </summary>
+        private static bool SplitBufferToTags(string deviceType, byte[] recPlcBuffer, ref ConcurrentDictionary<string, object> cdOpTagTemp, out string errorMessage)
+        {
+            errorMessage = "";
+            switch (deviceType.ToUpper())
+            {
+                case DriverText.TypeA1:
+                case DriverText.TypeA2:
+                case DriverText.TypeA3:
+                case DriverText.TypeA4:
+                case DriverText.TypeA5:
+                case DriverText.TypeA6:
+                    return BufferSplit.BufferToCD_Siemens(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
+                case DriverText.TypeB:
+                    return BufferSplit.BufferToCD_Fins(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
+                case DriverText.TypeC:
+                case DriverText.TypeF:
+                    return BufferSplit.BufferToCD_CJ2M(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
+                case DriverText.TypeD:
+                    return BufferSplit.BufferToCD_Fins3(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
+                case DriverText.TypeE:
+                    return BufferSplit.BufferToCD_Fins2(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
+                case DriverText.TypeG:
+                    return BufferSplit.BufferToCD_Melsec(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
+                case DriverText.ModbusTcp:
+                    return BufferSplit.BufferToCD_MudbusTcp(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
+                case DriverText.TypeH:
+                    return BufferSplit.BufferToCD_WebApi(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
+                case DriverText.TypeJ1:
+                case DriverText.TypeJ2:
+                case DriverText.TypeJ3:
+                    return BufferSplit.BufferToCD_Inovance(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
+                case DriverText.TypeK:
+                    return BufferSplit.BufferToCD_KUKA(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
+                default:
+                    return false;
+            }
         }
         #endregion
     }

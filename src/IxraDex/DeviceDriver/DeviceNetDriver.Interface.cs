@@ -5,15 +5,11 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using IxraDex.DeviceDriver;
 using OpcBasic;
-using OpcRouter.Net;
 
 using HslCommunication;
 using HslCommunication.Core;
-using HslCommunication.Profinet.AllenBradley;
 using HslCommunication.Profinet.Melsec;
 using HslCommunication.Profinet.Omron;
-using HslCommunication.Profinet.Panasonic;
-using HslCommunication.Core.Net;
 
 namespace IxraDex.DeviceDriver
 {

@@ -1,7 +1,5 @@
 using ConLink.Core;
-using ConLink.Profinet.Ethnernet;
 using ConLink.Profinet.Omron;
-using ConLink.Profinet.Siemens;
 using Opc.Ua;
 using System;
 using System.Collections.Concurrent;
@@ -135,7 +133,7 @@ namespace IxraDex.DeviceDriver
             // value reads the device.
             if (currentReadType != 1)
             {
-                Get_PCL_Data_Detail_Fins(plcIp, groupId, out tagList);
+                ReadPlcIpGroupTag_Omron(plcIp, groupId, out tagList);
             }
             else if (currentReadType == 1)
             {
@@ -178,8 +176,8 @@ namespace IxraDex.DeviceDriver
                     // The cache is updated before the change event fires. Handlers reading
                     // Cache_Tag therefore already see the new value, while Tf still carries the
                     // previous one.
-                    UpdatePLCDataTag_Read(item.Key.ToString(), Tf1);
-                    TagValueChanged(timeStamp_val, 0, Tf, Tf1);
+                    UpDataCache(item.Key.ToString(), Tf1);
+                    PushTag(timeStamp_val, 0, Tf, Tf1);
                 }
                 // Pauses 1 ms per tag, so a group of 200 tags adds about 200 ms or more to every
                 // cycle on top of the group interval.
@@ -242,7 +240,7 @@ namespace IxraDex.DeviceDriver
             stopw.Start();
             if (currentReadType != 1)
             {
-                GetPCL_Data_Detail_Fins(plcIp, groupId, out tagList);
+                ReadIpGroupMonitor_Fins(plcIp, groupId, out tagList);
             }
             else if (currentReadType == 1)
             {
@@ -270,8 +268,8 @@ namespace IxraDex.DeviceDriver
                     Tf1.TagValueBefore = Tf.TagValue;
                     Tf1.TimeStampBefore = Tf.TimeStamp;
                     Tf1.TimeStamp = timeStamp_val;
-                    UpdatePLCDataTag_Read(item.Key.ToString(), Tf1);
-                    TagValueChanged(timeStamp_val, 0, Tf, Tf1);
+                    UpDataCache(item.Key.ToString(), Tf1);
+                    PushTag(timeStamp_val, 0, Tf, Tf1);
                 }
                 Thread.Sleep(1);
             }
@@ -333,7 +331,7 @@ namespace IxraDex.DeviceDriver
             stopw.Start();
             if (currentReadType != 1)
             {
-                Get_PCL_Data_Detail_S7(plcIp, groupId, out tagList);
+                ReadMonitorGroupData_WebApi(plcIp, groupId, out tagList);
             }
             else if (currentReadType == 1)
             {
@@ -361,8 +359,8 @@ namespace IxraDex.DeviceDriver
                     Tf1.TagValueBefore = Tf.TagValue;
                     Tf1.TimeStampBefore = Tf.TimeStamp;
                     Tf1.TimeStamp = timeStamp_val;
-                    UpdatePLCDataTag_Read(item.Key.ToString(), Tf1);
-                    TagValueChanged(timeStamp_val, 0, Tf, Tf1);
+                    UpDataCache(item.Key.ToString(), Tf1);
+                    PushTag(timeStamp_val, 0, Tf, Tf1);
                 }
                 Thread.Sleep(1);
             }
@@ -423,7 +421,7 @@ namespace IxraDex.DeviceDriver
             stopw.Start();
             if (currentReadType != 1)
             {
-                GetPCL_Data_Detail_EIP(plcIp, groupId, out tagList);
+                ReadPlcIpGroupTag(plcIp, groupId, out tagList);
             }
             else if (currentReadType == 1)
             {
@@ -451,8 +449,8 @@ namespace IxraDex.DeviceDriver
                     Tf1.TagValueBefore = Tf.TagValue;
                     Tf1.TimeStampBefore = Tf.TimeStamp;
                     Tf1.TimeStamp = timeStamp_val;
-                    UpdatePLCDataTag_Read(item.Key.ToString(), Tf1);
-                    TagValueChanged(timeStamp_val, 0, Tf, Tf1);
+                    UpDataCache(item.Key.ToString(), Tf1);
+                    PushTag(timeStamp_val, 0, Tf, Tf1);
                 }
                 Thread.Sleep(1);
             }
@@ -650,7 +648,7 @@ namespace IxraDex.DeviceDriver
                     switch (Type_Val)
                     {
                         case (int)OmronFinsTypeCode.Bool:
-                            result = this.Read_Tag_Plc(Plc.ReadBool(TagReadWriteAdr), ref tagInfo);
+                            result = this.TagIsSuccessProc(Plc.ReadBool(TagReadWriteAdr), ref tagInfo);
                             break;
                         // Byte and SByte tags are not read here. They return false and keep the
                         // Undefined code, which is then logged below as a failed read.
@@ -658,33 +656,33 @@ namespace IxraDex.DeviceDriver
 
                             break;
                         case (int)OmronFinsTypeCode.UInt16:
-                            result = this.Read_Tag_Plc(Plc.ReadUInt16(TagReadWriteAdr), ref tagInfo);
+                            result = this.TagIsSuccessProc(Plc.ReadUInt16(TagReadWriteAdr), ref tagInfo);
                             break;
                         case (int)OmronFinsTypeCode.Double:
-                            result = this.Read_Tag_Plc(Plc.ReadDouble(TagReadWriteAdr), ref tagInfo);
+                            result = this.TagIsSuccessProc(Plc.ReadDouble(TagReadWriteAdr), ref tagInfo);
                             break;
                         case (int)OmronFinsTypeCode.SByte:
 
                             break;
                         case (int)OmronFinsTypeCode.Int16:
-                            result = this.Read_Tag_Plc(Plc.ReadInt16(TagReadWriteAdr), ref tagInfo);
+                            result = this.TagIsSuccessProc(Plc.ReadInt16(TagReadWriteAdr), ref tagInfo);
                             break;
                         case (int)OmronFinsTypeCode.Int32:
-                            result = this.Read_Tag_Plc(Plc.ReadInt32(TagReadWriteAdr), ref tagInfo);
+                            result = this.TagIsSuccessProc(Plc.ReadInt32(TagReadWriteAdr), ref tagInfo);
                             break;
                         case (int)OmronFinsTypeCode.Single:
-                            result = this.Read_Tag_Plc(Plc.ReadFloat(TagReadWriteAdr), ref tagInfo);
+                            result = this.TagIsSuccessProc(Plc.ReadFloat(TagReadWriteAdr), ref tagInfo);
                             break;
                         case (int)OmronFinsTypeCode.String:
                             // String and byte-array reads use tagInfo.Length as the count, so
                             // Length must be set and must fit in a ushort.
-                            result = this.Read_Tag_Plc(Plc.ReadString(TagReadWriteAdr, (ushort)tagInfo.Length), ref tagInfo);
+                            result = this.TagIsSuccessProc(Plc.ReadString(TagReadWriteAdr, (ushort)tagInfo.Length), ref tagInfo);
                             break;
                         case (int)OmronFinsTypeCode.UInt64:
-                            result = this.Read_Tag_Plc(Plc.ReadUInt64(TagReadWriteAdr), ref tagInfo);
+                            result = this.TagIsSuccessProc(Plc.ReadUInt64(TagReadWriteAdr), ref tagInfo);
                             break;
                         case (int)OmronFinsTypeCode.Byte_Arry:
-                            result = this.Read_Tag_Plc(Plc.Read(TagReadWriteAdr, (ushort)tagInfo.Length), ref tagInfo);
+                            result = this.TagIsSuccessProc(Plc.Read(TagReadWriteAdr, (ushort)tagInfo.Length), ref tagInfo);
                             break;
                         default:
                             break;
@@ -716,7 +714,7 @@ namespace IxraDex.DeviceDriver
         /// Reads the quality data list of one station in place through ReadTagList_Fins3. It always
         /// returns true, so a failed read shows only in the entries of the list.
         /// </summary>
-        private bool ReadOpQualityData(string opId, out System.Collections.Concurrent.ConcurrentDictionary<string, object> tagList)
+        private bool ReadOpQualityData_Fins3(string opId, out System.Collections.Concurrent.ConcurrentDictionary<string, object> tagList)
         {
             tagList = null;
             System.Collections.Concurrent.ConcurrentDictionary<string, object> IpSeekList = DriverCache[OpcBasic.CacheType.Cache_OpQualityDataList];

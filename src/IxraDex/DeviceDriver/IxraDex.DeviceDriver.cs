@@ -1,16 +1,9 @@
-using Com.IxdeLix.Database;
-using ConLink;
 using HslCommunication;
 using HslCommunication.Core;
-using HslCommunication.Core.IMessage;
 using HslCommunication.ModBus;
-using HslCommunication.Profinet.AllenBradley;
 using HslCommunication.Profinet.Melsec;
 using HslCommunication.Profinet.Omron;
-using HslCommunication.Profinet.Panasonic;
 using HslCommunication.Profinet.Siemens;
-using MesAPP;
-using MesPublic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
@@ -33,8 +26,6 @@ using Microsoft.CSharp;
 using System.CodeDom.Compiler;
 using IxraDex;
 using System.Windows.Forms.VisualStyles;
-using IxraDex.Core;
-using Com.IxdeLix.Web.Server;
 
 namespace IxraDex.DeviceDriver
 {
@@ -213,7 +204,7 @@ namespace IxraDex.DeviceDriver
                     TagFormat TempTagFormat = (TagFormat)kV.Value;
 
                     TagFormat TagFormat;
-                    this.NGmNx7YS1Z(TagAdressID, out TagFormat);
+                    this.ReadTagData_Omron(TagAdressID, out TagFormat);
                     TempTagFormat.TagValue = TagFormat.TagValue;
                     TempTagFormat.Code = TagFormat.Code;
                     TempTagFormat.Message = TagFormat.Message;
@@ -420,36 +411,36 @@ namespace IxraDex.DeviceDriver
                     switch(tagTypeId)
                     {
                         case 11:
-                            result = VfHkbPFelb<bool>(plc.ReadBool(address), ref TagFormat);
+                            result = templatereadtag<bool>(plc.ReadBool(address), ref TagFormat);
                             break;
                         case 17:
                             break;
                         case 18:
-                            result = VfHkbPFelb<ushort>(plc.ReadUInt16(address), ref TagFormat);
+                            result = templatereadtag<ushort>(plc.ReadUInt16(address), ref TagFormat);
                             break;
                         case 19:
-                            result = VfHkbPFelb<double>(plc.ReadDouble(address), ref TagFormat);
+                            result = templatereadtag<double>(plc.ReadDouble(address), ref TagFormat);
                             break;
                         case 16:
                             break;
                         case 2:
-                            result = VfHkbPFelb<short>(plc.ReadInt16(address), ref TagFormat);
+                            result = templatereadtag<short>(plc.ReadInt16(address), ref TagFormat);
                             break;
                         case 3:
-                            result = VfHkbPFelb<int>(plc.ReadInt32(address), ref TagFormat);
+                            result = templatereadtag<int>(plc.ReadInt32(address), ref TagFormat);
                             break;
                         case 4:
-                            result = VfHkbPFelb<float>(plc.ReadFloat(address), ref TagFormat);
+                            result = templatereadtag<float>(plc.ReadFloat(address), ref TagFormat);
                             break;
                         case 8:
                             // Length is cast to ushort, so values above 65535 wrap around.
-                            result = VfHkbPFelb<string>(plc.ReadString(address, (ushort)TagFormat.Length), ref TagFormat);
+                            result = templatereadtag<string>(plc.ReadString(address, (ushort)TagFormat.Length), ref TagFormat);
                             break;
                         case 7:
-                            result = VfHkbPFelb<ulong>(plc.ReadUInt64(address), ref TagFormat);
+                            result = templatereadtag<ulong>(plc.ReadUInt64(address), ref TagFormat);
                             break;
                         case 21:
-                            result = VfHkbPFelb<byte[]>(plc.Read(address, (ushort)TagFormat.Length), ref TagFormat);
+                            result = templatereadtag<byte[]>(plc.Read(address, (ushort)TagFormat.Length), ref TagFormat);
                             break;
                     }
                     // Any non-zero code replaces Message with the alarm text, so the lookup

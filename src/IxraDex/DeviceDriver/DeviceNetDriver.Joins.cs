@@ -1,0 +1,54 @@
+using OpcBasic;
+using System.Collections.Concurrent;
+
+namespace IxraDex.DeviceDriver
+{
+    /// <summary>
+    /// The members that the pieces of DeviceNetDriver use and that no piece defines.
+    /// </summary>
+    public partial class DeviceNetDriver : DriverInterface
+    {
+        /// <summary>
+        /// 1 turns on alarm logging of failed reads (LoadCache's IsWriteMonitorLog).
+        /// </summary>
+        int ne5k5Y73K4 = 0;
+
+        /// <summary>Log name of the read and write errors of the Omron and Melsec families.</summary>
+        private const string strLogName_ERR = "DeviceNetDriver_ERR";
+
+        // The spellings of true and false that the Inovance bit write takes.
+        private const string Inovance_WriteTag_0 = "true";
+        private const string Inovance_WriteTag_1 = "1";
+        private const string Inovance_WriteTag_2 = "false";
+        private const string Inovance_WriteTag_3 = "0";
+
+        // The parts of the Inovance read failure message, in the form of the other families'.
+        private const string Inovance_ReadTag_0 = "IP[";
+        private const string Inovance_ReadTag_1 = "] ADR[";
+        private const string Inovance_ReadTag_2 = "] CODE[";
+        private const string Inovance_ReadTag_3 = "]";
+        private const string Inovance_ReadTag_4 = "标签缓存中 无此TagID的定义 Can't Find TagID ";
+
+        /// <summary>
+        /// Probes a device through one of its tags: true when the tag reads without error.
+        /// </summary>
+        private bool TryCheckTagOnline(string tagID, out TagFormat tf)
+        {
+            return ReadPLC_TF(tagID, out tf) && tf.Code == 0;
+        }
+
+        /// <summary>
+        /// Reads a group as one block, from its start address over its length, and splits the
+        /// block into the group's tags with the converter of the device's family. On a failed
+        /// read the dictionary is left as it is.
+        /// </summary>
+        private bool ReadPLC_ByIpGroup(string ip, string group, string startAdr, ushort length, ref ConcurrentDictionary<string, object> cdPlcTag)
+        {
+            if (!ReadStartAdrAndLength_Ip(ip, startAdr, length, out byte[] buffer))
+            {
+                return false;
+            }
+            return SplitBufferToTags(IpSeekDeviceType(ip), buffer, ref cdPlcTag, out _);
+        }
+    }
+}
