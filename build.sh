@@ -6,7 +6,7 @@ dotnet build tests/IxraDex.Tests.csproj -c Release -nologo -v q
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 cd tests/bin/Release/net48
 set +e
-xvfb-run -a mono "$runner" IxraDex.Tests.dll -parallel none | tee /tmp/ixradex-tests.$$.log
+xvfb-run -a mono "$runner" IxraDex.Tests.dll -parallel none -noshadow | tee /tmp/ixradex-tests.$$.log
 rc=${PIPESTATUS[0]}
 set -e
 # xunit's summary as the plain closing line: "Total: T, Errors: E, Failed: F, Skipped: S".

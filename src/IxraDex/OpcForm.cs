@@ -13,10 +13,8 @@ using OpcBasic;
 using DeviceDriver_BasicData;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using DataMirrorTools;
 using IxraDex.DeviceDriver;
 using IxraDex.DeviceDriver.Guide;
-using IxraDex.PLC;
 
 namespace IxraDex
 {

@@ -22,6 +22,11 @@ namespace IxraDex
         #region
         public static bool LoadFinish = false;
 
+        // Device types (upper case) whose devices show the open-communication button.
+        public const string SIEMENS1200 = "SIEMENS_TCP_1200";
+        public const string SIEMENS300 = "SIEMENS_TCP_300";
+        public const string KEYENCE_MCPROTOCOL_Q = "KEYENCE_MCPROTOCOL_Q";
+
         public static DataTable dt_BasicData = null;
 
         public static DriverInterface Driver;
@@ -676,13 +681,13 @@ namespace IxraDex
             ConcurrentDictionary<string, object> tagValue;
             bool res = Driver.ReadQualityDataList(opName, out tagValue);
             ConcurrentDictionary<string, object> tagMonitorValue = new ConcurrentDictionary<string, object>();
-            // Only tags whose IsMonitor prints as "True" are copied, so the result is a new
+            // Only tags whose IsMonitor is 1 are copied, so the result is a new
             // dictionary holding the same TagFormat objects.
             foreach (var t in tagValue)
             {
                 string tagValueString = t.Key.ToString();
                 TagFormat tagFormat = (TagFormat)t.Value;
-                if (tagFormat.IsMonitor.ToString() == "True")
+                if (tagFormat.IsMonitor == 1)
                 {
                     tagMonitorValue.TryAdd(tagValueString, tagFormat);
                 }
@@ -705,7 +710,7 @@ namespace IxraDex
             {
                 string tagValueString = t.Key.ToString();
                 TagFormat tagFormat = (TagFormat)t.Value;
-                if (tagFormat.IsMonitor.ToString() == "True")
+                if (tagFormat.IsMonitor == 1)
                 {
                     tagMonitorValue.TryAdd(tagValueString, tagFormat);
                 }
@@ -780,7 +785,7 @@ namespace IxraDex
             {
                 string tagValueString = t.Key.ToString();
                 TagFormat tagFormat = (TagFormat)t.Value;
-                if (tagFormat.IsMonitor.ToString() == "True")
+                if (tagFormat.IsMonitor == 1)
                 {
                     tagMonitorValue.TryAdd(tagValueString, tagFormat);
                 }
@@ -803,7 +808,7 @@ namespace IxraDex
             {
                 string tagValueString = t.Key.ToString();
                 TagFormat tagFormat = (TagFormat)t.Value;
-                if (tagFormat.IsMonitor.ToString() == "True")
+                if (tagFormat.IsMonitor == 1)
                 {
                     tagMonitorValue.TryAdd(tagValueString, tagFormat);
                 }
@@ -1139,9 +1144,9 @@ namespace IxraDex
             {
                 tagMonitorCount = 0;
                 ConcurrentDictionary<string, object> dicTag = DriverCache[CacheType.Cache_Tag];
-                // Monitor counts compare IsMonitor's text with "True", the same test as the
+                // Monitor counts take the tags whose IsMonitor is 1, the same test as the
                 // ReadPLC_*Monitor methods, so the two stay in step.
-                tagMonitorCount = dicTag.Where(a => ((TagFormat)a.Value).IsMonitor.ToString() == "True").Count();
+                tagMonitorCount = dicTag.Where(a => ((TagFormat)a.Value).IsMonitor == 1).Count();
             }
             catch (Exception ex)
             {
@@ -1201,7 +1206,7 @@ namespace IxraDex
                 ConcurrentDictionary<string, object> dicOpTagFormat = (ConcurrentDictionary<string, object>)dicOpQualityDataList[opName];
                 ConcurrentDictionary<string, object> dicTagAdrListTagFormat = (ConcurrentDictionary<string, object>)dicOpTagFormat[CacheType.TagAdrListTagFormat];
                 qualityTagCount = dicTagAdrListTagFormat.Count;
-                monitorTagCount = dicTagAdrListTagFormat.Where(a => ((TagFormat)a.Value).IsMonitor.ToString() == "True").Count();
+                monitorTagCount = dicTagAdrListTagFormat.Where(a => ((TagFormat)a.Value).IsMonitor == 1).Count();
             }
             catch (Exception ex)
             {
@@ -1229,7 +1234,7 @@ namespace IxraDex
                 ConcurrentDictionary<string, object> dicOpTagFormat = (ConcurrentDictionary<string, object>)dicOpQualityDataList[ip];
                 ConcurrentDictionary<string, object> dicTagAdrListTagFormat = (ConcurrentDictionary<string, object>)dicOpTagFormat[CacheType.TagAdrListTagFormat];
                 ipQualityTagCount = dicTagAdrListTagFormat.Count;
-                ipMonitorTagCount = dicTagAdrListTagFormat.Where(a => ((TagFormat)a.Value).IsMonitor.ToString() == "True").Count();
+                ipMonitorTagCount = dicTagAdrListTagFormat.Where(a => ((TagFormat)a.Value).IsMonitor == 1).Count();
             }
             catch (Exception ex)
             {

@@ -35,7 +35,7 @@ namespace IxraDex.DeviceDriver
 
         [DllImport("EnBaseM.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
 
-        private static extern bool KeyWordLicenseCode(string strCode);
+        internal static extern bool KeyWordLicenseCode(string strCode);
 
         /// <summary>
 
