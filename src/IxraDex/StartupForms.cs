@@ -20,8 +20,8 @@ namespace IxraDex
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterScreen;
             ControlBox = false;
-            ClientSize = new Size(360, 90);
-            Controls.Add(new Label { Text = text, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter });
+            ClientSize = new Size(480, 240);
+            Controls.Add(new Label { Text = text, Dock = DockStyle.Fill, TextAlign = ContentAlignment.BottomCenter, Padding = new Padding(0, 0, 0, 12) });
             timer.Tick += (s, e) => { if (PlcLinkForm.LoadFinish) Close(); };
             Shown += (s, e) => timer.Start();
             FormClosed += (s, e) => timer.Dispose();
