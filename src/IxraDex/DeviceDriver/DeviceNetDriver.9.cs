@@ -187,37 +187,10 @@ namespace IxraDex.DeviceDriver
 
             /*通过OP去获取IP地址*/
             string ip = OpSeekIp(opName);
-            /*通过IP获取在新版本中获取设备对应的数据格式*/
-            string deviceType = IpSeekDeviceType(ip);
 
-            // Unlike ReadStartAdrAndLength, this overload also reads from the HostLink type. It calls
-            // the IP-based readers with the IP resolved from the operation.
-            switch (deviceType.ToUpper())
-            {
-                case DriverText.TypeA1:
-                case DriverText.TypeA2:
-                case DriverText.TypeA3:
-                case DriverText.TypeA4:
-                case DriverText.TypeA5:
-                case DriverText.TypeA6:
-                    readFlag = ReadPLC(ip, startAdrr, length, out recPlcBuffer);
-                    break;
-                case DriverText.TypeB:
-                    readFlag = ReadBytes_Fins(ip, startAdrr, length, out recPlcBuffer);
-                    break;
-                case DriverText.TypeC:
-                    readFlag = ReadFinsByIp(ip, startAdrr, length, out recPlcBuffer);
-                    break;
-                case DriverText.TypeD:
-                    readFlag = ReadBytes_Fins3(ip, startAdrr, length, out recPlcBuffer);
-                    break;
-                case DriverText.TypeE:
-                    readFlag = EmailRead_Fins(ip, startAdrr, length, out recPlcBuffer);
-                    break;
-                case DriverText.TypeF:
-                    readFlag = ReadHostLinkByIp(ip, startAdrr, length, out recPlcBuffer);
-                    break;
-            }
+            // Unlike ReadStartAdrAndLength, this overload also reads from the HostLink type: it
+            // runs the IP-based dispatch with the IP resolved from the operation.
+            readFlag = ReadStartAdrAndLength_Ip(ip, startAdrr, length, out recPlcBuffer);
             return readFlag;
 
         }
@@ -236,9 +209,8 @@ namespace IxraDex.DeviceDriver
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadStartAdrAndLength_Ip(string ip, string startAdrr, ushort length, out byte[] recPlcBuffer)
         {
-            // This method runs the same dispatch as ReadStartAdrAndLength_Op, but the caller
-            // supplies the IP directly, so no operation lookup happens. Keep the two case lists in
-            // step when adding a device type.
+            // ReadStartAdrAndLength_Op resolves its operation to an IP and comes here; this
+            // method takes the IP directly, so no operation lookup happens.
             bool readFlag = false;
             recPlcBuffer = null;
 
