@@ -105,7 +105,7 @@ namespace IxraDex.DeviceDriver
     /// <summary>HTTP client of the web API device: posts the request as JSON to the device's ip.</summary>
     public static class InterfaceCall
     {
-        public static int TimeoutMs = 3000;
+        private const int TimeoutMs = 3000;
 
         public static msgResponse RequestPost_Read(string ip, msgRequest request) => Post(ip, "read", request);
 
