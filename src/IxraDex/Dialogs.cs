@@ -26,7 +26,7 @@ namespace IxraDex
         }
     }
 
-    /// <summary>Asks for the value to write to a tag; SetValue holds it after OK.</summary>
+    /// <summary>Asks for the value to write to a tag; SetValue holds it after 确定.</summary>
     public class Dlg_SetSignalValue : Form
     {
         private readonly TextBox tb_Value = new TextBox { Location = new Point(12, 58), Width = 276 };
@@ -41,8 +41,8 @@ namespace IxraDex
             MaximizeBox = false;
             MinimizeBox = false;
             ClientSize = new Size(300, 124);
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(132, 90) };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(213, 90) };
+            var ok = new Button { Text = "确定", DialogResult = DialogResult.OK, Location = new Point(132, 90) };
+            var cancel = new Button { Text = "取消", DialogResult = DialogResult.Cancel, Location = new Point(213, 90) };
             Controls.Add(new Label { Text = caption, Location = new Point(12, 9), Size = new Size(276, 44) });
             Controls.AddRange(new Control[] { tb_Value, ok, cancel });
             AcceptButton = ok;
@@ -88,6 +88,8 @@ namespace IxraDex
             if (tagID.Length < 1 || PlcLinkForm.Driver == null)
                 return;
             object value = PlcLinkForm.ReadPLC(tagID);
+            if (value is bool flag)
+                value = flag ? 1 : 0;
             if (double.TryParse(Convert.ToString(value), out double number))
             {
                 series.Points.AddXY(DateTime.Now, number);
