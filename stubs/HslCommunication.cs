@@ -17,7 +17,9 @@ namespace HslCommunication
         public OperateResult(bool isSuccess, string message = "") { IsSuccess = isSuccess; Message = message; }
     }
 
-    /// <summary>Derives from ConLink's result, which the driver declares where these are passed.</summary>
+    /// <summary>Derives from ConLink's result, which the driver declares where these are passed.
+    /// For OperateResult&lt;string&gt; the string constructor is the failure one, so a string read
+    /// that succeeds sets IsSuccess and Content.</summary>
     public class OperateResult<T> : ConLink.OperateResult<T>
     {
         public OperateResult() { }
@@ -196,7 +198,7 @@ namespace HslCommunication.Core
         {
             var raw = Read(address, length);
             if (!raw.IsSuccess) return new OperateResult<string>(raw.Message);
-            return new OperateResult<string>(Encoding.ASCII.GetString(raw.Content).TrimEnd('\0'));
+            return new OperateResult<string> { IsSuccess = true, Content = Encoding.ASCII.GetString(raw.Content).TrimEnd('\0') };
         }
 
         /// <summary>A string without a length reads up to its first zero byte.</summary>
@@ -205,7 +207,7 @@ namespace HslCommunication.Core
             var raw = Read(address, (ushort)(256 / unitBytes));
             if (!raw.IsSuccess) return new OperateResult<string>(raw.Message);
             int end = Array.IndexOf(raw.Content, (byte)0);
-            return new OperateResult<string>(Encoding.ASCII.GetString(raw.Content, 0, end < 0 ? raw.Content.Length : end));
+            return new OperateResult<string> { IsSuccess = true, Content = Encoding.ASCII.GetString(raw.Content, 0, end < 0 ? raw.Content.Length : end) };
         }
 
         public OperateResult Write(string address, bool value)
@@ -336,7 +338,7 @@ namespace HslCommunication.Robot.KUKA
         {
             if (string.IsNullOrEmpty(address)) return new OperateResult<string>("address not valid");
             lock (variables)
-                return new OperateResult<string>(variables.TryGetValue(address, out byte[] v) ? Encoding.ASCII.GetString(v) : "");
+                return new OperateResult<string> { IsSuccess = true, Content = variables.TryGetValue(address, out byte[] v) ? Encoding.ASCII.GetString(v) : "" };
         }
 
         public OperateResult Write(string address, byte[] value)

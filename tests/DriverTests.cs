@@ -1,6 +1,11 @@
 using System.Collections.Concurrent;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading.Tasks;
 using IxraDex.DeviceDriver;
+using Newtonsoft.Json.Linq;
 using OpcBasic;
 using Xunit;
 
@@ -62,6 +67,33 @@ public class BufferSplitTests
 
 public class DeviceNetDriverTests
 {
+    private static ConcurrentDictionary<string, object> Cache(string key) =>
+        DeviceNetDriver.DriverCache.GetOrAdd(key, _ => new ConcurrentDictionary<string, object>());
+
+    private static ConcurrentDictionary<string, object> Slot(ConcurrentDictionary<string, object> cache, string key) =>
+        (ConcurrentDictionary<string, object>)cache.GetOrAdd(key, _ => new ConcurrentDictionary<string, object>());
+
+    // A device and its tags as the driver's caches hold them once loaded and connected.
+    private static void Device(string ip, string type, object connection)
+    {
+        var device = Cache(CacheType.Cache_Device);
+        Slot(device, CacheType.IpConnList)[ip] = connection;
+        Slot(device, CacheType.DeviceAndType)[ip] = type;
+        Slot(device, CacheType.HdConnState)[ip] = new HDConnState { IsConnOnLine = true, IpAdrrHardware = ip };
+    }
+
+    private static TagFormat Tag(string id, string ip, int typeId, string address)
+    {
+        Slot(Cache(CacheType.Cache_Device), CacheType.OpIpList)["OP-" + ip] = ip;
+        var tag = new TagFormat
+        {
+            TagID = id, OpName = "OP-" + ip, IP = ip, TagTypeID = typeId, Length = 4,
+            DbName = address, TagDbAndStartAdr = address, TagDbAndStartAdrWrite = address,
+        };
+        Cache(CacheType.Cache_Tag)[id] = tag;
+        return tag;
+    }
+
     [Fact]
     public void Refuses_an_empty_tag_id()
     {
@@ -70,5 +102,167 @@ public class DeviceNetDriverTests
         Assert.False(driver.ReadPLC_TF("", out TagFormat tf));
         Assert.Null(tf.TagID);
         Assert.False(driver.WritePLC("", 1));
+    }
+
+    public static TheoryData<string, object> Families()
+    {
+        string Ip(string type) => "plc-" + type;
+        var hostLink = new HslCommunication.Profinet.Omron.OmronHostLink { IpAddress = Ip(DriverText.TypeF) };
+        hostLink.Open();
+        return new TheoryData<string, object>
+        {
+            { DriverText.TypeB, new HslCommunication.Profinet.Omron.OmronFinsNet { IpAddress = Ip(DriverText.TypeB) } },
+            { DriverText.TypeC, new HslCommunication.Profinet.Omron.OmronFinsNet { IpAddress = Ip(DriverText.TypeC) } },
+            { DriverText.TypeD, new ConLink.Profinet.Omron.OmronFinsNet { IpAddress = Ip(DriverText.TypeD) } },
+            { DriverText.TypeE, new ConLink.Profinet.Omron.OmronFinsUdp { IpAddress = Ip(DriverText.TypeE) } },
+            { DriverText.TypeF, hostLink },
+            { DriverText.TypeG, new HslCommunication.Profinet.Melsec.MelsecMcNet { IpAddress = Ip(DriverText.TypeG) } },
+            { DriverText.ModbusTcp, new HslCommunication.ModBus.ModbusTcpNet(Ip(DriverText.ModbusTcp), 502, 1) },
+            { DriverText.TypeJ1, new HslCommunication.Profinet.Inovance.InovanceTcpNet { IpAddress = Ip(DriverText.TypeJ1) } },
+            { DriverText.TypeK, new HslCommunication.Robot.KUKA.KukaAvarProxyNet { IpAddress = Ip(DriverText.TypeK) } },
+        };
+    }
+
+    [Theory]
+    [MemberData(nameof(Families))]
+    public void A_write_reports_whether_the_device_took_it(string type, object connection)
+    {
+        string ip = "plc-" + type;
+        Device(ip, type, connection);
+        Tag("good-" + type, ip, (int)EnumTagTypeID.INT32, "D100");
+        Tag("bad-" + type, ip, (int)EnumTagTypeID.INT32, "");
+        var driver = new DeviceNetDriver();
+
+        Assert.True(driver.WritePLC("good-" + type, 1234));
+        Assert.True(driver.ReadPLC("good-" + type, out object value));
+        Assert.Equal("1234", value.ToString());
+        // An address the device refuses fails the write.
+        Assert.False(driver.WritePLC("bad-" + type, 1234));
+        Assert.True(driver.WritePLC_Bytes_Ip(ip, "D10", new byte[] { 1, 2 }));
+        Assert.False(driver.WritePLC_Bytes_Ip(ip, "", new byte[] { 1, 2 }));
+    }
+
+    [Fact]
+    public void Signed_byte_tags_take_negative_values()
+    {
+        Device("plc-sbyte", DriverText.TypeD, new ConLink.Profinet.Omron.OmronFinsNet { IpAddress = "plc-sbyte" });
+        Tag("sbyte", "plc-sbyte", 16, "D20");
+        Device("plc-cj2m", DriverText.TypeC, new HslCommunication.Profinet.Omron.OmronFinsNet { IpAddress = "plc-cj2m" });
+        Tag("sbyte-cj2m", "plc-cj2m", 16, "D20");
+        var driver = new DeviceNetDriver();
+
+        Assert.True(driver.WritePLC("sbyte", -1));
+        Assert.True(driver.ReadPLC("sbyte", out object value));
+        Assert.Equal("-1", value.ToString());
+        Assert.True(driver.WritePLC("sbyte-cj2m", -1));
+
+        // The simulator takes the same value into the station's list.
+        var station = new ConcurrentDictionary<string, object> { ["sbyte-sim"] = Tag("sbyte-sim", "plc-sim", 16, "D20") };
+        Cache(CacheType.Cache_OpQualityDataList)["OP-plc-sim"] = new ConcurrentDictionary<string, object> { [CacheType.TagAdrListTagFormat] = station };
+        DeviceNetDriver.WritePLC_SIM("sbyte-sim", -1);
+        Assert.Equal((sbyte)-1, ((TagFormat)station["sbyte-sim"]).TagValue);
+    }
+
+    [Fact]
+    public void Opc_ua_tags_write_read_and_report_a_failed_read()
+    {
+        var client = new OpcUaHelper.OpcUaClient();
+        client.ConnectServer("opc.tcp://server").Wait();
+        Device("plc-opcua", DriverText.TypeI1, client);
+        Tag("ua-sbyte", "plc-opcua", 16, "ns=2;s=A");
+        Tag("ua-text", "plc-opcua", (int)EnumTagTypeID.STRING, "ns=2;s=B");
+        var number = Tag("ua-number", "plc-opcua", (int)EnumTagTypeID.INT16, "ns=2;s=B");
+        var driver = new DeviceNetDriver();
+
+        Assert.True(driver.WritePLC("ua-sbyte", -1));
+        Assert.True(driver.ReadPLC("ua-sbyte", out object value));
+        Assert.Equal((sbyte)-1, value);
+
+        // A node holding text read as a number fails that tag in the list.
+        Assert.True(driver.WritePLC("ua-text", "abc"));
+        var list = new ConcurrentDictionary<string, object>();
+        list["ua-number"] = number;
+        Assert.True(driver.ReadTagList_OpcUa(ref list, out _));
+        var read = (TagFormat)list["ua-number"];
+        Assert.NotEqual(0, read.Code);
+        Assert.False(read.IsOnLine);
+    }
+
+    [Fact]
+    public void A_group_read_whose_tag_read_throws_reports_failure()
+    {
+        // After StopServer a connection slot holds a status text instead of a connection.
+        Device("plc-closed", DriverText.TypeG, "关闭时间");
+        var tag = Tag("closed", "plc-closed", (int)EnumTagTypeID.INT16, "D1");
+        var group = new ConcurrentDictionary<string, object>();
+        group[CacheType.TagAdrListTagFormat] = new ConcurrentDictionary<string, object> { ["closed"] = tag };
+        Cache(CacheType.Cache_OpQualityDataList)["OP-plc-closed"] = group;
+
+        Assert.False(new DeviceNetDriver().ReadQualityDataList("OP-plc-closed", out var value));
+        Assert.Null(value);
+    }
+
+    [Fact]
+    public void Device_states_list_every_device_when_one_check_throws()
+    {
+        // An OPC UA device without its tag list makes its own check throw.
+        var client = new OpcUaHelper.OpcUaClient();
+        client.ConnectServer("opc.tcp://server").Wait();
+        Device("plc-no-list", "OPCUA", client);
+        Device("plc-mc", DriverText.TypeG, new HslCommunication.Profinet.Melsec.MelsecMcNet { IpAddress = "plc-mc" });
+
+        var states = new DeviceNetDriver().CheckDeviceOnLine();
+
+        Assert.False(states.Single(s => s.IP == "plc-no-list").OnLine);
+        Assert.True(states.Single(s => s.IP == "plc-mc").OnLine);
+    }
+
+    [Fact]
+    public void Web_api_device_results_follow_the_gateway_answer()
+    {
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        string ip = "127.0.0.1:" + port;
+        Device(ip, DriverText.TypeH, "NULL");
+        foreach (string id in new[] { "web-ok", "web-busy", "web-missing" }) Tag(id, ip, (int)EnumTagTypeID.INT16, "D1");
+        using (var gateway = new HttpListener())
+        {
+            gateway.Prefixes.Add("http://127.0.0.1:" + port + "/api/");
+            gateway.Start();
+            // The stand-in gateway answers 42 for web-ok, code 5 "busy" for web-busy and leaves
+            // web-missing out of its answer.
+            Task.Run(() =>
+            {
+                while (gateway.IsListening)
+                {
+                    HttpListenerContext call;
+                    try { call = gateway.GetContext(); } catch (HttpListenerException) { return; } catch (System.ObjectDisposedException) { return; }
+                    var request = JObject.Parse(new System.IO.StreamReader(call.Request.InputStream).ReadToEnd());
+                    var signals = new JArray();
+                    foreach (var signal in request["SignalList"])
+                    {
+                        string id = (string)signal["tag_id"];
+                        if (id == "web-missing") continue;
+                        bool busy = id == "web-busy";
+                        signals.Add(new JObject { ["tag_id"] = id, ["tag_value"] = "42", ["code"] = busy ? "5" : "0", ["message"] = busy ? "busy" : "" });
+                    }
+                    byte[] body = Encoding.UTF8.GetBytes(new JObject { ["Message"] = "", ["SignalList"] = signals }.ToString());
+                    call.Response.OutputStream.Write(body, 0, body.Length);
+                    call.Response.Close();
+                }
+            });
+            var driver = new DeviceNetDriver();
+
+            Assert.True(driver.WritePLC("web-ok", 7));
+            Assert.False(driver.WritePLC("web-busy", 7));
+            Assert.True(driver.ReadPLC("web-ok", out object value));
+            Assert.Equal("42", value);
+            Assert.False(driver.ReadPLC_TF("web-busy", out TagFormat busy));
+            Assert.EndsWith("Device Message=busy", busy.Message);
+            Assert.False(driver.ReadPLC_TF("web-missing", out TagFormat missing));
+            Assert.NotEqual(0, missing.Code);
+        }
     }
 }

@@ -70,7 +70,7 @@ namespace IxraDex.DeviceDriver
                     }
                 }
                 // The retry loop runs on its own task so the caller returns at once. Errors inside
-                // the loop are swallowed there and never reach the catch below.
+                // the loop are logged there and never reach the catch below.
                 new TaskFactory().StartNew(First_TarMonitor_Task);
             }
             catch (Exception ex)
@@ -85,9 +85,8 @@ namespace IxraDex.DeviceDriver
         private void First_TarMonitor_Task()
         {
             // Runs until every tag marked for monitoring has been read once, sweeping the set
-            // every 2000 ms. It returns only when no entry still has IsFirstValue 0, so a tag that
-            // can never be read keeps this task looping indefinitely.
-            while (true)
+            // every 2000 ms, or until StopServer sets isExitApp.
+            while (!isExitApp)
             {
                 try
                 {
@@ -126,8 +125,9 @@ namespace IxraDex.DeviceDriver
 
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    MesMonitorLog.WriteLog(Enum_LogType.Alarm, "DRV", "第1次监视出错:" + ex.Message);
                 }
                 Thread.Sleep(2000);
                 

@@ -179,14 +179,14 @@ namespace IxraDex.DeviceDriver
                     var onLineTagState = new StringReplacer();
                     var key = item.Key.ToString();
                     // When an address has no entry in the parameter map, the alarm is logged and
-                    // shown in a blocking dialog. The indexer on the next line then throws for
-                    // that key, ending both passes through the outer catch.
+                    // shown in a blocking dialog, and the address is skipped; the others go on.
                     if (mapIPAndItemAddress.ContainsKey(key) == false)
                     {
                         var err = global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20858) + key + global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20902);
                         MesMonitorLog.WriteLog(Enum_LogType.Alarm,
                             global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9444), err);
                         MessageBox.Show(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20920) + err);
+                        continue;
                     }
 
                     string json_m = mapIPAndItemAddress[key].ToString();
@@ -215,6 +215,7 @@ namespace IxraDex.DeviceDriver
                         MesMonitorLog.WriteLog(Enum_LogType.Alarm,
                             global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9444), err);
                         MessageBox.Show(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20920) + err);
+                        continue;
                     }
 
                     var json_ip = mapIPAndItemAddress[_Key].ToString();
@@ -230,8 +231,9 @@ namespace IxraDex.DeviceDriver
                     _tAddTempIP.Start(_Lips);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MesMonitorLog.WriteLog(Enum_LogType.Exception, "Method:", "Exception:" + ex);
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -633,6 +633,8 @@ namespace IxraDex.DeviceDriver
                         }
                         catch (Exception)
                         {
+                            // An unparsable start address fails the row, which the outer catch logs.
+                            throw;
                         }
                     }
                     else

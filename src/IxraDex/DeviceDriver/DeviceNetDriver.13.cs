@@ -76,11 +76,8 @@ namespace IxraDex.DeviceDriver
             if (plc == null) {
                 return false;
             }
-            // The outcome of plc.Write is not inspected, so true only means the PLC was online and
-            // the call returned, not that the device accepted the data.
             if (IsOnLinePLC(ipAddress)) {
-                plc.Write(address, values);
-                result = true;
+                result = plc.Write(address, values).IsSuccess;
             }
             else {
                 result = false;
@@ -95,8 +92,7 @@ namespace IxraDex.DeviceDriver
         /// <param name="value">写入的对象值</param>
         /// <returns>是否写入成功:True写入成功/False失败</returns>
         private bool WriteTag_Fins(string tagID, object value) {
-            // Stays false on every path, including after a write is issued, so callers cannot tell
-            // a sent write from a skipped one by the return value.
+            // True only when a write was issued and succeeded.
             bool result = false;
             ConcurrentDictionary<string, object> tagList = DriverCache[CacheType.Cache_Tag];
             if (tagList.ContainsKey(tagID.ToString())) {
@@ -118,23 +114,23 @@ namespace IxraDex.DeviceDriver
                             // Convert throws on values out of range or unparsable for the target
                             // type, for example 40000 for INT16; the exception reaches the caller.
                             short int16Value = Convert.ToInt16(value);
-                            plc.Write(address, int16Value);
+                            result = plc.Write(address, int16Value).IsSuccess;
                             break;
                         case 3:
                             int int32Value = Convert.ToInt32(value);
-                            plc.Write(address, int32Value);
+                            result = plc.Write(address, int32Value).IsSuccess;
                             break;
                         case 4:
                             float floatValue = Convert.ToSingle(value);
-                            plc.Write(address, floatValue);
+                            result = plc.Write(address, floatValue).IsSuccess;
                             break;
                         case 7:
                             UInt64 uint64Value = Convert.ToUInt64(value);
-                            plc.Write(address, uint64Value);
+                            result = plc.Write(address, uint64Value).IsSuccess;
                             break;
                         case 8:
                             string stringValue = Convert.ToString(value);
-                            plc.Write(address, stringValue);
+                            result = plc.Write(address, stringValue).IsSuccess;
                             break;
                         case 11:
                             bool boolValue = false;
@@ -147,39 +143,40 @@ namespace IxraDex.DeviceDriver
                                 case "on":
                                 case "true":
                                     boolValue = true;
-                                    plc.Write(address, boolValue);
+                                    result = plc.Write(address, boolValue).IsSuccess;
                                     break;
                                 case "off":
                                 case "false":
                                     boolValue = false;
-                                    plc.Write(address, boolValue);
+                                    result = plc.Write(address, boolValue).IsSuccess;
                                     break;
                             }
                             break;
                         case 16:
-                            byte byteValue = Convert.ToByte(value);
+                            sbyte byteValue = Convert.ToSByte(value);
                             // A byte tag is written as a 16-bit word, so 0x41 goes out as 0x0041
-                            // and the upper byte of the target word is cleared.
-                            plc.Write(address, Convert.ToInt16(byteValue));
+                            // and the upper byte of the target word is cleared; a signed byte
+                            // keeps its sign, so -1 goes out as 0xFFFF.
+                            result = plc.Write(address, Convert.ToInt16(byteValue)).IsSuccess;
                             break;
                         case 17:
                             byte byteValue2 = Convert.ToByte(value);
-                            plc.Write(address, Convert.ToInt16(byteValue2));
+                            result = plc.Write(address, Convert.ToInt16(byteValue2)).IsSuccess;
                             break;
                         case 18:
                             UInt16 uint16Value = Convert.ToUInt16(value);
-                            plc.Write(address, uint16Value);
+                            result = plc.Write(address, uint16Value).IsSuccess;
                             break;
                         case 19:
                             double doubleValue = Convert.ToDouble(value);
-                            plc.Write(address, doubleValue);
+                            result = plc.Write(address, doubleValue).IsSuccess;
                             break;
                         case 21:
                             string bytesText = value.ToString();
                             // ASCII encoding turns any character above 127 into '?', so non-ASCII
                             // text is not written as given.
                             byte[] bytesValue = Encoding.ASCII.GetBytes(bytesText);
-                            plc.Write(address, bytesValue);
+                            result = plc.Write(address, bytesValue).IsSuccess;
                             break;
                     }
                 }
@@ -209,9 +206,8 @@ namespace IxraDex.DeviceDriver
                 tag = (TagFormat)tagList[tagID.ToString()];
                 int errorCode;
                 string errorMessage;
-                // Value, code and message are preset to the Undefined error before the read, so a
-                // type case with no read (16, 17 or unlisted IDs) leaves the tag in that error
-                // state.
+                // Value, code and message are preset to the Undefined error before the read, so an
+                // unlisted type ID leaves the tag in that error state.
                 ErrorHandler.GetErrorContent(ErrorCode.Undefined, out errorCode, out errorMessage);
                 tag.TagValue = errorCode.ToString();
                 tag.Code = errorCode;
@@ -258,8 +254,10 @@ namespace IxraDex.DeviceDriver
                             result = templatereadtag<bool>(boolResult, ref tag);
                             break;
                         case 16:
-                            break;
                         case 17:
+                            // Byte tags are written as one word, so they are read as one word.
+                            OperateResult<short> byteResult = plc.ReadInt16(address);
+                            result = templatereadtag<short>(byteResult, ref tag);
                             break;
                         case 18:
                             OperateResult<ushort> uint16Result = plc.ReadUInt16(address);
@@ -301,7 +299,7 @@ namespace IxraDex.DeviceDriver
         /// <param name="cdPlcTag">Tag列表</param>
         /// <returns>是否转换成功:True成功/False失败</returns>
         private bool ReadOpQualityData_Fins(string opID, out ConcurrentDictionary<string, object> cdPlcTag) {
-            // Return value is always true once lookups succeed; a missing opID or key throws
+            // Returns the list read's result; a missing opID or key throws
             // KeyNotFoundException and a wrong stored type throws InvalidCastException.
             cdPlcTag = null;
             ConcurrentDictionary<string, object> qualityList = DriverCache[CacheType.Cache_OpQualityDataList];//所有设备质量测试目录
@@ -314,9 +312,9 @@ namespace IxraDex.DeviceDriver
             // through ReadTag_Fins.
             bool readResult = ReadTagList_Fins(ref tagList, out string errorMessage);
             // cdPlcTag receives the list returned by ReadTagList_Fins, which is null if that read
-            // threw.
+            // threw; the method then returns false.
             cdPlcTag = tagList;
-            return true;
+            return readResult;
         }
 
         /// <summary>
@@ -336,7 +334,7 @@ namespace IxraDex.DeviceDriver
             string ipAddress = OpSeekIp(opID);
             bool readResult = ReadTagList_Fins(ref tagList, out string errorMessage);
             cdPlcTag = tagList;
-            return true;
+            return readResult;
         }
 
         /// <summary>
@@ -346,7 +344,7 @@ namespace IxraDex.DeviceDriver
         /// <param name="cdPlcTag">Tag列表</param>
         /// <returns>是否转换成功:True成功/False失败</returns>
         private bool ReadIpTagList_Fins(string ipAddress, out ConcurrentDictionary<string, object> cdPlcTag) {
-            // Always true once lookups succeed; a missing IP key throws rather than returning
+            // Returns the list read's result; a missing IP key throws rather than returning
             // false.
             cdPlcTag = null;
             ConcurrentDictionary<string, object> ipList = DriverCache[CacheType.Cache_IpSeekList];
@@ -356,7 +354,7 @@ namespace IxraDex.DeviceDriver
             ConcurrentDictionary<string, object> tagList = (ConcurrentDictionary<string, object>)deviceData[CacheType.TagAdrListTagFormat];//地址列表
             bool readResult = ReadTagList_Fins(ref tagList, out string errorMessage);
             cdPlcTag = tagList;
-            return true;
+            return readResult;
         }
 
         /// <summary>
@@ -378,9 +376,9 @@ namespace IxraDex.DeviceDriver
                 UInt16 maxLength = (UInt16)groupData[CacheType.TagAdrListMaxLength];//需要读取的字节数据长度
                 ConcurrentDictionary<string, object> tagList = (ConcurrentDictionary<string, object>)groupData[CacheType.TagAdrListTagFormat];//地址列表
                 string errorMessage;
-                ReadTagList_Fins(ref tagList, out errorMessage);
+                bool readResult = ReadTagList_Fins(ref tagList, out errorMessage);
                 cdPlcTag = tagList;
-                return true;
+                return readResult;
             }
             catch (Exception) {
                 return false;
@@ -549,15 +547,12 @@ namespace IxraDex.DeviceDriver
         /// <returns>是否写入成功:True写入成功/False失败</returns>
         private bool WriteBytes_Melsec(string ipAddress, string address, byte[] values) {
             bool result = false;
-            // As with the FINS version, the write result is not checked; true only means the PLC
-            // was online.
             MelsecMcNet plc = (MelsecMcNet)IpSeekConn(ipAddress);
             if (plc == null) {
                 return false;
             }
             if (IsOnLinePLC(ipAddress)) {
-                plc.Write(address, values);
-                result = true;
+                result = plc.Write(address, values).IsSuccess;
             }
             else {
                 result = false;
@@ -572,7 +567,7 @@ namespace IxraDex.DeviceDriver
         /// <param name="value">写入的对象值</param>
         /// <returns>是否写入成功:True写入成功/False失败</returns>
         private bool WriteTag_Melsec(string tagID, object value) {
-            // Never set to true, so this returns false even after a write is issued.
+            // True only when a write was issued and succeeded.
             bool result = false;
             ConcurrentDictionary<string, object> tagList = DriverCache[CacheType.Cache_Tag];
             if (!tagList.ContainsKey(tagID.ToString())) {
@@ -591,46 +586,49 @@ namespace IxraDex.DeviceDriver
             // Type IDs follow the same mapping as WriteTag_Fins; unlisted IDs write nothing.
             switch (tag.TagTypeID) {
                 case 2:
-                    plc.Write(address, Convert.ToInt16(value));
+                    result = plc.Write(address, Convert.ToInt16(value)).IsSuccess;
                     break;
                 case 3:
-                    plc.Write(address, Convert.ToInt32(value));
+                    result = plc.Write(address, Convert.ToInt32(value)).IsSuccess;
                     break;
                 case 4:
-                    plc.Write(address, Convert.ToSingle(value));
+                    result = plc.Write(address, Convert.ToSingle(value)).IsSuccess;
                     break;
                 case 7:
-                    plc.Write(address, Convert.ToUInt64(value));
+                    result = plc.Write(address, Convert.ToUInt64(value)).IsSuccess;
                     break;
                 case 8:
-                    plc.Write(address, Convert.ToString(value));
+                    result = plc.Write(address, Convert.ToString(value)).IsSuccess;
                     break;
                 case 11:
                     string boolText = value.ToString().ToLower();
                     // Only on/off/true/false, case-insensitive, are written; any other text is
                     // ignored, and a null value throws.
                     if (boolText == "on" || boolText == "true") {
-                        plc.Write(address, true);
+                        result = plc.Write(address, true).IsSuccess;
                     }
                     else if (boolText == "off" || boolText == "false") {
-                        plc.Write(address, false);
+                        result = plc.Write(address, false).IsSuccess;
                     }
                     break;
                 case 16:
+                    // Convert.ToSByte throws for values outside -128..127 before the widening.
+                    result = plc.Write(address, (short)Convert.ToSByte(value)).IsSuccess;
+                    break;
                 case 17:
                     // Convert.ToByte throws for values outside 0..255 before the widening to
                     // short.
-                    plc.Write(address, (short)Convert.ToByte(value));
+                    result = plc.Write(address, (short)Convert.ToByte(value)).IsSuccess;
                     break;
                 case 18:
-                    plc.Write(address, Convert.ToUInt16(value));
+                    result = plc.Write(address, Convert.ToUInt16(value)).IsSuccess;
                     break;
                 case 19:
-                    plc.Write(address, Convert.ToDouble(value));
+                    result = plc.Write(address, Convert.ToDouble(value)).IsSuccess;
                     break;
                 case 21:
                     // Non-ASCII characters become '?' in the bytes written.
-                    plc.Write(address, Encoding.ASCII.GetBytes(value.ToString()));
+                    result = plc.Write(address, Encoding.ASCII.GetBytes(value.ToString())).IsSuccess;
                     break;
             }
             return result;

@@ -91,9 +91,7 @@ namespace IxraDex.DeviceDriver
                             success = ExtractLockValue(value, ref TagValue);
                             break;
                         case 16: //SByte
-                            // Type 16 is converted to an unsigned byte, so negative device values
-                            // throw here and the exception leaves this method.
-                            value = Convert.ToByte(PLCConnClient.ReadNode(new NodeId(strDbAdr)).WrappedValue.Value);
+                            value = Convert.ToSByte(PLCConnClient.ReadNode(new NodeId(strDbAdr)).WrappedValue.Value);
 
                             success = ExtractLockValue(value, ref TagValue);
 
@@ -216,10 +214,10 @@ namespace IxraDex.DeviceDriver
             string errorMessage;
             // The read replaces plcTag with a new dictionary, so the cached dictionary itself is
             // left untouched and only the returned copy holds results.
-            ReadTagList_OpcUa(ref plcTag, out errorMessage);
+            bool readResult = ReadTagList_OpcUa(ref plcTag, out errorMessage);
             cdPlcTag = plcTag;
 
-            return true;
+            return readResult;
         }
 
         /// <summary>
@@ -236,10 +234,10 @@ namespace IxraDex.DeviceDriver
             ConcurrentDictionary<string, object> cdTime = (ConcurrentDictionary<string, object>)cdqualityData[strConnName];
             ConcurrentDictionary<string, object> plcTag = (ConcurrentDictionary<string, object>)cdTime[CacheType.TagAdrListTagFormat];
             string errorMessage;
-            ReadTagList_OpcUa(ref plcTag, out errorMessage);
+            bool readResult = ReadTagList_OpcUa(ref plcTag, out errorMessage);
             cdPlcTag = plcTag;
 
-            return true;
+            return readResult;
         }
 
         /// <summary>
@@ -258,10 +256,10 @@ namespace IxraDex.DeviceDriver
             string errorMessage;
             // The read result is returned through result; the dictionary stored under the plug-in
             // name is not replaced.
-            ReadTagList_OpcUa(ref TagFormat, out errorMessage);
+            bool readResult = ReadTagList_OpcUa(ref TagFormat, out errorMessage);
             result = TagFormat;
 
-            return true;
+            return readResult;
         }
 
         /// <summary>
@@ -283,10 +281,10 @@ namespace IxraDex.DeviceDriver
                 ConcurrentDictionary<string, object> plcTag = (ConcurrentDictionary<string, object>)cdstrGroup[CacheType.TagAdrListTagFormat];
 
                 string errorMessage;
-                ReadTagList_OpcUa(ref plcTag, out errorMessage);
+                bool readResult = ReadTagList_OpcUa(ref plcTag, out errorMessage);
                 cdPlcTag = plcTag;
 
-                return true;
+                return readResult;
             }
             catch (Exception ex)
             {
@@ -311,8 +309,8 @@ namespace IxraDex.DeviceDriver
                 {
                     string TagID = kv.Key.ToString();
                     TagFormat tagValue = (TagFormat)kv.Value;
-                    // If the single read throws, the tag value is left as -1 while Code and
-                    // Message keep their earlier contents.
+                    // If the single read throws, the tag value is left as -1 and the tag is marked
+                    // failed and not online.
                     object value = -1;
                     try
                     {
@@ -326,9 +324,12 @@ namespace IxraDex.DeviceDriver
                         tagValue.IsOnLine = TagResultValue.Code == 0;
 
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        // 无处理
+                        ErrorHandler.GetErrorContent(ErrorCode.SysRetuen, out int code, out string _);
+                        tagValue.Code = code;
+                        tagValue.Message = ex.Message;
+                        tagValue.IsOnLine = false;
                     }
                     tagValue.TagValue = value;
 
@@ -358,10 +359,9 @@ namespace IxraDex.DeviceDriver
         /// <returns></returns>
         bool ExtractLockValue<T>(T Value, ref TagFormat Format)
         {
-            // A value whose text equals the GroupReadOverLength code is taken as an error marker
-            // rather than data, so a tag that genuinely reads that number is reported as a failure
-            // too.
-            if (Value.ToString() == ((int)ErrorCode.GroupReadOverLength).ToString())
+            // The method call (type 41) marks its failure with the GroupReadOverLength code as
+            // text; a number read from the device is data, even when it equals that code.
+            if (Value is string && Value.ToString() == ((int)ErrorCode.GroupReadOverLength).ToString())
             {
                 int errorCode; //长度超
                 string strErMsg;
@@ -543,8 +543,8 @@ namespace IxraDex.DeviceDriver
 
             if (intMonitor == 1)
             {
-                // Unlike NextStep, this loop has no stop flag and runs until the thread ends.
-                while (true)
+                // Like NextStep, the loop stops when isExitApp is set.
+                while (!isExitApp)
                 {
                     try
                     {

@@ -288,7 +288,10 @@ namespace IxraDex.DeviceDriver
                 {
                     var ip = item.Key.ToString();
                     var deviceType = IpSeekDeviceType(ip);
-                    var isOnLine = CheckDeviceOnLine(ip);
+                    // A device whose check throws is listed offline, and the loop goes on.
+                    var isOnLine = false;
+                    try { isOnLine = CheckDeviceOnLine(ip); }
+                    catch (Exception ex) { MesMonitorLog.WriteLog(Enum_LogType.Alarm, "设备状态", "获取设备在线状态出现异常," + ip + "," + ex.Message); }
                     deviceStates.Add(new DeviceDriver_BasicData.DeviceState()
                     {
                         IP = ip, DeviceType = deviceType, OnLine = isOnLine

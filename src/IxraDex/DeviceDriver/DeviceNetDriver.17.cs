@@ -125,12 +125,9 @@ namespace IxraDex.DeviceDriver
             }
 
 
-            // The write result from the library is not checked here, so true only means the PLC
-            // was online and the call did not throw.
             if (IsOnLinePLC(ip))
             {
-                siemens.Write(address, dataValue);
-                blnReturn = true;
+                blnReturn = siemens.Write(address, dataValue).IsSuccess;
             }
             else
             {
@@ -471,13 +468,14 @@ namespace IxraDex.DeviceDriver
             //根据db取出IP;
             string ip = OpSeekIp(dbName);
 
-            // useVector reads each tag through ReadTagList_Siemens. Otherwise one grouped
-            // multi-address read is made. Either way, true is always returned, even when the read
-            // failed, so callers must check each tag's Code.
+            // useVector reads each tag through ReadTagList_Siemens, and false is returned when that
+            // list read fails. Otherwise one grouped multi-address read is made and true is
+            // returned, so callers must check each tag's Code.
+            bool readResult = true;
             if (useVector)
             {
                 string strMessage;
-                ReadTagList_Siemens(ref tagAdrListTagFormat, out strMessage);
+                readResult = ReadTagList_Siemens(ref tagAdrListTagFormat, out strMessage);
             }
             else
             {
@@ -486,7 +484,7 @@ namespace IxraDex.DeviceDriver
 
             tagFormatList = tagAdrListTagFormat;
 
-            return true;
+            return readResult;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -507,10 +505,11 @@ namespace IxraDex.DeviceDriver
             //根据db取出IP;
             string ip = OpSeekIp(dbName);
 
+            bool readResult = true;
             if (useVector)
             {
                 string strMessage;
-                ReadTagList_Siemens(ref tagAdrListTagFormat, out strMessage);
+                readResult = ReadTagList_Siemens(ref tagAdrListTagFormat, out strMessage);
             }
             else
             {
@@ -519,7 +518,7 @@ namespace IxraDex.DeviceDriver
 
             tagFormatList = tagAdrListTagFormat;
 
-            return true;
+            return readResult;
 
         }
 
@@ -539,10 +538,11 @@ namespace IxraDex.DeviceDriver
             ConcurrentDictionary<string, object> tagAdrListTagFormat = (ConcurrentDictionary<string, object>)IpSeekList1[CacheType.TagAdrListTagFormat];
 
 
+            bool readResult = true;
             if (useVector)
             {
                 string strMessage;
-                ReadTagList_Siemens(ref tagAdrListTagFormat, out strMessage);
+                readResult = ReadTagList_Siemens(ref tagAdrListTagFormat, out strMessage);
             }
             else
             {
@@ -551,7 +551,7 @@ namespace IxraDex.DeviceDriver
 
             tagFormatList = tagAdrListTagFormat;
 
-            return true;
+            return readResult;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]

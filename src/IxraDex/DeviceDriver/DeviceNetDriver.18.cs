@@ -91,10 +91,12 @@ namespace IxraDex.DeviceDriver
 		private void RunExclusive()
 		{
 			// The flag is static, so while one instance is inside the call below, calls from every
-			// other instance are skipped, not queued.
-			if (!DeviceNetDriver.isStaticInit)
+			// other instance are skipped, not queued. It is tested and set under one lock, so two
+			// instances cannot both enter.
+			bool enter;
+			lock (typeof(DeviceNetDriver)) { enter = !DeviceNetDriver.isStaticInit; DeviceNetDriver.isStaticInit = true; }
+			if (enter)
 			{
-				DeviceNetDriver.isStaticInit = true;
 				this.First_TarMonitor_Task();
 				// The flag is cleared only after the call returns normally.
 				DeviceNetDriver.isStaticInit = false;

@@ -36,13 +36,13 @@ namespace IxraDex.DeviceDriver
                 string errorMessage;
                 // cdData is a local copy of the cache reference. After this call it points at the
                 // rebuilt dictionary, while the cache entry under TagAdrListTagFormat still holds
-                // the dictionary it had before. The returned bool is not checked, so a failed
-                // refresh hands back null through cdPlcTag.
-                ReadTagList_Fins3(ref cdData, out errorMessage);
+                // the dictionary it had before. A failed refresh hands back null through cdPlcTag
+                // and returns false.
+                bool readResult = ReadTagList_Fins3(ref cdData, out errorMessage);
 
 
                 cdPlcTag = cdData;
-                return true;
+                return readResult;
             }
 
             catch (Exception ex)
@@ -323,10 +323,7 @@ namespace IxraDex.DeviceDriver
 
             if (IsOnLinePLC(ipAddress))
             {
-                // The write result is not checked. True here means only that the controller was
-                // online and the write was issued, not that the controller accepted it.
-                ofnsUdp.Write(adr, writeBytes);
-                isSuccess = true;
+                isSuccess = ofnsUdp.Write(adr, writeBytes).IsSuccess;
             }
             else
             {
@@ -404,7 +401,7 @@ namespace IxraDex.DeviceDriver
                             // The Convert calls in this switch throw on text they cannot parse or
                             // values out of range. There is no catch here, so the exception
                             // reaches the caller.
-                            ofnsUdp.Write(adr, writeBool);
+                            isSuccess = ofnsUdp.Write(adr, writeBool).IsSuccess;
                             break;
 
                         case 17:
@@ -412,66 +409,64 @@ namespace IxraDex.DeviceDriver
                             // OverflowException. The byte is widened to a short, so one full word
                             // is written.
                             byte qty_byte = Convert.ToByte(writeValue);
-                            ofnsUdp.Write(adr, (short)qty_byte);
+                            isSuccess = ofnsUdp.Write(adr, (short)qty_byte).IsSuccess;
                             break;
 
                         case 18:
                             UInt16 qty1 = Convert.ToUInt16(writeValue);
-                            ofnsUdp.Write(adr, qty1);
+                            isSuccess = ofnsUdp.Write(adr, qty1).IsSuccess;
                             break;
 
                         case 19:
                             double qty_double = Convert.ToDouble(writeValue);
-                            ofnsUdp.Write(adr, qty_double);
+                            isSuccess = ofnsUdp.Write(adr, qty_double).IsSuccess;
                             break;
 
                         case 16:
                             // Type 16 follows the same rule as 17: a byte range check, then a
                             // one-word write.
                             byte qty_upbyte = Convert.ToByte(writeValue);
-                            ofnsUdp.Write(adr, (short)qty_upbyte);
+                            isSuccess = ofnsUdp.Write(adr, (short)qty_upbyte).IsSuccess;
                             break;
 
                         case 2:
                             Int16 qty2 = Convert.ToInt16(writeValue);
 
-                            ofnsUdp.Write(adr, qty2);
+                            isSuccess = ofnsUdp.Write(adr, qty2).IsSuccess;
                             break;
 
                         case 3:
                             Int32 qty3 = Convert.ToInt32(writeValue);
 
-                            ofnsUdp.Write(adr, qty3);
+                            isSuccess = ofnsUdp.Write(adr, qty3).IsSuccess;
                             break;
 
                         case 4:
                             float qty4 = Convert.ToSingle(writeValue);
-                            ofnsUdp.Write(adr, qty4);
+                            isSuccess = ofnsUdp.Write(adr, qty4).IsSuccess;
                             break;
 
                         case 8:
                             string qty5 = Convert.ToString(writeValue);
-                            ofnsUdp.Write(adr, qty5);
+                            isSuccess = ofnsUdp.Write(adr, qty5).IsSuccess;
                             break;
 
                         case 7:
                             UInt64 qty7 = Convert.ToUInt64(writeValue);
-                            ofnsUdp.Write(adr, qty7);
+                            isSuccess = ofnsUdp.Write(adr, qty7).IsSuccess;
                             break;
 
                         case 21:
                             // Each character is encoded as one ASCII byte, and the byte count
                             // follows the text length. For example, "AB" writes 2 bytes.
                             byte[] buffer = Encoding.ASCII.GetBytes(writeValue.ToString());
-                            ofnsUdp.Write(adr, buffer);
+                            isSuccess = ofnsUdp.Write(adr, buffer).IsSuccess;
                             break;
 
                         // An unknown type ID returns false without writing anything.
                         default:
                             return isSuccess;
                     }
-                    // Set after any handled type, whatever the library's write returned.
-                    isSuccess = true;
                 }
                 else
                 {
@@ -629,8 +624,7 @@ namespace IxraDex.DeviceDriver
             cdPlcTag = null;
 
             // There is no try here: a missing opNo or cache key, or a wrong cast, throws to the
-            // caller. The return is always true, even when the refresh fails and cdData becomes
-            // null.
+            // caller. A failed refresh returns false, with cdData null.
             ConcurrentDictionary<string, object> cdMaster = DriverCache[CacheType.Cache_OpQualityDataList];
             ConcurrentDictionary<string, object> cdTag = (ConcurrentDictionary<string, object>)cdMaster[opNo];
             string startAdr = (string)cdTag[CacheType.TagStartAdr];
@@ -639,10 +633,10 @@ namespace IxraDex.DeviceDriver
             string ipAddress = OpSeekIp(opNo);
 
             string errorMessage;
-            ReadTagList_Fins2(ref cdData, out errorMessage);
+            bool readResult = ReadTagList_Fins2(ref cdData, out errorMessage);
 
             cdPlcTag = cdData;
-            return true;
+            return readResult;
         }
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -659,10 +653,10 @@ namespace IxraDex.DeviceDriver
             string ipAddress = OpSeekIp(opNo);
 
             string errorMessage;
-            ReadTagList_Fins2(ref cdData, out errorMessage);
+            bool readResult = ReadTagList_Fins2(ref cdData, out errorMessage);
 
             cdPlcTag = cdData;
-            return true;
+            return readResult;
         }
         #endregion
 
@@ -672,8 +666,8 @@ namespace IxraDex.DeviceDriver
         {
             cdPlcTag = null;
 
-            // A missing ip throws to the caller. The result of the list refresh is ignored, so
-            // true is returned even when cdPlcTag ends up null.
+            // A missing ip throws to the caller. The result of the list refresh is returned, false
+            // when cdPlcTag ends up null.
             ConcurrentDictionary<string, object> cdMaster = DriverCache[CacheType.Cache_IpSeekList];
             ConcurrentDictionary<string, object> cdTag = (ConcurrentDictionary<string, object>)cdMaster[ip];
             string startAdr = (string)cdTag[CacheType.TagStartAdr];
@@ -681,10 +675,10 @@ namespace IxraDex.DeviceDriver
             ConcurrentDictionary<string, object> cdData = (ConcurrentDictionary<string, object>)cdTag[CacheType.TagAdrListTagFormat];
 
             string errorMessage;
-            ReadTagList_Fins2(ref cdData, out errorMessage);
+            bool readResult = ReadTagList_Fins2(ref cdData, out errorMessage);
 
             cdPlcTag = cdData;
-            return true;
+            return readResult;
         }
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -703,10 +697,10 @@ namespace IxraDex.DeviceDriver
                 ConcurrentDictionary<string, object> cdData = (ConcurrentDictionary<string, object>)cdTag[CacheType.TagAdrListTagFormat];
 
                 string errorMessage;
-                ReadTagList_Fins2(ref cdData, out errorMessage);
+                bool readResult = ReadTagList_Fins2(ref cdData, out errorMessage);
 
                 cdPlcTag = cdData;
-                return true;
+                return readResult;
             }
             catch (Exception)
             {

@@ -194,10 +194,7 @@ namespace IxraDex.DeviceDriver
 
             if (IsOnLinePLC(DeviceIp))
             {
-                // The result of Write is ignored here, so true only means the controller was
-                // online when the write was sent, not that it was accepted.
-                kukaAvarProxyNet.Write(Address, content);
-                IsWriteExSuccess = true;
+                IsWriteExSuccess = kukaAvarProxyNet.Write(Address, content).IsSuccess;
             }
             else
             {
@@ -361,12 +358,11 @@ namespace IxraDex.DeviceDriver
 
             string errorMessage;
 
-            // The success of ReadTagList_KUKA is not checked: on an exception value becomes null
-            // while the method still returns true.
-            ReadTagList_KUKA(ref cdTagFormat, out errorMessage);
+            // On an exception in ReadTagList_KUKA value becomes null and false is returned.
+            bool readResult = ReadTagList_KUKA(ref cdTagFormat, out errorMessage);
             value = cdTagFormat;
 
-            return true;        
+            return readResult;        
 
         }
 
@@ -384,10 +380,10 @@ namespace IxraDex.DeviceDriver
 
             string errorMessage;
 
-            ReadTagList_KUKA(ref cdTagFormat, out errorMessage);
+            bool readResult = ReadTagList_KUKA(ref cdTagFormat, out errorMessage);
             value = cdTagFormat;
 
-            return true;
+            return readResult;
 
         }
 
@@ -405,10 +401,10 @@ namespace IxraDex.DeviceDriver
 
             string errorMessage;
 
-            ReadTagList_KUKA(ref cdTagFormat, out errorMessage);
+            bool readResult = ReadTagList_KUKA(ref cdTagFormat, out errorMessage);
             value = cdTagFormat;
 
-            return true;
+            return readResult;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -428,10 +424,10 @@ namespace IxraDex.DeviceDriver
 
                 //读取MonitorOP组
                 string errorMessage;      
-                ReadTagList_KUKA(ref cdTagFormat,out errorMessage);
+                bool readResult = ReadTagList_KUKA(ref cdTagFormat,out errorMessage);
                 value = cdTagFormat;
 
-                return true;
+                return readResult;
             }
             catch (Exception)
             {

@@ -163,10 +163,7 @@ namespace IxraDex.DeviceDriver
             //2.进行读写实操
             if (IsOnLinePLC(tmpIp))
             {
-                // The write result from the library is not checked; true only means the device was
-                // online when the write was sent.
-                tmpConnSig.Write(tmpWriteAdr, tmpValue);
-                _flag = true;
+                _flag = tmpConnSig.Write(tmpWriteAdr, tmpValue).IsSuccess;
             }
             else
             {
@@ -211,29 +208,27 @@ namespace IxraDex.DeviceDriver
                                     tmpBool = false;
                                     break;
                                 default:
-                                    // _flag is never set to true in this method, so callers get
-                                    // false even after a successful write.
                                     return _flag;
                             }
-                            tmpConnSig.Write(tmpAdr, tmpBool);
+                            _flag = tmpConnSig.Write(tmpAdr, tmpBool).IsSuccess;
                             break;
                         case (int)Tag_DataType_Enum.String:
                             String StringConvert = System.Convert.ToString(tmpValue);
-                            tmpConnSig.Write(tmpAdr, StringConvert);
+                            _flag = tmpConnSig.Write(tmpAdr, StringConvert).IsSuccess;
                             break;
                         case (int)Tag_DataType_Enum.ULLLong:
                             // Convert.To* throws on values that do not parse or do not fit, for
                             // example 70000 for UShort; nothing here catches it.
                             ulong tmpUlong = System.Convert.ToUInt64(tmpValue);
-                            tmpConnSig.Write(tmpAdr, tmpUlong);
+                            _flag = tmpConnSig.Write(tmpAdr, tmpUlong).IsSuccess;
                             break;
                         case (int)Tag_DataType_Enum.UShort:
                             ushort tmpUshört = System.Convert.ToUInt16(tmpValue);
-                            tmpConnSig.Write(tmpAdr, tmpUshört);
+                            _flag = tmpConnSig.Write(tmpAdr, tmpUshört).IsSuccess;
                             break;
                         case (int)Tag_DataType_Enum.Double:
                             double tmpDouble = System.Convert.ToDouble(tmpValue);
-                            tmpConnSig.Write(tmpAdr, tmpDouble);
+                            _flag = tmpConnSig.Write(tmpAdr, tmpDouble).IsSuccess;
                             break;
                         // Bool tags are neither written nor read by these methods; use Coil for
                         // bit tags.
@@ -241,21 +236,21 @@ namespace IxraDex.DeviceDriver
                             break;
                         case (int)Tag_DataType_Enum.Int_16:
                             short tmpShort = System.Convert.ToInt16(tmpValue);
-                            tmpConnSig.Write(tmpAdr, tmpShort);
+                            _flag = tmpConnSig.Write(tmpAdr, tmpShort).IsSuccess;
                             break;
                         case (int)Tag_DataType_Enum.Int:
                             int tmpInt = System.Convert.ToInt32(tmpValue);
-                            tmpConnSig.Write(tmpAdr, tmpInt);
+                            _flag = tmpConnSig.Write(tmpAdr, tmpInt).IsSuccess;
                             break;
                         case (int)Tag_DataType_Enum.Float:
                             float tmpFloat = System.Convert.ToSingle(tmpValue);
-                            tmpConnSig.Write(tmpAdr, tmpFloat);
+                            _flag = tmpConnSig.Write(tmpAdr, tmpFloat).IsSuccess;
                             break;
                         case (int)Tag_DataType_Enum.ByteArray:
                             // ASCII encoding turns each non-ASCII character into '?', so the
                             // device receives one byte per character.
                             byte[] bytes = System.Text.Encoding.ASCII.GetBytes(tmpValue.ToString());
-                            tmpConnSig.Write(tmpAdr, bytes);
+                            _flag = tmpConnSig.Write(tmpAdr, bytes).IsSuccess;
                             break;
                     };
                 }
@@ -375,10 +370,10 @@ namespace IxraDex.DeviceDriver
             ConcurrentDictionary<string, object> _TagIpList = (ConcurrentDictionary<string, object>)_CacheOpQualityDataList[tmpOpName];
             ConcurrentDictionary<string, object> cdCartonMagazine = (ConcurrentDictionary<string, object>)_TagIpList[OpcBasic.CacheType.TagAdrListTagFormat];
             //===读取地址块============================================================================
-            ReadTagList_InovanceTcpNet(ref cdCartonMagazine, out string _errorMessage);
+            bool readResult = ReadTagList_InovanceTcpNet(ref cdCartonMagazine, out string _errorMessage);
             //===发送数据====================================================================
             cdPhyMagazine = cdCartonMagazine;
-            return true;
+            return readResult;
         }
         /// <summary>
         /// 通用-读域方法->接收数据列表(配方码表分组)(返回采集数据)
@@ -392,10 +387,10 @@ namespace IxraDex.DeviceDriver
             ConcurrentDictionary<string, object> _TagIpList = (ConcurrentDictionary<string, object>)_CacheOpQualityDataList[tmpOpName];
             ConcurrentDictionary<string, object> cdCartonMagazine = (ConcurrentDictionary<string, object>)_TagIpList[OpcBasic.CacheType.TagAdrListTagFormat];
             //===读取地址块============================================================================
-            ReadTagList_InovanceTcpNet(ref cdCartonMagazine, out string _errorMessage);
+            bool readResult = ReadTagList_InovanceTcpNet(ref cdCartonMagazine, out string _errorMessage);
             //===发送数据======================================================================
             cdPhyMagazine = cdCartonMagazine;
-            return true;
+            return readResult;
         }
         /// <summary>
         /// 通用-读域方法->接收数据列表(IP分组)(返回采集数据)
@@ -410,10 +405,10 @@ namespace IxraDex.DeviceDriver
             ConcurrentDictionary<string, object> _TagIpList = (ConcurrentDictionary<string, object>)_CacheOpQualityDataList[tmpIp];
             ConcurrentDictionary<string, object> cdCartonMagazine = (ConcurrentDictionary<string, object>)_TagIpList[OpcBasic.CacheType.TagAdrListTagFormat];
             //===读取地址块============================================================================
-            ReadTagList_InovanceTcpNet(ref cdCartonMagazine, out string _errorMessage);
+            bool readResult = ReadTagList_InovanceTcpNet(ref cdCartonMagazine, out string _errorMessage);
             //===发送数据======================================================================
             cdPhyMagazine = cdCartonMagazine;
-            return true;
+            return readResult;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool Gzg_Card_ReadIpDataList_Single(string tmpIp, string tmpGroup, out ConcurrentDictionary<string, object> cdPhyMagazine)
@@ -429,10 +424,10 @@ namespace IxraDex.DeviceDriver
                 ConcurrentDictionary<string, object> _TagIpList = (ConcurrentDictionary<string, object>)_GroupList[tmpGroup];
                 ConcurrentDictionary<string, object> cdCartonMagazine = (ConcurrentDictionary<string, object>)_TagIpList[OpcBasic.CacheType.TagAdrListTagFormat];
                 //===读取地址块============================================================================
-                ReadTagList_InovanceTcpNet(ref cdCartonMagazine, out string _errorMessage);
+                bool readResult = ReadTagList_InovanceTcpNet(ref cdCartonMagazine, out string _errorMessage);
                 //===发送数据======================================================================
                 cdPhyMagazine = cdCartonMagazine;
-                return true;
+                return readResult;
             }
             catch (Exception)
             {

@@ -60,9 +60,8 @@ namespace IxraDex.DeviceDriver
                     tagValue = Value_bool;
                     break;
                 case (int)TagType.Sbyte:
-                    // The Sbyte type is stored as an unsigned Byte, so negative inputs throw
-                    // OverflowException, as does anything above 255.
-                    Byte Value_sbyte = Convert.ToByte(value);
+                    // The Sbyte type takes -128 to 127; anything outside throws OverflowException.
+                    SByte Value_sbyte = Convert.ToSByte(value);
                     tagValue = Value_sbyte;
                     break;
                 case (int)TagType.Byte:
@@ -313,10 +312,11 @@ namespace IxraDex.DeviceDriver
                     string paramvalue = "";
                     if (dtDevice.Columns.Contains("DeviceParam"))
                     {
-                        // Strips line breaks and the literal text "null" so a blank or null-like
-                        // parameter cell is stored as an empty string. The "\r\n" replace can
-                        // never match because "\r" and "\n" are already removed.
-                        paramvalue = dtDevice.Rows[i]["DeviceParam"].ToString().Replace("\r", "").Replace("\n", "").Replace("\r\n", "").Replace("null", "");
+                        // Strips line breaks, and a cell that holds only the text "null" is stored as
+                        // an empty string. The "\r\n" replace can never match because "\r" and
+                        // "\n" are already removed.
+                        paramvalue = dtDevice.Rows[i]["DeviceParam"].ToString().Replace("\r", "").Replace("\n", "").Replace("\r\n", "");
+                        if (paramvalue == "null") paramvalue = "";
                     }
                     cdTypeAB.TryAdd(key, value);
                     cdParamAB.TryAdd(key, paramvalue);

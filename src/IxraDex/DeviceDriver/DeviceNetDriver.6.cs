@@ -700,10 +700,7 @@ namespace IxraDex.DeviceDriver
             // returns false without touching the device.
             if (IsOnLinePLC(IpText))
             {
-                // The OperateResult from Write is not checked. True means the write was sent while
-                // the PLC was online, not that the device accepted it.
-                PlcConn.Write(TagAdr, WriteData);
-                WriteResult = true;
+                WriteResult = PlcConn.Write(TagAdr, WriteData).IsSuccess;
             }
             else
             {

@@ -34,12 +34,14 @@ namespace IxraDex.DeviceDriver
                 ConcurrentDictionary<string, object> cdWrite = new ConcurrentDictionary<string, object>();
                 cdWrite.TryAdd(tagName, tf);
                 string errorMessage;
-                // If the gateway call throws, WriteTagList_WebApi returns early without touching
-                // Code, so the check below sees the code left by the previous operation.
-                WriteTagList_WebApi(ref cdWrite, out errorMessage);
+                // A failed gateway call returns false; a device code other than 0 fails the write too.
+                result = WriteTagList_WebApi(ref cdWrite, out errorMessage);
+                // The answer's code and message are on the copy in cdWrite.
+                if (result && cdWrite.TryGetValue(tagName, out object written)) tf = (TagFormat)written;
                 if (tf.Code != 0)
                 {
-                    string message = "Tag name=" + tagName.ToString() + ",DbAndStartAdr=" + tf.TagDbAndStartAdr + ",Device Code=" + tf.Code.ToString() + ",Device Message="; tf.Message = message;
+                    result = false;
+                    string message = "Tag name=" + tagName.ToString() + ",DbAndStartAdr=" + tf.TagDbAndStartAdr + ",Device Code=" + tf.Code.ToString() + ",Device Message=" + tf.Message; tf.Message = message;
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "Siemens", message);
                 }
             }
@@ -70,15 +72,15 @@ namespace IxraDex.DeviceDriver
                 string errorMessage;
                 ReadTagList_WebApi(ref cdRead, out errorMessage);
                 // ReadTagList_WebApi replaces cdRead with a dictionary built from the response. If
-                // the response omits this tag the indexer throws. If the read failed inside its
-                // outer catch, cdRead is null.
-                tagFormat = (TagFormat)cdRead[tagName];
+                // the response omits this tag, or the read failed and cdRead is null, the tag keeps
+                // the Undefined or Offline code set on it.
+                if (cdRead != null && cdRead.TryGetValue(tagName, out object readTag)) tagFormat = (TagFormat)readTag;
                 if (tagFormat.Code != 0)
                 {
                     result = false;
                     string message =
                         "Tag name=" + tagName.ToString() + ",DbAndStartAdr=" + tagFormat.TagDbAndStartAdr + ",Device Code=" +
-                        tagFormat.Code.ToString() + ",Device Message="; tagFormat.Message = message;
+                        tagFormat.Code.ToString() + ",Device Message=" + tagFormat.Message; tagFormat.Message = message;
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "Siemens", message);
                 }
                 else { result = true; }
@@ -103,12 +105,12 @@ namespace IxraDex.DeviceDriver
             ConcurrentDictionary<string, object> cdTags = (ConcurrentDictionary<string, object>)cdItem[
                 CacheType.TagAdrListTagFormat];
             string errorMessage;
-            ReadTagList_WebApi(ref cdTags, out errorMessage);
+            bool readResult = ReadTagList_WebApi(ref cdTags, out errorMessage);
             // cdTags now refers to whatever ReadTagList_WebApi left: the response-built
             // dictionary, the original on an offline failure, or null after an unexpected error.
-            // The method still returns true in every case.
+            // The list read's result is returned.
             cdResult = cdTags;
-            return true;
+            return readResult;
         }
         /// <summary>
         /// 读取质量数据
@@ -122,9 +124,9 @@ namespace IxraDex.DeviceDriver
             ConcurrentDictionary<string, object> cdTags = (ConcurrentDictionary<string, object>)cdItem[
                 CacheType.TagAdrListTagFormat];
             string errorMessage;
-            ReadTagList_WebApi(ref cdTags, out errorMessage);
+            bool readResult = ReadTagList_WebApi(ref cdTags, out errorMessage);
             cdResult = cdTags;
-            return true;
+            return readResult;
         }
         /// <summary>
         /// 读取站口全部数据
@@ -138,9 +140,9 @@ namespace IxraDex.DeviceDriver
             ConcurrentDictionary<string, object> cdTags = (ConcurrentDictionary<string, object>)cdItem[
                 CacheType.TagAdrListTagFormat];
             string errorMessage;
-            ReadTagList_WebApi(ref cdTags, out errorMessage);
+            bool readResult = ReadTagList_WebApi(ref cdTags, out errorMessage);
             cdResult = cdTags;
-            return true;
+            return readResult;
         }
         /// <summary>
         /// 读取监控点全部数据
@@ -159,9 +161,9 @@ namespace IxraDex.DeviceDriver
                 ConcurrentDictionary<string, object> cdTags = (ConcurrentDictionary<string, object>)cdGroup[
                     CacheType.TagAdrListTagFormat];
                 string errorMessage;
-                ReadTagList_WebApi(ref cdTags, out errorMessage);
+                bool readResult = ReadTagList_WebApi(ref cdTags, out errorMessage);
                 cdResult = cdTags;
-                return true;
+                return readResult;
             }
             catch (Exception)
             {
@@ -334,9 +336,9 @@ namespace IxraDex.DeviceDriver
                 {
                     res = InterfaceCall.RequestPost_Write(ip, req);
                 }
-                catch (Exception)
+                catch (Exception iex)
                 {
-                    errorMessage = "WebApi Fail：ip=" + ip;
+                    errorMessage = "WebApi Fail：ip=" + ip + "; Info：" + iex.Message;
                     return false;
                 }
                 errorMessage = res.Message;
@@ -376,8 +378,7 @@ namespace IxraDex.DeviceDriver
                 // the device's IpAddress.
                 if (IsOnLinePLC(arg_device_id))
                 {
-                    device.Write(address, value);
-                    bol = true;
+                    bol = device.Write(address, value).IsSuccess;
                 }
                 else
                 {
@@ -423,51 +424,49 @@ namespace IxraDex.DeviceDriver
                                 default:
                                     return bol;
                             }
-                            tag_device.Write(address, v_1);
+                            bol = tag_device.Write(address, v_1).IsSuccess;
                             break;
                         case 17: //int8
                             break;
                         case 18: //uint16
                             // Values outside 0..65535 throw OverflowException instead of wrapping.
                             ushort v_3 = Convert.ToUInt16(Tag_Value);
-                            tag_device.Write(address, v_3);
+                            bol = tag_device.Write(address, v_3).IsSuccess;
                             break;
                         case 19: //double
                             double v_4 = Convert.ToDouble(Tag_Value);
-                            tag_device.Write(address, v_4);
+                            bol = tag_device.Write(address, v_4).IsSuccess;
                             break;
                         case 16: //int64
                             break;
                         case 2: //int16
                             short v_2 = Convert.ToInt16(Tag_Value);
-                            tag_device.Write(address, v_2);
+                            bol = tag_device.Write(address, v_2).IsSuccess;
                             break;
                         case 3: //int32
                             int v_6 = Convert.ToInt32(Tag_Value);
-                            tag_device.Write(address, v_6);
+                            bol = tag_device.Write(address, v_6).IsSuccess;
                             break;
                         case 4: //float
                             float v_7 = Convert.ToSingle(Tag_Value);
-                            tag_device.Write(address, v_7);
+                            bol = tag_device.Write(address, v_7).IsSuccess;
                             break;
                         case 8: //string
                             string v_5 = Convert.ToString(Tag_Value);
-                            tag_device.Write(address, v_5);
+                            bol = tag_device.Write(address, v_5).IsSuccess;
                             break;
                         case 7: //uint64
                             ulong v_8 = Convert.ToUInt64(Tag_Value);
-                            tag_device.Write(address, v_8);
+                            bol = tag_device.Write(address, v_8).IsSuccess;
                             break;
                         case 21: //byte[]
                             // ASCII encoding turns every non-ASCII character into '?', one byte
                             // per character, so "ab" becomes two bytes.
                             byte[] v_9 = System.Text.Encoding.ASCII.GetBytes(Tag_Value.ToString());
-                            tag_device.Write(address, v_9);
+                            bol = tag_device.Write(address, v_9).IsSuccess;
                             break;
                     }
-                    // Reached for every TagTypeID, including ones with no case, so true means only
-                    // that the device was online and no conversion threw.
-                    bol = true;
+                    // A TagTypeID with no case writes nothing and returns false.
                 }
                 else
                 {
@@ -549,7 +548,7 @@ namespace IxraDex.DeviceDriver
                     if (tagFormat.Code != 0)
                     {
                         string str = "Tag name=" + tagName.ToString() + ",DbAndStartAdr=" + tagFormat.TagDbAndStartAdr + ",Device Code=" +
-                                     tagFormat.Code.ToString() + ",Device Message="; tagFormat.Message = str;
+                                     tagFormat.Code.ToString() + ",Device Message=" + tagFormat.Message; tagFormat.Message = str;
                         MesMonitorLog.WriteLog(Enum_LogType.Alarm, "Siemens", str);
                     }
                 }
@@ -623,7 +622,7 @@ namespace IxraDex.DeviceDriver
                 }
                 if (tagFormat.Code != 0)
                 {
-                    string str = "Tag name=" + tagName.ToString() + ",DbAndStartAdr=" + tagFormat.TagDbAndStartAdr + ",Device Code=" + tagFormat.Code.ToString() + ",Device Message="; tagFormat.Message = str;
+                    string str = "Tag name=" + tagName.ToString() + ",DbAndStartAdr=" + tagFormat.TagDbAndStartAdr + ",Device Code=" + tagFormat.Code.ToString() + ",Device Message=" + tagFormat.Message; tagFormat.Message = str;
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "Siemens", str);
                 }
             }
@@ -647,11 +646,10 @@ namespace IxraDex.DeviceDriver
             ConcurrentDictionary<string, object> cdTags = (ConcurrentDictionary<string, object>)cdItem[
                 CacheType.TagAdrListTagFormat];
             string errorMessage;
-            ReadTagList_ModbusTcp(ref cdTags, out errorMessage);
+            bool readResult = ReadTagList_ModbusTcp(ref cdTags, out errorMessage);
             cdResult = cdTags;
-            // Always true. Check cdResult and the tags' Code values to tell whether the read
-            // worked.
-            return true;
+            // False when the list read threw. Check the tags' Code values too.
+            return readResult;
         }
         /// <summary>
         /// 读取质量数据
@@ -665,9 +663,9 @@ namespace IxraDex.DeviceDriver
             ConcurrentDictionary<string, object> cdTags = (ConcurrentDictionary<string, object>)cdItem[
                 CacheType.TagAdrListTagFormat];
             string errorMessage;
-            ReadTagList_ModbusTcp(ref cdTags, out errorMessage);
+            bool readResult = ReadTagList_ModbusTcp(ref cdTags, out errorMessage);
             cdResult = cdTags;
-            return true;
+            return readResult;
         }
         #endregion
         #endregion

@@ -30,9 +30,8 @@ namespace IxraDex.DeviceDriver
             var _TagAdrListTagFormat = (ConcurrentDictionary<string, object>)_iplist[CacheType.TagAdrListTagFormat];
             // The local is passed by ref, so only the local is swapped for the refreshed
             // dictionary. The dictionary stored in DriverCache keeps its original reference.
-            ReadTagList_ModbusTcp(ref _TagAdrListTagFormat, out s);
+            result = ReadTagList_ModbusTcp(ref _TagAdrListTagFormat, out s);
             cdPlcTag = _TagAdrListTagFormat;
-            result = true;
             return result;
         }
         /// <summary>
@@ -55,11 +54,12 @@ namespace IxraDex.DeviceDriver
                 var _TagAdrListTagFormat = (ConcurrentDictionary<string, object>)_gmlist[CacheType.TagAdrListTagFormat];
 
                 string errorMessage = "";
-                // Only the refreshed dictionary is handed out; errorMessage is not used here.
-                ReadTagList_ModbusTcp(ref _TagAdrListTagFormat, out errorMessage);
+                // The refreshed dictionary and the reader's result are handed out; errorMessage is
+                // not used here.
+                bool readResult = ReadTagList_ModbusTcp(ref _TagAdrListTagFormat, out errorMessage);
 
                 cdPlcTag = _TagAdrListTagFormat;
-                return true;
+                return readResult;
             }
             catch (Exception ex) { return false; }
         }
@@ -145,13 +145,15 @@ namespace IxraDex.DeviceDriver
             {
                 if (currentReadType == 1)
                 {
+                    // Simulation accepts a byte write without storing it.
+                    _result = true;
                 }
                 else
                 {
                     var deviceType = IpSeekDeviceType(ip);
                     // The type text is upper-cased before matching, so the DriverText constants
-                    // must be upper-case to be found. Types that are not listed fall to default
-                    // and write nothing.
+                    // must be upper-case to be found. Types that are not listed fall to default,
+                    // write nothing and return false.
                     switch (deviceType.ToUpper())
                     {
                         case DriverText.TypeA1: _result = WriteTagByte(ip, startAddr, bytes); break;
@@ -178,7 +180,6 @@ namespace IxraDex.DeviceDriver
                         default: break;
                     }
                 }
-                _result = true;
             }
 
             return _result;
@@ -203,12 +204,14 @@ namespace IxraDex.DeviceDriver
                 if (currentReadType == 1)
                 {
                     WritePLC_SIM(tagID, value);
+                    _result = true;
                 }
                 else
                 {
                     string ip = TagIDSeekIp(tagID);
                     var deviceType = IpSeekDeviceType(ip);
-                    // The same upper-case matching applies here; an unknown type calls no handler.
+                    // The same upper-case matching applies here; an unknown type calls no handler
+                    // and returns false.
                     switch (deviceType.ToUpper())
                     {
                         case DriverText.TypeA1: _result = WriteTag(tagID, value); break;
@@ -235,7 +238,6 @@ namespace IxraDex.DeviceDriver
                         default: break;
                     }
                 }
-                _result = true;
             }
 
             return _result;

@@ -146,13 +146,13 @@ namespace IxraDex.DeviceDriver
             ConcurrentDictionary<string, object> TagAdrListTagFormat = (ConcurrentDictionary<string, object>)cdOpQualityDataList[CacheType.TagAdrListTagFormat];
             // ReadTagList_Melsec replaces the local reference with a new dictionary, so the cached
             // group is not updated; only the returned cdPlcTag carries the fresh values.
-            ReadTagList_Melsec(ref TagAdrListTagFormat, out string errorMessage);
+            bool readResult = ReadTagList_Melsec(ref TagAdrListTagFormat, out string errorMessage);
 
             cdPlcTag = TagAdrListTagFormat;
 
-            // Always true: a failed read shows up only as per-tag error codes inside cdPlcTag, and
-            // cdPlcTag is null if the list read threw.
-            return true;
+            // A failed read shows up as per-tag error codes inside cdPlcTag; if the list read threw,
+            // cdPlcTag is null and false is returned.
+            return readResult;
         }
 
 
@@ -175,11 +175,11 @@ namespace IxraDex.DeviceDriver
 
             // Same flow as ReadOpQualityTagGroup but against the _Qd cache; the read result is
             // discarded, so failures show only in the per-tag codes.
-            ReadTagList_Melsec(ref cdOpQualityTagList_Qd, out _);
+            bool readResult = ReadTagList_Melsec(ref cdOpQualityTagList_Qd, out _);
 
             cdPlcTag = cdOpQualityTagList_Qd;
 
-            return true;
+            return readResult;
         }
 
 
@@ -201,10 +201,10 @@ namespace IxraDex.DeviceDriver
 
             ConcurrentDictionary<string, object> cdIpTagData = (ConcurrentDictionary<string, object>)qdIpSeek[CacheType.TagAdrListTagFormat];
 
-            ReadTagList_Melsec(ref cdIpTagData, out string errorMessage2);
+            bool readResult = ReadTagList_Melsec(ref cdIpTagData, out string errorMessage2);
             cdPlcTag = cdIpTagData;
 
-            return true;
+            return readResult;
         }
 
 
@@ -228,11 +228,11 @@ namespace IxraDex.DeviceDriver
                 ConcurrentDictionary<string, object> equipOutputArray = (ConcurrentDictionary<string, object>)IpGroupData[equipID];
 
                 ConcurrentDictionary<string, object> cdMelsecTagArray = (ConcurrentDictionary<string, object>)equipOutputArray[CacheType.TagAdrListTagFormat];
-                ReadTagList_Melsec(ref cdMelsecTagArray, out string errorMessage2);
+                bool readResult = ReadTagList_Melsec(ref cdMelsecTagArray, out string errorMessage2);
 
                 cdPlcTag = cdMelsecTagArray;
 
-                return true;
+                return readResult;
             }
             catch (Exception)
             {
@@ -313,10 +313,7 @@ namespace IxraDex.DeviceDriver
 
             if (IsOnLinePLC(ipAdr) == true)
             {
-                // The OperateResult from Write is ignored, so true here means the request was
-                // sent, not that the PLC accepted it.
-                omronFinsNetOp.Write(wordStartAdr, data);
-                returnValue = true;
+                returnValue = omronFinsNetOp.Write(wordStartAdr, data).IsSuccess;
             }
             else
             {
@@ -376,45 +373,44 @@ namespace IxraDex.DeviceDriver
                                 default:
                                     return returnValue;
                             }
-                            melsecMcOp.Write(address, setOpen); break;
+                            returnValue = melsecMcOp.Write(address, setOpen).IsSuccess; break;
                         case 17:
                             // Types 17 and 16 are both written as one 16-bit word holding the byte
                             // value; Convert.ToByte throws OverflowException outside 0..255, for
-                            // example 300 or -1.
+                            // example 300 or -1, and Convert.ToSByte outside -128..127.
                             byte writebyte = Convert.ToByte(tagValue);
-                            melsecMcOp.Write(address, (short)writebyte); break;
+                            returnValue = melsecMcOp.Write(address, (short)writebyte).IsSuccess; break;
                         case 18:
                             ushort writeuint16 = Convert.ToUInt16(tagValue);
-                            melsecMcOp.Write(address, writeuint16); break;
+                            returnValue = melsecMcOp.Write(address, writeuint16).IsSuccess; break;
                         case 19:
                             double writedouble = Convert.ToDouble(tagValue);
-                            melsecMcOp.Write(address, writedouble); break;
+                            returnValue = melsecMcOp.Write(address, writedouble).IsSuccess; break;
                         case 16:
-                            byte writesbyte = Convert.ToByte(tagValue);
-                            melsecMcOp.Write(address, (short)writesbyte); break;
+                            sbyte writesbyte = Convert.ToSByte(tagValue);
+                            returnValue = melsecMcOp.Write(address, (short)writesbyte).IsSuccess; break;
                         case 2:
                             short writeint16 = Convert.ToInt16(tagValue);
-                            melsecMcOp.Write(address, writeint16); break;
+                            returnValue = melsecMcOp.Write(address, writeint16).IsSuccess; break;
                         case 3:
                             int writeint32 = Convert.ToInt32(tagValue);
-                            melsecMcOp.Write(address, writeint32); break;
+                            returnValue = melsecMcOp.Write(address, writeint32).IsSuccess; break;
                         case 4:
                             float writefloat = Convert.ToSingle(tagValue);
-                            melsecMcOp.Write(address, writefloat); break;
+                            returnValue = melsecMcOp.Write(address, writefloat).IsSuccess; break;
                         case 8:
                             string writestring = Convert.ToString(tagValue);
-                            melsecMcOp.Write(address, writestring); break;
+                            returnValue = melsecMcOp.Write(address, writestring).IsSuccess; break;
                         case 7:
                             ulong writeuint64 = Convert.ToUInt64(tagValue);
-                            melsecMcOp.Write(address, writeuint64); break;
+                            returnValue = melsecMcOp.Write(address, writeuint64).IsSuccess; break;
                         case 21:
                             // Raw bytes are written from the ASCII text of the value, so non-ASCII
                             // characters become '?'.
                             byte[] writebyt = Encoding.ASCII.GetBytes(tagValue.ToString());
-                            melsecMcOp.Write(address, writebyt); break;
+                            returnValue = melsecMcOp.Write(address, writebyt).IsSuccess; break;
 
-                        // Even a successful write leaves returnValue false on every path, so
-                        // callers cannot tell success from failure by the return value.
+                        // An unknown type writes nothing and returns false.
                         default: { } break;
                     }
                 }
@@ -537,9 +533,10 @@ namespace IxraDex.DeviceDriver
             // checkTagMode reads tag by tag; otherwise one contiguous word block is read from the
             // D area and split per tag, which needs the cached start address and maximum length to
             // cover every tag.
+            bool readResult = true;
             if (checkTagMode)
             {
-                ReadTagList_CJ2M(ref cdOpQualityTagList, out string errorMessage);
+                readResult = ReadTagList_CJ2M(ref cdOpQualityTagList, out string errorMessage);
             }
             else
             {
@@ -548,7 +545,7 @@ namespace IxraDex.DeviceDriver
 
             cdPlcTag = cdOpQualityTagList;
 
-            return true;
+            return readResult;
         }
 
 
@@ -573,9 +570,10 @@ namespace IxraDex.DeviceDriver
             ConcurrentDictionary<string, object> cdOpQualityTagList_Qd = (ConcurrentDictionary<string, object>)qdOpQualityTagGroup_Qd[CacheType.TagAdrListTagFormat];
 
             string opQualityIp = OpSeekIp(opQualityTagGroup);
+            bool readResult = true;
             if (checkTagMode)
             {
-                ReadTagList_CJ2M(ref cdOpQualityTagList_Qd, out string errorMessage);
+                readResult = ReadTagList_CJ2M(ref cdOpQualityTagList_Qd, out string errorMessage);
             }
             else
             {
@@ -584,7 +582,7 @@ namespace IxraDex.DeviceDriver
 
             cdPlcTag = cdOpQualityTagList_Qd;
 
-            return true;
+            return readResult;
         }
 
 
@@ -608,9 +606,10 @@ namespace IxraDex.DeviceDriver
 
             ConcurrentDictionary<string, object> cdIpTagData = (ConcurrentDictionary<string, object>)qdIpSeek[CacheType.TagAdrListTagFormat];
 
+            bool readResult = true;
             if (checkTagMode)
             {
-                ReadTagList_CJ2M(ref cdIpTagData, out string errorMessage);
+                readResult = ReadTagList_CJ2M(ref cdIpTagData, out string errorMessage);
             }
             else
             {
@@ -619,7 +618,7 @@ namespace IxraDex.DeviceDriver
 
             cdPlcTag = cdIpTagData;
 
-            return true;
+            return readResult;
         }
 
 

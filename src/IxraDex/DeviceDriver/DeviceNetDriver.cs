@@ -461,7 +461,7 @@ namespace IxraDex.DeviceDriver
 
         /// <summary>
         /// Writes raw bytes to an address on the FINS connection found for the IP. It returns false
-        /// when no connection is registered or the PLC is not online.
+        /// when no connection is registered, the PLC is not online or the write fails.
         /// </summary>
         private bool WriteBytesByIp(string ip, string address, byte[] data)
         {
@@ -478,8 +478,7 @@ namespace IxraDex.DeviceDriver
             {
                 if (IsOnLinePLC(ip))
                 {
-                    Plc.Write(address, data);
-                    result = true;
+                    result = Plc.Write(address, data).IsSuccess;
                 }
                 else
                 {
@@ -492,7 +491,7 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// Writes one value to a tag's write address, converting it to the tag's FINS type. It
         /// returns false for an unknown tag, a missing connection, an offline PLC, an unsupported
-        /// type or an unrecognised bool text.
+        /// type, an unrecognised bool text or a failed write.
         /// </summary>
         private bool WriteTagByID(string tagId, object value)
         {
@@ -535,7 +534,7 @@ namespace IxraDex.DeviceDriver
                                 default:
                                     return result;
                             }
-                            Plc.Write(TagReadWriteAdr, tempBoolWrite);
+                            result = Plc.Write(TagReadWriteAdr, tempBoolWrite).IsSuccess;
 
                             break;
                         case (int)OmronFinsTypeCode.Byte:
@@ -544,52 +543,50 @@ namespace IxraDex.DeviceDriver
                             // method. The byte is then widened to a short, so it occupies one full
                             // word on the PLC.
                             byte tempByteWrite = System.Convert.ToByte(value);
-                            Plc.Write(TagReadWriteAdr, (short)tempByteWrite);
+                            result = Plc.Write(TagReadWriteAdr, (short)tempByteWrite).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.UInt16:
                             ushort tempUInt16Write = System.Convert.ToUInt16(value);
-                            Plc.Write(TagReadWriteAdr, tempUInt16Write);
+                            result = Plc.Write(TagReadWriteAdr, tempUInt16Write).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.Double:
                             double tempDoubleWrite = System.Convert.ToDouble(value);
-                            Plc.Write(TagReadWriteAdr, tempDoubleWrite);
+                            result = Plc.Write(TagReadWriteAdr, tempDoubleWrite).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.SByte:
-                            // SByte tags are also converted with ToByte, so the accepted range is
-                            // 0 to 255 and negative input throws.
-                            byte tempSByteWrite = System.Convert.ToByte(value);
-                            Plc.Write(TagReadWriteAdr, (short)tempSByteWrite);
+                            // SByte tags take -128 to 127; the word written keeps the sign.
+                            sbyte tempSByteWrite = System.Convert.ToSByte(value);
+                            result = Plc.Write(TagReadWriteAdr, (short)tempSByteWrite).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.Int16:
                             Int16 tempInt16Write = System.Convert.ToInt16(value);
-                            Plc.Write(TagReadWriteAdr, tempInt16Write);
+                            result = Plc.Write(TagReadWriteAdr, tempInt16Write).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.Int32:
                             Int32 tempInt32Write = System.Convert.ToInt32(value);
-                            Plc.Write(TagReadWriteAdr, tempInt32Write);
+                            result = Plc.Write(TagReadWriteAdr, tempInt32Write).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.Single:
                             float tempSingleWrite = System.Convert.ToSingle(value);
-                            Plc.Write(TagReadWriteAdr, tempSingleWrite);
+                            result = Plc.Write(TagReadWriteAdr, tempSingleWrite).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.String:
                             string tempStringWrite = System.Convert.ToString(value);
-                            Plc.Write(TagReadWriteAdr, tempStringWrite);
+                            result = Plc.Write(TagReadWriteAdr, tempStringWrite).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.UInt64:
                             ulong tempUInt64Write = System.Convert.ToUInt64(value);
-                            Plc.Write(TagReadWriteAdr, tempUInt64Write);
+                            result = Plc.Write(TagReadWriteAdr, tempUInt64Write).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.Byte_Arry:
                             // The text is ASCII-encoded, so any character outside ASCII is written
                             // as '?'.
                             byte[] tempByte = Encoding.ASCII.GetBytes(value.ToString());
-                            Plc.Write(TagReadWriteAdr, tempByte);
+                            result = Plc.Write(TagReadWriteAdr, tempByte).IsSuccess;
                             break;
                         default:
                             return result;
                     }
-                    result = true;
                 }
                 else
                 {
@@ -650,10 +647,9 @@ namespace IxraDex.DeviceDriver
                         case (int)OmronFinsTypeCode.Bool:
                             result = this.TagIsSuccessProc(Plc.ReadBool(TagReadWriteAdr), ref tagInfo);
                             break;
-                        // Byte and SByte tags are not read here. They return false and keep the
-                        // Undefined code, which is then logged below as a failed read.
+                        // Byte and SByte tags are written as one word, so they are read as one word.
                         case (int)OmronFinsTypeCode.Byte:
-
+                            result = this.TagIsSuccessProc(Plc.ReadInt16(TagReadWriteAdr), ref tagInfo);
                             break;
                         case (int)OmronFinsTypeCode.UInt16:
                             result = this.TagIsSuccessProc(Plc.ReadUInt16(TagReadWriteAdr), ref tagInfo);
@@ -662,7 +658,7 @@ namespace IxraDex.DeviceDriver
                             result = this.TagIsSuccessProc(Plc.ReadDouble(TagReadWriteAdr), ref tagInfo);
                             break;
                         case (int)OmronFinsTypeCode.SByte:
-
+                            result = this.TagIsSuccessProc(Plc.ReadInt16(TagReadWriteAdr), ref tagInfo);
                             break;
                         case (int)OmronFinsTypeCode.Int16:
                             result = this.TagIsSuccessProc(Plc.ReadInt16(TagReadWriteAdr), ref tagInfo);
@@ -711,8 +707,8 @@ namespace IxraDex.DeviceDriver
         #region Search By IP
 
         /// <summary>
-        /// Reads the quality data list of one station in place through ReadTagList_Fins3. It always
-        /// returns true, so a failed read shows only in the entries of the list.
+        /// Reads the quality data list of one station in place through ReadTagList_Fins3. It returns
+        /// false when the list read threw; a failed tag read shows in the entries of the list.
         /// </summary>
         private bool ReadOpQualityData_Fins3(string opId, out System.Collections.Concurrent.ConcurrentDictionary<string, object> tagList)
         {
@@ -730,9 +726,9 @@ namespace IxraDex.DeviceDriver
             string _rs_val;
             // The list is passed by reference and read in place. tagList therefore refers to the
             // same dictionary stored in the cache, not to a copy.
-            ReadTagList_Fins3(ref TagIDList, out _rs_val);
+            bool readResult = ReadTagList_Fins3(ref TagIDList, out _rs_val);
             tagList = TagIDList;
-            return true;
+            return readResult;
         }
 
         /// <summary>
@@ -752,14 +748,14 @@ namespace IxraDex.DeviceDriver
 
 
             string _rs_val;
-            ReadTagList_Fins3(ref TagIDList, out _rs_val);
+            bool readResult = ReadTagList_Fins3(ref TagIDList, out _rs_val);
             tagList = TagIDList;
-            return true;
+            return readResult;
         }
 
         /// <summary>
         /// Reads the whole tag list registered for an IP, in place, through ReadTagList_Fins3. An
-        /// unknown IP throws KeyNotFoundException, and the method always returns true.
+        /// unknown IP throws KeyNotFoundException, and the list read's result is returned.
         /// </summary>
         private bool ReadTagListByIp(string ip, out System.Collections.Concurrent.ConcurrentDictionary<string, object> tagList)
         {
@@ -773,9 +769,9 @@ namespace IxraDex.DeviceDriver
 
 
             string _rs_val;
-            ReadTagList_Fins3(ref TagIDList, out _rs_val);
+            bool readResult = ReadTagList_Fins3(ref TagIDList, out _rs_val);
             tagList = TagIDList;
-            return true;
+            return readResult;
         }
 
         #endregion

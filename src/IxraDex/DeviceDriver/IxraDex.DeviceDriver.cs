@@ -240,8 +240,7 @@ namespace IxraDex.DeviceDriver
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool WriteHostLinkBytes(string ip, string address, byte[] data)
         {
-            // True means only that Write was issued while the port was open. The OperateResult
-            // returned by Write is not inspected.
+            // True means the port was open and the write succeeded.
             bool result = false;
             OmronHostLink plc;
             plc = (OmronHostLink)IpSeekConn(ip);
@@ -251,8 +250,7 @@ namespace IxraDex.DeviceDriver
             }
             if(plc.IsOpen())
             {
-                plc.Write(address, data);
-                result = true;
+                result = plc.Write(address, data).IsSuccess;
             }
             else
             {
@@ -303,7 +301,7 @@ namespace IxraDex.DeviceDriver
                                 default:
                                     return result;
                             }
-                            plc.Write(address, boolValue);
+                            result = plc.Write(address, boolValue).IsSuccess;
                             break;
                         case 17:
                             // Convert throws on out-of-range input. For example, 300 raises
@@ -311,45 +309,45 @@ namespace IxraDex.DeviceDriver
                             byte byteValue17 = Convert.ToByte(value);
                             // The byte is widened to short, so it occupies one full word at the
                             // address.
-                            plc.Write(address, (short)byteValue17);
+                            result = plc.Write(address, (short)byteValue17).IsSuccess;
                             break;
                         case 18:
                             ushort ushortValue = Convert.ToUInt16(value);
-                            plc.Write(address, ushortValue);
+                            result = plc.Write(address, ushortValue).IsSuccess;
                             break;
                         case 19:
                             double doubleValue = Convert.ToDouble(value);
-                            plc.Write(address, doubleValue);
+                            result = plc.Write(address, doubleValue).IsSuccess;
                             break;
                         case 16:
-                            byte byteValue16 = Convert.ToByte(value);
-                            plc.Write(address, (short)byteValue16);
+                            sbyte byteValue16 = Convert.ToSByte(value);
+                            result = plc.Write(address, (short)byteValue16).IsSuccess;
                             break;
                         case 2:
                             short shortValue = Convert.ToInt16(value);
-                            plc.Write(address, shortValue);
+                            result = plc.Write(address, shortValue).IsSuccess;
                             break;
                         case 3:
                             int intValue = Convert.ToInt32(value);
-                            plc.Write(address, intValue);
+                            result = plc.Write(address, intValue).IsSuccess;
                             break;
                         case 4:
                             float floatValue = Convert.ToSingle(value);
-                            plc.Write(address, floatValue);
+                            result = plc.Write(address, floatValue).IsSuccess;
                             break;
                         case 8:
                             string stringValue = Convert.ToString(value);
-                            plc.Write(address, stringValue);
+                            result = plc.Write(address, stringValue).IsSuccess;
                             break;
                         case 7:
                             ulong ulongValue = Convert.ToUInt64(value);
-                            plc.Write(address, ulongValue);
+                            result = plc.Write(address, ulongValue).IsSuccess;
                             break;
                         case 21:
                             // ASCII encoding turns non-ASCII characters into '?', one byte per
                             // character.
                             byte[] bytesValue = Encoding.ASCII.GetBytes(value.ToString());
-                            plc.Write(address, bytesValue);
+                            result = plc.Write(address, bytesValue).IsSuccess;
                             break;
                     }
                 }
@@ -383,8 +381,8 @@ namespace IxraDex.DeviceDriver
                 TagFormat = (TagFormat)tagCache[tagId.ToString()];
                 int errorCode;
                 string errorText;
-                // Pre-set to Undefined so that any path that reads nothing, such as types 17, 16
-                // or an unlisted id, leaves a non-zero code and triggers the alarm below.
+                // Pre-set to Undefined so that any path that reads nothing, such as an unlisted
+                // id, leaves a non-zero code and triggers the alarm below.
                 ErrorHandler.GetErrorContent(ErrorCode.Undefined, out errorCode, out errorText);
                 TagFormat.TagValue = errorCode.ToString();
                 TagFormat.Code = errorCode;
@@ -403,8 +401,8 @@ namespace IxraDex.DeviceDriver
                 if(plc.IsOpen())
                 {
                     string address;
-                    // Reads use the write address (TagDbAndStartAdrWrite), while the alarm text
-                    // reports TagDbAndStartAdr.
+                    // Reads use the write address (TagDbAndStartAdrWrite), which carries the bit of
+                    // a bool tag, while the alarm text reports TagDbAndStartAdr.
                     address = TagFormat.TagDbAndStartAdrWrite;
                     int tagTypeId;
                     tagTypeId = TagFormat.TagTypeID;
@@ -414,6 +412,8 @@ namespace IxraDex.DeviceDriver
                             result = templatereadtag<bool>(plc.ReadBool(address), ref TagFormat);
                             break;
                         case 17:
+                            // Byte tags are written as one word, so they are read as one word.
+                            result = templatereadtag<short>(plc.ReadInt16(address), ref TagFormat);
                             break;
                         case 18:
                             result = templatereadtag<ushort>(plc.ReadUInt16(address), ref TagFormat);
@@ -422,6 +422,7 @@ namespace IxraDex.DeviceDriver
                             result = templatereadtag<double>(plc.ReadDouble(address), ref TagFormat);
                             break;
                         case 16:
+                            result = templatereadtag<short>(plc.ReadInt16(address), ref TagFormat);
                             break;
                         case 2:
                             result = templatereadtag<short>(plc.ReadInt16(address), ref TagFormat);
@@ -704,50 +705,50 @@ namespace IxraDex.DeviceDriver
                                 default:
                                     return result;
                             }
-                            client.WriteNode(nodeId, boolValue);
+                            result = client.WriteNode(nodeId, boolValue);
                             break;
                         case 17:
                             byte byteValue17 = Convert.ToByte(value);
                             // Here the byte is written as a byte node value, not widened to short
                             // as on HostLink.
-                            client.WriteNode(nodeId, byteValue17);
+                            result = client.WriteNode(nodeId, byteValue17);
                             break;
                         case 18:
                             ushort ushortValue = Convert.ToUInt16(value);
-                            client.WriteNode(nodeId, ushortValue);
+                            result = client.WriteNode(nodeId, ushortValue);
                             break;
                         case 19:
                             double doubleValue = Convert.ToDouble(value);
-                            client.WriteNode(nodeId, doubleValue);
+                            result = client.WriteNode(nodeId, doubleValue);
                             break;
                         case 16:
-                            byte byteValue16 = Convert.ToByte(value);
-                            client.WriteNode(nodeId, byteValue16);
+                            sbyte byteValue16 = Convert.ToSByte(value);
+                            result = client.WriteNode(nodeId, byteValue16);
                             break;
                         case 2:
                             short shortValue = Convert.ToInt16(value);
-                            client.WriteNode(nodeId, shortValue);
+                            result = client.WriteNode(nodeId, shortValue);
                             break;
                         case 3:
                             int intValue = Convert.ToInt32(value);
-                            client.WriteNode(nodeId, intValue);
+                            result = client.WriteNode(nodeId, intValue);
                             break;
                         case 4:
                             float floatValue = Convert.ToSingle(value);
-                            client.WriteNode(nodeId, floatValue);
+                            result = client.WriteNode(nodeId, floatValue);
                             break;
                         case 8:
                             string stringValue = Convert.ToString(value);
-                            client.WriteNode(nodeId, stringValue);
+                            result = client.WriteNode(nodeId, stringValue);
                             break;
                         case 7:
                             ulong ulongValue = Convert.ToUInt64(value);
-                            client.WriteNode(nodeId, ulongValue);
+                            result = client.WriteNode(nodeId, ulongValue);
                             break;
                         case 21:
                             // Non-ASCII characters become '?' before the byte array is written.
                             byte[] bytesValue = Encoding.ASCII.GetBytes(value.ToString());
-                            client.WriteNode(nodeId, bytesValue);
+                            result = client.WriteNode(nodeId, bytesValue);
                             break;
                     }
                 }
