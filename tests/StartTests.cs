@@ -24,8 +24,11 @@ public class ProjectWorkbookTests
         int keep = System.Array.IndexOf(basicColumns, "DeviceConnectOkWriteValue");
         for (int r = 0; r < opNames.Length; r++)
         {
+            // "OP1/A" is station OP1 with item A.
             var row = basic.CreateRow(r + 1);
-            row.CreateCell(0).SetCellValue(opNames[r]);
+            string[] tag = opNames[r].Split('/');
+            row.CreateCell(0).SetCellValue(tag[0]);
+            if (tag.Length > 1) row.CreateCell(1).SetCellValue(tag[1]);
             row.CreateCell(keep).SetCellValue(-1);
         }
         var ip = wb.CreateSheet("IPSheet");
@@ -48,7 +51,8 @@ public class ProjectWorkbookTests
         string[] device = { "PLC1", "1", "DB1.0" };
         var data = new TheoryData<string, string>();
         data.Add(Workbook(System.Array.FindAll(BasicColumns, c => c != "ItemName"), new[] { "OP1" }, new[] { device }), "未找到列名ItemName");
-        data.Add(Workbook(BasicColumns, new[] { "OP1", "OP2", "OP1" }, new[] { device }), "Tag名称OP1有重复 行号: 4和2");
+        // A station has several tags; the same item twice in one station is refused.
+        data.Add(Workbook(BasicColumns, new[] { "OP1/A", "OP1/B", "OP1/A" }, new[] { device }), "Tag名称OP1/A有重复 行号: 4和2");
         data.Add(Workbook(BasicColumns, new[] { "OP1" }, new[] { device, new[] { "PLC2", "", "DB1.0" } }), "创表第3行，HeartBTWrite列不能为空");
         data.Add(Workbook(BasicColumns, new[] { "OP1" }, new[] { device, device }), "设备名称PLC1有重复 行号: 3和2");
         return data;

@@ -51,6 +51,7 @@ namespace IxraDex
             thread_ShowMsg = new System.Threading.Thread(ShowNewMsg);
             thread_ShowMsg.IsBackground = true;
             thread_ShowMsg.Start();
+            own_ShowMsg = thread_ShowMsg;
             bn_Read.Enabled = false;
             bn_Write.Enabled = false;
 
@@ -157,6 +158,8 @@ namespace IxraDex
         bool isShown_FilterOption = false;
 
         public static Thread thread_ShowMsg = null;
+        // The log thread this form started; closing the form stops it only while it is still the shared one.
+        Thread own_ShowMsg = null;
         private void ShowNewMsg()
         {
             while (true)
@@ -733,7 +736,8 @@ namespace IxraDex
                     LVData[5] = val.TagDbAndStartAdr + "." + val.BitIndex.ToString();
                     // One LVData array is reused for every row. This works because ListViewItem
                     // copies the strings when it is built.
-                    LVData[6] = val.TagValue.ToString();
+                    // A tag with no value yet shows an empty cell.
+                    LVData[6] = val.TagValue?.ToString() ?? "";
                     LVData[7] = val.TimeStamp.ToString();
                     LVData[8] = val.MonitorInterval.ToString();
                     LVData[9] = val.IsMonitor.ToString();
@@ -875,30 +879,32 @@ namespace IxraDex
         {
             Color color = Color.Gainsboro;
             // Draws straight onto the list box surface. The next repaint of the control erases
-            // these colors.
-            Graphics g = lb_IpList.CreateGraphics();
-            foreach (string ip in ipList)
+            // these colors. The graphics and brushes are released when drawing ends.
+            using (Graphics g = lb_IpList.CreateGraphics())
             {
-                int index = lb_IpList.Items.IndexOf(ip);
-                if (index == -1)
+                foreach (string ip in ipList)
+                {
+                    int index = lb_IpList.Items.IndexOf(ip);
+                    if (index == -1)
+                    {
+                    }
+                    else
+                    {
+                        color = Color.White;
+                        using (var brush = new SolidBrush(color)) g.FillRectangle(brush, lb_IpList.GetItemRectangle(index));
+                        using (var brush = new SolidBrush(lb_IpList.ForeColor)) g.DrawString(lb_IpList.Items[index].ToString(), lb_IpList.Font, brush, lb_IpList.GetItemRectangle(index));
+                    }
+                }
+                int selIndex = lb_IpList.Items.IndexOf(ipId);
+                if (selIndex == -1)
                 {
                 }
                 else
                 {
-                    color = Color.White;
-                    g.FillRectangle(new SolidBrush(color), lb_IpList.GetItemRectangle(index));
-                    g.DrawString(lb_IpList.Items[index].ToString(), lb_IpList.Font, new SolidBrush(lb_IpList.ForeColor), lb_IpList.GetItemRectangle(index));
+                    color = Color.Lime;
+                    using (var brush = new SolidBrush(color)) g.FillRectangle(brush, lb_IpList.GetItemRectangle(selIndex));
+                    using (var brush = new SolidBrush(lb_IpList.ForeColor)) g.DrawString(lb_IpList.Items[selIndex].ToString(), lb_IpList.Font, brush, lb_IpList.GetItemRectangle(selIndex));
                 }
-            }
-            int selIndex = lb_IpList.Items.IndexOf(ipId);
-            if (selIndex == -1)
-            {
-            }
-            else
-            {
-                color = Color.Lime;
-                g.FillRectangle(new SolidBrush(color), lb_IpList.GetItemRectangle(selIndex));
-                g.DrawString(lb_IpList.Items[selIndex].ToString(), lb_IpList.Font, new SolidBrush(lb_IpList.ForeColor), lb_IpList.GetItemRectangle(selIndex));
             }
         }
 
@@ -1001,12 +1007,17 @@ namespace IxraDex
         {
             Driver.TagDataOnChange -= Driver_TagDataOnChange;
             // Unsubscribes first and clears the flag so no new events are queued or shown while
-            // the log thread is stopped.
+            // the log thread is stopped. A newer form's log thread is left running.
             isStart_Monitor = false;
-            if (thread_ShowMsg != null)
+            if (thread_ShowMsg != null && thread_ShowMsg == own_ShowMsg)
             {
                 thread_ShowMsg.Abort();
                 thread_ShowMsg = null;
+            }
+            // The auto refresh reader stops with the form.
+            if (thte_Read_View != null)
+            {
+                thte_Read_View.Abort();
             }
         }
 

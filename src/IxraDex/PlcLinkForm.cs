@@ -160,9 +160,9 @@ namespace IxraDex
             for (int rowIndex = 0; rowIndex < basicTable.Rows.Count; rowIndex++)
             {
                 DataRow dr = basicTable.Rows[rowIndex];
-                // OpName is the key for duplicates; a DBNull cell becomes an empty string, so two
-                // empty OpName cells count as a duplicate.
-                string tagID = dr["OpName"].ToString();
+                // A tag is named by its station (OpName) and its ItemName, since a station has
+                // several tags; a DBNull cell becomes an empty string.
+                string tagID = dr["OpName"].ToString() + "/" + dr["ItemName"].ToString();
                 if (basicNameRepeatRowIndex.ContainsKey(tagID))
                 {
                     int repeatIndex = basicNameRepeatRowIndex[tagID];
@@ -407,9 +407,11 @@ namespace IxraDex
                     // The splash form runs on its own background thread, so ShowDialog blocks only
                     // that thread and the Excel loading below carries on. Being a background
                     // thread, it does not keep the process alive after the main form exits.
+                    // The flag is cleared before the thread starts, so a load that ends first is
+                    // not undone by the splash thread.
+                    LoadFinish = false;
                     Thread th = new Thread(new ThreadStart(delegate
                     {
-                        LoadFinish = false;
                         MainFormInit_01 fa = new MainFormInit_01();
                         fa.ShowDialog();
                     }));
@@ -430,8 +432,9 @@ namespace IxraDex
                 err = "打开工程表失败" + BasicDataTableFile + "。\r\n需要关闭工程表以便顺利读取。\r\n请先关闭Excel，然后点击重启软件。\r\n" + ex.Message + "\r\n" + ex.StackTrace;
                 return false;
             }
-            // LoadFinish is set before the second overload runs; the start-page thread there sets
-            // it back to false, and it becomes true again only after the cache is loaded.
+            // LoadFinish is set before the second overload runs; it is set back to false there
+            // before the start-page thread starts, and becomes true again only after the cache is
+            // loaded.
             LoadFinish = true;
             return LoadOPCData(dt_Signal, dt_Device, IsDemoMesServer, IsWriteMonitorLog, IsShowStartPage, IsCheckExcelFormat, out err);
         }
@@ -491,9 +494,9 @@ namespace IxraDex
             // passing IsShowStartPage to the file overload gets both forms.
             if (IsShowStartPage)
             {
+                LoadFinish = false;
                 Thread th = new Thread(new ThreadStart(delegate
                 {
-                    LoadFinish = false;
                     MainFormInit fa = new MainFormInit();
                     fa.ShowDialog();
                 }));
@@ -859,7 +862,7 @@ namespace IxraDex
 
                     // For addresses containing DB9000 the shown address is the third '='-separated
                     // part of the OPC address string; this throws if there are fewer than two '='
-                    // signs, and the catch then returns the rows added so far.
+                    // signs, and the catch then logs it and returns the rows added so far.
                     if (tagFormat.TagOPCAdrStr.ToString().Contains("DB9000"))
                     {
                         newRow[0] = $"{tagFormat.TagType}:{tagFormat.TagOPCAdrStr.ToString().Split('=')[2]}";
@@ -907,6 +910,7 @@ namespace IxraDex
             }
             catch (Exception err)
             {
+                MesMonitorLog.WriteLog(Enum_LogType.Alarm, "读取失败", "读取工位信号值出错：" + err.ToString());
                 return dt_AllTagValue;
             }
         }
