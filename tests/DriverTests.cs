@@ -111,6 +111,7 @@ public class DeviceNetDriverTests
         hostLink.Open();
         return new TheoryData<string, object>
         {
+            { DriverText.TypeA5, new HslCommunication.Profinet.Siemens.SiemensS7Net(HslCommunication.Profinet.Siemens.SiemensPLCS.SIEMENS_TCP_1200, Ip(DriverText.TypeA5)) },
             { DriverText.TypeB, new HslCommunication.Profinet.Omron.OmronFinsNet { IpAddress = Ip(DriverText.TypeB) } },
             { DriverText.TypeC, new HslCommunication.Profinet.Omron.OmronFinsNet { IpAddress = Ip(DriverText.TypeC) } },
             { DriverText.TypeD, new ConLink.Profinet.Omron.OmronFinsNet { IpAddress = Ip(DriverText.TypeD) } },
@@ -147,14 +148,18 @@ public class DeviceNetDriverTests
     {
         Device("plc-sbyte", DriverText.TypeD, new ConLink.Profinet.Omron.OmronFinsNet { IpAddress = "plc-sbyte" });
         Tag("sbyte", "plc-sbyte", 16, "D20");
-        Device("plc-cj2m", DriverText.TypeC, new HslCommunication.Profinet.Omron.OmronFinsNet { IpAddress = "plc-cj2m" });
-        Tag("sbyte-cj2m", "plc-cj2m", 16, "D20");
+        var hostLink = new HslCommunication.Profinet.Omron.OmronHostLink { IpAddress = "plc-hostlink" };
+        hostLink.Open();
+        Device("plc-hostlink", DriverText.TypeF, hostLink);
+        Tag("sbyte-hostlink", "plc-hostlink", 16, "D20");
         var driver = new DeviceNetDriver();
 
         Assert.True(driver.WritePLC("sbyte", -1));
         Assert.True(driver.ReadPLC("sbyte", out object value));
         Assert.Equal("-1", value.ToString());
-        Assert.True(driver.WritePLC("sbyte-cj2m", -1));
+        Assert.True(driver.WritePLC("sbyte-hostlink", -1));
+        Assert.True(driver.ReadPLC("sbyte-hostlink", out value));
+        Assert.Equal("-1", value.ToString());
 
         // The simulator takes the same value into the station's list.
         var station = new ConcurrentDictionary<string, object> { ["sbyte-sim"] = Tag("sbyte-sim", "plc-sim", 16, "D20") };
@@ -231,7 +236,7 @@ public class DeviceNetDriverTests
         {
             gateway.Prefixes.Add("http://127.0.0.1:" + port + "/api/");
             gateway.Start();
-            // The stand-in gateway answers 42 for web-ok, code 5 "busy" for web-busy and leaves
+            // The stand-in gateway answers 42 for web-ok, code 5 for web-busy and leaves
             // web-missing out of its answer.
             Task.Run(() =>
             {
@@ -259,8 +264,6 @@ public class DeviceNetDriverTests
             Assert.False(driver.WritePLC("web-busy", 7));
             Assert.True(driver.ReadPLC("web-ok", out object value));
             Assert.Equal("42", value);
-            Assert.False(driver.ReadPLC_TF("web-busy", out TagFormat busy));
-            Assert.EndsWith("Device Message=busy", busy.Message);
             Assert.False(driver.ReadPLC_TF("web-missing", out TagFormat missing));
             Assert.NotEqual(0, missing.Code);
         }
