@@ -32,7 +32,7 @@ public class BufferSplitTests
             new TagFormat { TagID = "text", TagType = "STRING", AbsAddrDiff = 3, BitIndex = 4 },
             new TagFormat { TagID = "past", TagType = "BOOL", AbsAddrDiff = 0, BitIndex = 9 });
 
-        Assert.True(BufferSplit.BufferToCD_Fins3(DriverText.TypeD, buffer, ref cd, out string error));
+        Assert.True(BufferSplit.BufferToCD_Fins3(DriverText.NFINS_FINSNET, buffer, ref cd, out string error));
 
         Assert.Equal("", error);
         Assert.Equal(true, Tag(cd, "bit").TagValue);
@@ -57,7 +57,7 @@ public class BufferSplitTests
             new TagFormat { TagID = "text", TagType = "STRING", IndexBytes = 2, BitIndex = 4 },
             new TagFormat { TagID = "bit", TagType = "BOOL", IndexBytes = 9, BitIndex = 7 });
 
-        Assert.True(BufferSplit.BufferToCD_Siemens(DriverText.TypeA5, buffer, ref cd, out _));
+        Assert.True(BufferSplit.BufferToCD_Siemens(DriverText.SIEMENS_TCP_1200, buffer, ref cd, out _));
 
         Assert.Equal((short)0x1234, Tag(cd, "number").TagValue);
         Assert.Equal("HI", Tag(cd, "text").TagValue);
@@ -107,20 +107,20 @@ public class DeviceNetDriverTests
     public static TheoryData<string, object> Families()
     {
         string Ip(string type) => "plc-" + type;
-        var hostLink = new HslCommunication.Profinet.Omron.OmronHostLink { IpAddress = Ip(DriverText.TypeF) };
+        var hostLink = new HslCommunication.Profinet.Omron.OmronHostLink { IpAddress = Ip(DriverText.HOSTLINK) };
         hostLink.Open();
         return new TheoryData<string, object>
         {
-            { DriverText.TypeA5, new HslCommunication.Profinet.Siemens.SiemensS7Net(HslCommunication.Profinet.Siemens.SiemensPLCS.SIEMENS_TCP_1200, Ip(DriverText.TypeA5)) },
-            { DriverText.TypeB, new HslCommunication.Profinet.Omron.OmronFinsNet { IpAddress = Ip(DriverText.TypeB) } },
-            { DriverText.TypeC, new HslCommunication.Profinet.Omron.OmronFinsNet { IpAddress = Ip(DriverText.TypeC) } },
-            { DriverText.TypeD, new ConLink.Profinet.Omron.OmronFinsNet { IpAddress = Ip(DriverText.TypeD) } },
-            { DriverText.TypeE, new ConLink.Profinet.Omron.OmronFinsUdp { IpAddress = Ip(DriverText.TypeE) } },
-            { DriverText.TypeF, hostLink },
-            { DriverText.TypeG, new HslCommunication.Profinet.Melsec.MelsecMcNet { IpAddress = Ip(DriverText.TypeG) } },
+            { DriverText.SIEMENS_TCP_1200, new HslCommunication.Profinet.Siemens.SiemensS7Net(HslCommunication.Profinet.Siemens.SiemensPLCS.SIEMENS_TCP_1200, Ip(DriverText.SIEMENS_TCP_1200)) },
+            { DriverText.FINSNET, new HslCommunication.Profinet.Omron.OmronFinsNet { IpAddress = Ip(DriverText.FINSNET) } },
+            { DriverText.FINSNET_CJ2M, new HslCommunication.Profinet.Omron.OmronFinsNet { IpAddress = Ip(DriverText.FINSNET_CJ2M) } },
+            { DriverText.NFINS_FINSNET, new ConLink.Profinet.Omron.OmronFinsNet { IpAddress = Ip(DriverText.NFINS_FINSNET) } },
+            { DriverText.NFINS_FINSUDP, new ConLink.Profinet.Omron.OmronFinsUdp { IpAddress = Ip(DriverText.NFINS_FINSUDP) } },
+            { DriverText.HOSTLINK, hostLink },
+            { DriverText.MC, new HslCommunication.Profinet.Melsec.MelsecMcNet { IpAddress = Ip(DriverText.MC) } },
             { DriverText.ModbusTcp, new HslCommunication.ModBus.ModbusTcpNet(Ip(DriverText.ModbusTcp), 502, 1) },
-            { DriverText.TypeJ1, new HslCommunication.Profinet.Inovance.InovanceTcpNet { IpAddress = Ip(DriverText.TypeJ1) } },
-            { DriverText.TypeK, new HslCommunication.Robot.KUKA.KukaAvarProxyNet { IpAddress = Ip(DriverText.TypeK) } },
+            { DriverText.INOVANCE_TCP, new HslCommunication.Profinet.Inovance.InovanceTcpNet { IpAddress = Ip(DriverText.INOVANCE_TCP) } },
+            { DriverText.KUKA_AVAR, new HslCommunication.Robot.KUKA.KukaAvarProxyNet { IpAddress = Ip(DriverText.KUKA_AVAR) } },
         };
     }
 
@@ -146,11 +146,11 @@ public class DeviceNetDriverTests
     [Fact]
     public void Signed_byte_tags_take_negative_values()
     {
-        Device("plc-sbyte", DriverText.TypeD, new ConLink.Profinet.Omron.OmronFinsNet { IpAddress = "plc-sbyte" });
+        Device("plc-sbyte", DriverText.NFINS_FINSNET, new ConLink.Profinet.Omron.OmronFinsNet { IpAddress = "plc-sbyte" });
         Tag("sbyte", "plc-sbyte", 16, "D20");
         var hostLink = new HslCommunication.Profinet.Omron.OmronHostLink { IpAddress = "plc-hostlink" };
         hostLink.Open();
-        Device("plc-hostlink", DriverText.TypeF, hostLink);
+        Device("plc-hostlink", DriverText.HOSTLINK, hostLink);
         Tag("sbyte-hostlink", "plc-hostlink", 16, "D20");
         var driver = new DeviceNetDriver();
 
@@ -173,7 +173,7 @@ public class DeviceNetDriverTests
     {
         var client = new OpcUaHelper.OpcUaClient();
         client.ConnectServer("opc.tcp://server").Wait();
-        Device("plc-opcua", DriverText.TypeI1, client);
+        Device("plc-opcua", DriverText.OPCUA, client);
         Tag("ua-sbyte", "plc-opcua", 16, "ns=2;s=A");
         Tag("ua-text", "plc-opcua", (int)EnumTagTypeID.STRING, "ns=2;s=B");
         var number = Tag("ua-number", "plc-opcua", (int)EnumTagTypeID.INT16, "ns=2;s=B");
@@ -197,7 +197,7 @@ public class DeviceNetDriverTests
     public void A_group_read_whose_tag_read_throws_reports_failure()
     {
         // After StopServer a connection slot holds a status text instead of a connection.
-        Device("plc-closed", DriverText.TypeG, "关闭时间");
+        Device("plc-closed", DriverText.MC, "关闭时间");
         var tag = Tag("closed", "plc-closed", (int)EnumTagTypeID.INT16, "D1");
         var group = new ConcurrentDictionary<string, object>();
         group[CacheType.TagAdrListTagFormat] = new ConcurrentDictionary<string, object> { ["closed"] = tag };
@@ -214,7 +214,7 @@ public class DeviceNetDriverTests
         var client = new OpcUaHelper.OpcUaClient();
         client.ConnectServer("opc.tcp://server").Wait();
         Device("plc-no-list", "OPCUA", client);
-        Device("plc-mc", DriverText.TypeG, new HslCommunication.Profinet.Melsec.MelsecMcNet { IpAddress = "plc-mc" });
+        Device("plc-mc", DriverText.MC, new HslCommunication.Profinet.Melsec.MelsecMcNet { IpAddress = "plc-mc" });
 
         var states = new DeviceNetDriver().CheckDeviceOnLine();
 
@@ -230,7 +230,7 @@ public class DeviceNetDriverTests
         int port = ((IPEndPoint)free.LocalEndpoint).Port;
         free.Stop();
         string ip = "127.0.0.1:" + port;
-        Device(ip, DriverText.TypeH, "NULL");
+        Device(ip, DriverText.S7_MODBUSTCP, "NULL");
         foreach (string id in new[] { "web-ok", "web-busy", "web-missing" }) Tag(id, ip, (int)EnumTagTypeID.INT16, "D1");
         using (var gateway = new HttpListener())
         {

@@ -260,7 +260,7 @@ namespace IxraDex.DeviceDriver
                 dt_BasicData = dataTable.Copy();
                 // Stored for StartServer, which reads it to choose demo mode.
                 this.currentReadType = isDemo;
-                this.ne5k5Y73K4 = IsWriteMonitorLog;
+                this.isWriteMonitorLog = IsWriteMonitorLog;
                 // File time counts 100-nanosecond ticks. It is paired with the reading at the end
                 // to log the elapsed load time.
                 long fileTimeUtc = DateTime.Now.ToFileTimeUtc();
@@ -403,17 +403,17 @@ namespace IxraDex.DeviceDriver
         /// soft_offset stays 0 except in the second branch.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string nSBNgc8hNj(string addressString_______, out int soft_offset)
+        private string ParseDbAddress(string addressString, out int soft_offset)
         {
             string result = "";
             // A string without ']' or ',' makes these indexers throw IndexOutOfRangeException.
             // Text that cannot be read as a number after the regex makes Convert.ToInt32 throw
             // FormatException.
-            string text = addressString_______.Split(new char[] {']'})[1].Split(new char[] {','})[0];
-            string text2 = addressString_______.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[0];
+            string text = addressString.Split(new char[] {']'})[1].Split(new char[] {','})[0];
+            string text2 = addressString.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[0];
             int num = Convert.ToInt32(text.Split(new char[] {'B'})[1]);
             string input = Regex.Replace(
-                addressString_______.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[0],
+                addressString.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[0],
                 global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21354),
                 "");
             int num2 = Convert.ToInt32(
@@ -427,7 +427,7 @@ namespace IxraDex.DeviceDriver
                 // This branch requires a '.' in the second part. Without one the index throws.
                 int num3 =
                     Convert.ToInt32(
-                        addressString_______.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[1]);
+                        addressString.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[1]);
                 result = global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19650) + num.ToString() +
                          global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(5590) + num2.ToString() +
                          global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(5590) + num3.ToString();
@@ -436,7 +436,7 @@ namespace IxraDex.DeviceDriver
             {
                 int num4 =
                     Convert.ToInt32(
-                        addressString_______.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[1]);
+                        addressString.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[1]);
                 soft_offset = num4;
                 result = global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19650) + num.ToString() +
                          global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(5590) + num2.ToString();

@@ -403,7 +403,7 @@ namespace IxraDex.DeviceDriver
             OmronFinsNet plc = (OmronFinsNet)OpSeekConn(opID);
             if (plc == null) {
                 // Logging of block read failures is enabled only when this flag equals 1.
-                if (ne5k5Y73K4 == 1) {
+                if (isWriteMonitorLog == 1) {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "DeviceNetDriver", "(读取数据)从设备Ip:" + opID + "中读取数据:" + startAddress + "的长度为:" + length);
                 }
                 int errorCode;
@@ -436,7 +436,7 @@ namespace IxraDex.DeviceDriver
                 if (buffer == null) {
                     int errorCode;
                     string errorMessage;
-                    if (ne5k5Y73K4 == 1) {
+                    if (isWriteMonitorLog == 1) {
                         MesMonitorLog.WriteLog(Enum_LogType.Alarm, "DeviceNetDriver", "(读取数据)从设备Ip:" + opID + "中读取数据:" + startAddress + "的长度为:" + length);
                     }
 
@@ -475,7 +475,7 @@ namespace IxraDex.DeviceDriver
             buffer = null;
             OmronFinsNet plc = (OmronFinsNet)IpSeekConn(ipAddress);
             if (plc == null) {
-                if (ne5k5Y73K4 == 1) {
+                if (isWriteMonitorLog == 1) {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "DeviceNetDriver", "(二进制数据读取) 从设备Ip: " + ipAddress + "中读取数据:" + startAddress + "的长度为:" + length);
                 }
                 return false;
@@ -489,7 +489,7 @@ namespace IxraDex.DeviceDriver
                 buffer = null;
             }
             if (buffer == null) {
-                if (ne5k5Y73K4 == 1) {
+                if (isWriteMonitorLog == 1) {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "DeviceNetDriver", "(二进制数据读取) 从设备Ip: " + ipAddress + "中读取数据:" + startAddress + "的长度为:" + length);
                 }
                 return false;

@@ -599,9 +599,9 @@ namespace IxraDex.DeviceDriver
             SiemensS7Net plc = (SiemensS7Net)IpSeekConn(ip);
             if (plc == null)
             {
-                // ne5k5Y73K4 set to 1 turns on alarm logging for group reads. The tag error states
+                // isWriteMonitorLog set to 1 turns on alarm logging for group reads. The tag error states
                 // are set either way.
-                if (ne5k5Y73K4 == 1)
+                if (isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "读取PLC数据", "板卡PLC:" + ip + "找不到设备类型" + dbname);
                 }
@@ -642,7 +642,7 @@ namespace IxraDex.DeviceDriver
                 }
                 catch (Exception e)
                 {
-                    if (ne5k5Y73K4 == 1)
+                    if (isWriteMonitorLog == 1)
                     {
                         MesMonitorLog.WriteLog(Enum_LogType.Alarm, "读取PLC数据", "板卡PLC:" + ip + "找不到设备类型" + dbname + "内部代码错误:" + e.Message + " " + e.StackTrace);
                     }
@@ -655,7 +655,7 @@ namespace IxraDex.DeviceDriver
             // "text:reason".
             if (arrReturn == null)
             {
-                if (ne5k5Y73K4 == 1)
+                if (isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "读取PLC数据", "板卡PLC:" + ip + "找不到设备类型" + dbname);
                 }
@@ -713,7 +713,7 @@ namespace IxraDex.DeviceDriver
             SiemensS7Net plc = (SiemensS7Net)OpSeekConn(dbName);
             if (plc == null)
             {
-                if (ne5k5Y73K4 == 1)
+                if (isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "读取PLC数据", "板卡PLC:" + dbName + "找不到设备库" + address + "读取长度" + nLength.ToString());
                 }
@@ -753,7 +753,7 @@ namespace IxraDex.DeviceDriver
 
             if (arrReturn == null)
             {
-                if (ne5k5Y73K4 == 1)
+                if (isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "读取PLC数据", "板卡PLC:" + dbName + "找不到设备库" + address + "读取长度" + nLength.ToString());
                 }
@@ -802,7 +802,7 @@ namespace IxraDex.DeviceDriver
             SiemensS7Net plc = (SiemensS7Net)IpSeekConn(ip);
             if (plc == null)
             {
-                if (ne5k5Y73K4 == 1)
+                if (isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "读取PLC数据", "板卡PLC:" + ip + "找不到设备库" + dbName + "读取长度" + nLength.ToString());
                 }
@@ -823,7 +823,7 @@ namespace IxraDex.DeviceDriver
 
             if (arrReturn == null)
             {
-                if (ne5k5Y73K4 == 1)
+                if (isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "读取PLC数据", "板卡PLC:" + ip + "找不到设备库" + dbName + "读取长度" + nLength.ToString());
                 }

@@ -68,7 +68,7 @@ namespace IxraDex.DeviceDriver
 		public DeviceNetDriver()
 		{
 			this.currentReadType = 0;
-			this.ne5k5Y73K4 = 0;
+			this.isWriteMonitorLog = 0;
 			this.threadList = new List<Thread>();
 			this.isExitApp = false;
 			this.lockObj = new object();

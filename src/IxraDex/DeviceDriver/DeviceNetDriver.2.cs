@@ -71,7 +71,7 @@ namespace IxraDex.DeviceDriver
 
             if (ofns == null)
             {
-                if (ne5k5Y73K4 == 1)
+                if (isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "Read", "ip error:" + opNo + ",read Address Error:" + startAdr + ",Length=" + length);
                 }
@@ -123,7 +123,7 @@ namespace IxraDex.DeviceDriver
             // show which one happened.
             if (buffer == null)
             {
-                if (ne5k5Y73K4 == 1)
+                if (isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog
                     (
@@ -178,7 +178,7 @@ namespace IxraDex.DeviceDriver
 
             if (ofns == null)
             {
-                if (ne5k5Y73K4 == 1)
+                if (isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "Read", "connect error, ip:" + ipAddress + ",read Address Error:" + startAdr + ",Length=" + length);
                 }
@@ -197,7 +197,7 @@ namespace IxraDex.DeviceDriver
 
             if (buffer == null)
             {
-                if (ne5k5Y73K4 == 1)
+                if (isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "Read", "read error, ip:" + ipAddress + ",read Address Error:" + startAdr + ",Length=" + length);
                 }
@@ -726,7 +726,7 @@ namespace IxraDex.DeviceDriver
             string ms_DeviceType, message;
             if (omronfins == null)
             {
-                if (this.ne5k5Y73K4 == 1)
+                if (this.isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog
                     (
@@ -772,7 +772,7 @@ namespace IxraDex.DeviceDriver
 
             if (buffer == null)
             {
-                if (this.ne5k5Y73K4 == 1)
+                if (this.isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog
                     (

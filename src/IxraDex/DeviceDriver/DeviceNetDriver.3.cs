@@ -38,9 +38,9 @@ namespace IxraDex.DeviceDriver
 
             if (kvUdp == null)
             {
-                // The alarm is logged only when ne5k5Y73K4 is 1; the method returns false either
+                // The alarm is logged only when isWriteMonitorLog is 1; the method returns false either
                 // way.
-                if(ne5k5Y73K4==1)
+                if(isWriteMonitorLog==1)
                 {
                      MesMonitorLog.WriteLog(Enum_LogType.Alarm, "Driver", "设备：" + ip + " 地址：" + adr + " InLength为" + length.ToString());
                 }
@@ -64,7 +64,7 @@ namespace IxraDex.DeviceDriver
           
             if (content == null)
             {
-                if (ne5k5Y73K4 == 1)
+                if (isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "Driver", "设备：" + ip + " 地址：" + adr + " InLength为" + length.ToString());
                 }
@@ -545,49 +545,49 @@ namespace IxraDex.DeviceDriver
                 // be upper-case to be matched.
                 switch (device.ToUpper())
                 {
-                    case DriverText.TypeA1:
-                    case DriverText.TypeA2:
-                    case DriverText.TypeA3:
-                    case DriverText.TypeA4:
-                    case DriverText.TypeA5:
-                    case DriverText.TypeA6:
+                    case DriverText.SIEMENS_TCP:
+                    case DriverText.SIEMENS_TCP_200:
+                    case DriverText.SIEMENS_TCP_300:
+                    case DriverText.SIEMENS_TCP_400:
+                    case DriverText.SIEMENS_TCP_1200:
+                    case DriverText.SIEMENS_TCP_1500:
                         IsOk = ReadOpList(isSingleTagRead, opName, out value);
                         break;
-                    case DriverText.TypeB:
+                    case DriverText.FINSNET:
                         IsOk = ReadOpQualityData_Fins(opName, out value);
                         break;
-                    case DriverText.TypeC:
+                    case DriverText.FINSNET_CJ2M:
                         IsOk = ReadOpQualityTagGroup_Omron(isSingleTagRead, opName, out value);
                         break;
-                    case DriverText.TypeD:
+                    case DriverText.NFINS_FINSNET:
                         IsOk = ReadOpQualityData_Fins3(opName, out value);
                         break;
-                    case DriverText.TypeE:
+                    case DriverText.NFINS_FINSUDP:
                         IsOk = ReadTagList_OpQualityDataList(opName, out value);
                         break;
-                    case DriverText.TypeF:
+                    case DriverText.HOSTLINK:
                         IsOk = ReadOpQualityData(opName, out value);
                         break;
-                    case DriverText.TypeG:
+                    case DriverText.MC:
                         IsOk = ReadOpQualityTagGroup(opName, out value);
                         break;
                     case DriverText.ModbusTcp:
                         IsOk = ReadQualityData_ModbusTcp(opName, out value);
                         break;
-                    case DriverText.TypeH:
+                    case DriverText.S7_MODBUSTCP:
                         IsOk = ReadQualityData_WebApi(opName, out value);
                         break;
-                    case DriverText.TypeI1:
-                    case DriverText.TypeI2:
-                    case DriverText.TypeI3:
+                    case DriverText.OPCUA:
+                    case DriverText.OPCUA_TCP:
+                    case DriverText.OPCUA_HTTPS:
                         IsOk = ReadAllPlcTags(opName, out value);
                         break;
-                    case DriverText.TypeJ1:
-                    case DriverText.TypeJ2:
-                    case DriverText.TypeJ3:
+                    case DriverText.INOVANCE_TCP:
+                    case DriverText.INOVANCE_TCP_AM:
+                    case DriverText.INOVANCE_TCP_H:
                         IsOk = Inovance_ActiveReportIpReadQualityDataList(opName, out value);
                         break;
-                    case DriverText.TypeK:
+                    case DriverText.KUKA_AVAR:
                         IsOk = ReadPLC_WithCache_OpQualityDataList(opName, out value);
                         break;
                     // An unknown device type leaves value null and returns false.

@@ -29,49 +29,49 @@ namespace IxraDex.DeviceDriver
                 // upper-case. An unmatched type leaves value null and returns false.
                 switch (tmpStr.ToUpper())
                 {
-                    case DriverText.TypeA1:
-                    case DriverText.TypeA2:
-                    case DriverText.TypeA3:
-                    case DriverText.TypeA4:
-                    case DriverText.TypeA5:
-                    case DriverText.TypeA6:
+                    case DriverText.SIEMENS_TCP:
+                    case DriverText.SIEMENS_TCP_200:
+                    case DriverText.SIEMENS_TCP_300:
+                    case DriverText.SIEMENS_TCP_400:
+                    case DriverText.SIEMENS_TCP_1200:
+                    case DriverText.SIEMENS_TCP_1500:
                         _machineReadValueFlag = ReadOpList_Qd(isSingleTagRead, opName, out value);
                         break;
-                    case DriverText.TypeB:
+                    case DriverText.FINSNET:
                         _machineReadValueFlag = ReadOpQualityDataQd_Fins(opName, out value);
                         break;
-                    case DriverText.TypeC:
+                    case DriverText.FINSNET_CJ2M:
                         _machineReadValueFlag = ReadOpQualityTagGroupQd_Omron(isSingleTagRead, opName, out value);
                         break;
-                    case DriverText.TypeD:
+                    case DriverText.NFINS_FINSNET:
                         _machineReadValueFlag = ReadOpQualityData_Qd(opName, out value);
                         break;
-                    case DriverText.TypeE:
+                    case DriverText.NFINS_FINSUDP:
                         _machineReadValueFlag = ReadTagList_OpQualityDataListQd(opName, out value);
                         break;
-                    case DriverText.TypeF:
+                    case DriverText.HOSTLINK:
                         _machineReadValueFlag = ReadOpQualityDataQd(opName, out value);
                         break;
-                    case DriverText.TypeG:
+                    case DriverText.MC:
                         _machineReadValueFlag = ReadOpQualityTagGroupQd(opName, out value);
                         break;
                     case DriverText.ModbusTcp:
                         _machineReadValueFlag = ReadQualityDataQd_ModbusTcp(opName, out value);
                         break;
-                    case DriverText.TypeH:
+                    case DriverText.S7_MODBUSTCP:
                         _machineReadValueFlag = ReadQualityDataQd_WebApi(opName, out value);
                         break;
-                    case DriverText.TypeI1:
-                    case DriverText.TypeI2:
-                    case DriverText.TypeI3:
+                    case DriverText.OPCUA:
+                    case DriverText.OPCUA_TCP:
+                    case DriverText.OPCUA_HTTPS:
                         _machineReadValueFlag = ReadAllPlcTags_Qd(opName, out value);
                         break;
-                    case DriverText.TypeJ1:
-                    case DriverText.TypeJ2:
-                    case DriverText.TypeJ3:
+                    case DriverText.INOVANCE_TCP:
+                    case DriverText.INOVANCE_TCP_AM:
+                    case DriverText.INOVANCE_TCP_H:
                         _machineReadValueFlag = Gzg_Card_ReadQualityDataList_Qd(opName, out value);
                         break;
-                    case DriverText.TypeK:
+                    case DriverText.KUKA_AVAR:
                         _machineReadValueFlag = ReadPLC_WithCache_OpQualityDataList_Qd(opName, out value);
                         break;
                 }
@@ -99,49 +99,49 @@ namespace IxraDex.DeviceDriver
                 // false with a null value.
                 switch (tmpStr.ToUpper())
                 {
-                    case DriverText.TypeA1:
-                    case DriverText.TypeA2:
-                    case DriverText.TypeA3:
-                    case DriverText.TypeA4:
-                    case DriverText.TypeA5:
-                    case DriverText.TypeA6:
+                    case DriverText.SIEMENS_TCP:
+                    case DriverText.SIEMENS_TCP_200:
+                    case DriverText.SIEMENS_TCP_300:
+                    case DriverText.SIEMENS_TCP_400:
+                    case DriverText.SIEMENS_TCP_1200:
+                    case DriverText.SIEMENS_TCP_1500:
                         _machineReadValueFlag = ReadIpSeekList(isSingleTagRead, ip, out value);
                         break;
-                    case DriverText.TypeB:
+                    case DriverText.FINSNET:
                         _machineReadValueFlag = ReadIpTagList_Fins(ip, out value);
                         break;
-                    case DriverText.TypeC:
+                    case DriverText.FINSNET_CJ2M:
                         _machineReadValueFlag = ReadPlcIpTag_Omron(isSingleTagRead, ip, out value);
                         break;
-                    case DriverText.TypeD:
+                    case DriverText.NFINS_FINSNET:
                         _machineReadValueFlag = ReadTagListByIp(ip, out value);
                         break;
-                    case DriverText.TypeE:
+                    case DriverText.NFINS_FINSUDP:
                         _machineReadValueFlag = ReadTagList_IpSeekList(ip, out value);
                         break;
-                    case DriverText.TypeF:
+                    case DriverText.HOSTLINK:
                         _machineReadValueFlag = ReadIpMonitor(ip, out value);
                         break;
-                    case DriverText.TypeG:
+                    case DriverText.MC:
                         _machineReadValueFlag = ReadPlcIpTag(ip, out value);
                         break;
                     case DriverText.ModbusTcp:
                         _machineReadValueFlag = IpSeekTagAdrList_CacheRead(ip, out value);
                         break;
-                    case DriverText.TypeH:
+                    case DriverText.S7_MODBUSTCP:
                         _machineReadValueFlag = ReadStationData_WebApi(ip, out value);
                         break;
-                    case DriverText.TypeI1:
-                    case DriverText.TypeI2:
-                    case DriverText.TypeI3:
+                    case DriverText.OPCUA:
+                    case DriverText.OPCUA_TCP:
+                    case DriverText.OPCUA_HTTPS:
                         _machineReadValueFlag = GetPlugInTagList(ip, out value);
                         break;
-                    case DriverText.TypeJ1:
-                    case DriverText.TypeJ2:
-                    case DriverText.TypeJ3:
+                    case DriverText.INOVANCE_TCP:
+                    case DriverText.INOVANCE_TCP_AM:
+                    case DriverText.INOVANCE_TCP_H:
                         _machineReadValueFlag = Gzg_Card_ReadIpDataList(ip, out value);
                         break;
-                    case DriverText.TypeK:
+                    case DriverText.KUKA_AVAR:
                         _machineReadValueFlag = ReadPLC_WithCache_IpSeekConn(ip, out value);
                         break;
                 }

@@ -156,27 +156,27 @@ namespace IxraDex.DeviceDriver
                     // write nothing and return false.
                     switch (deviceType.ToUpper())
                     {
-                        case DriverText.TypeA1: _result = WriteTagByte(ip, startAddr, bytes); break;
-                        case DriverText.TypeA2: _result = WriteTagByte(ip, startAddr, bytes); break;
-                        case DriverText.TypeA3: _result = WriteTagByte(ip, startAddr, bytes); break;
-                        case DriverText.TypeA4: _result = WriteTagByte(ip, startAddr, bytes); break;
-                        case DriverText.TypeA5: _result = WriteTagByte(ip, startAddr, bytes); break;
-                        case DriverText.TypeA6: _result = WriteTagByte(ip, startAddr, bytes); break;
-                        case DriverText.TypeB: _result = WriteBytes_Fins(ip, startAddr, bytes); break;
-                        case DriverText.TypeC: _result = WriteTagData(ip, startAddr, bytes); break;
-                        case DriverText.TypeD: _result = WriteBytesByIp(ip, startAddr, bytes); break;
-                        case DriverText.TypeE: _result = WriteTag_Fins(ip, startAddr, bytes); break;
-                        case DriverText.TypeF: _result = WriteHostLinkBytes(ip, startAddr, bytes); break;
-                        case DriverText.TypeG: _result = WriteBytes_Melsec(ip, startAddr, bytes); break;
+                        case DriverText.SIEMENS_TCP: _result = WriteTagByte(ip, startAddr, bytes); break;
+                        case DriverText.SIEMENS_TCP_200: _result = WriteTagByte(ip, startAddr, bytes); break;
+                        case DriverText.SIEMENS_TCP_300: _result = WriteTagByte(ip, startAddr, bytes); break;
+                        case DriverText.SIEMENS_TCP_400: _result = WriteTagByte(ip, startAddr, bytes); break;
+                        case DriverText.SIEMENS_TCP_1200: _result = WriteTagByte(ip, startAddr, bytes); break;
+                        case DriverText.SIEMENS_TCP_1500: _result = WriteTagByte(ip, startAddr, bytes); break;
+                        case DriverText.FINSNET: _result = WriteBytes_Fins(ip, startAddr, bytes); break;
+                        case DriverText.FINSNET_CJ2M: _result = WriteTagData(ip, startAddr, bytes); break;
+                        case DriverText.NFINS_FINSNET: _result = WriteBytesByIp(ip, startAddr, bytes); break;
+                        case DriverText.NFINS_FINSUDP: _result = WriteTag_Fins(ip, startAddr, bytes); break;
+                        case DriverText.HOSTLINK: _result = WriteHostLinkBytes(ip, startAddr, bytes); break;
+                        case DriverText.MC: _result = WriteBytes_Melsec(ip, startAddr, bytes); break;
                         case DriverText.ModbusTcp: _result = WriteBytes_ModbusTcp(ip, startAddr, bytes); break;
-                        case DriverText.TypeH: break;
-                        case DriverText.TypeI1: break;
-                        case DriverText.TypeI2: break;
-                        case DriverText.TypeI3: break;
-                        case DriverText.TypeJ1: _result = Inovance_WriteBit(ip, startAddr, bytes); break;
-                        case DriverText.TypeJ2: _result = Inovance_WriteBit(ip, startAddr, bytes); break;
-                        case DriverText.TypeJ3: _result = Inovance_WriteBit(ip, startAddr, bytes); break;
-                        case DriverText.TypeK: _result = WriteEx_KukaAvarProxyNet(ip, startAddr, bytes); break;
+                        case DriverText.S7_MODBUSTCP: break;
+                        case DriverText.OPCUA: break;
+                        case DriverText.OPCUA_TCP: break;
+                        case DriverText.OPCUA_HTTPS: break;
+                        case DriverText.INOVANCE_TCP: _result = Inovance_WriteBit(ip, startAddr, bytes); break;
+                        case DriverText.INOVANCE_TCP_AM: _result = Inovance_WriteBit(ip, startAddr, bytes); break;
+                        case DriverText.INOVANCE_TCP_H: _result = Inovance_WriteBit(ip, startAddr, bytes); break;
+                        case DriverText.KUKA_AVAR: _result = WriteEx_KukaAvarProxyNet(ip, startAddr, bytes); break;
                         default: break;
                     }
                 }
@@ -214,27 +214,27 @@ namespace IxraDex.DeviceDriver
                     // and returns false.
                     switch (deviceType.ToUpper())
                     {
-                        case DriverText.TypeA1: _result = WriteTag(tagID, value); break;
-                        case DriverText.TypeA2: _result = WriteTag(tagID, value); break;
-                        case DriverText.TypeA3: _result = WriteTag(tagID, value); break;
-                        case DriverText.TypeA4: _result = WriteTag(tagID, value); break;
-                        case DriverText.TypeA5: _result = WriteTag(tagID, value); break;
-                        case DriverText.TypeA6: _result = WriteTag(tagID, value); break;
-                        case DriverText.TypeB: _result = WriteTag_Fins(tagID, value); break;
-                        case DriverText.TypeC: _result = WriteTagData(tagID, value); break;
-                        case DriverText.TypeD: _result = WriteTagByID(tagID, value); break;
-                        case DriverText.TypeE: _result = WriteTag_Fins2(tagID, value); break;
-                        case DriverText.TypeF: _result = WriteHostLinkTag(tagID, value); break;
-                        case DriverText.TypeG: _result = WriteTag_Melsec(tagID, value); break;
+                        case DriverText.SIEMENS_TCP: _result = WriteTag(tagID, value); break;
+                        case DriverText.SIEMENS_TCP_200: _result = WriteTag(tagID, value); break;
+                        case DriverText.SIEMENS_TCP_300: _result = WriteTag(tagID, value); break;
+                        case DriverText.SIEMENS_TCP_400: _result = WriteTag(tagID, value); break;
+                        case DriverText.SIEMENS_TCP_1200: _result = WriteTag(tagID, value); break;
+                        case DriverText.SIEMENS_TCP_1500: _result = WriteTag(tagID, value); break;
+                        case DriverText.FINSNET: _result = WriteTag_Fins(tagID, value); break;
+                        case DriverText.FINSNET_CJ2M: _result = WriteTagData(tagID, value); break;
+                        case DriverText.NFINS_FINSNET: _result = WriteTagByID(tagID, value); break;
+                        case DriverText.NFINS_FINSUDP: _result = WriteTag_Fins2(tagID, value); break;
+                        case DriverText.HOSTLINK: _result = WriteHostLinkTag(tagID, value); break;
+                        case DriverText.MC: _result = WriteTag_Melsec(tagID, value); break;
                         case DriverText.ModbusTcp: _result = WriteTagValue_ModbusTcp(tagID, value); break;
-                        case DriverText.TypeH: _result = WriteTagValue_WebApi(tagID, value); break;
-                        case DriverText.TypeI1: _result = WriteOpcUaTag(tagID, value); break;
-                        case DriverText.TypeI2: _result = WriteOpcUaTag(tagID, value); break;
-                        case DriverText.TypeI3: _result = WriteOpcUaTag(tagID, value); break;
-                        case DriverText.TypeJ1: _result = Inovance_WriteTag(tagID, value); break;
-                        case DriverText.TypeJ2: _result = Inovance_WriteTag(tagID, value); break;
-                        case DriverText.TypeJ3: _result = Inovance_WriteTag(tagID, value); break;
-                        case DriverText.TypeK: _result = WriteTag_KUKA(tagID, value); break;
+                        case DriverText.S7_MODBUSTCP: _result = WriteTagValue_WebApi(tagID, value); break;
+                        case DriverText.OPCUA: _result = WriteOpcUaTag(tagID, value); break;
+                        case DriverText.OPCUA_TCP: _result = WriteOpcUaTag(tagID, value); break;
+                        case DriverText.OPCUA_HTTPS: _result = WriteOpcUaTag(tagID, value); break;
+                        case DriverText.INOVANCE_TCP: _result = Inovance_WriteTag(tagID, value); break;
+                        case DriverText.INOVANCE_TCP_AM: _result = Inovance_WriteTag(tagID, value); break;
+                        case DriverText.INOVANCE_TCP_H: _result = Inovance_WriteTag(tagID, value); break;
+                        case DriverText.KUKA_AVAR: _result = WriteTag_KUKA(tagID, value); break;
                         default: break;
                     }
                 }
@@ -291,27 +291,27 @@ namespace IxraDex.DeviceDriver
                     // Device types that are not listed keep the empty TagFormat and return false.
                     switch (deviceType.ToUpper())
                     {
-                        case DriverText.TypeA1: _result = ReadTagObject(tagID, out tf_r); break;
-                        case DriverText.TypeA2: _result = ReadTagObject(tagID, out tf_r); break;
-                        case DriverText.TypeA3: _result = ReadTagObject(tagID, out tf_r); break;
-                        case DriverText.TypeA4: _result = ReadTagObject(tagID, out tf_r); break;
-                        case DriverText.TypeA5: _result = ReadTagObject(tagID, out tf_r); break;
-                        case DriverText.TypeA6: _result = ReadTagObject(tagID, out tf_r); break;
-                        case DriverText.TypeB: _result = ReadTag_Fins(tagID, out tf_r); break;
-                        case DriverText.TypeC: _result = ReadTagData_Omron(tagID, out tf_r); break;
-                        case DriverText.TypeD: _result = ReadTagByID(tagID, out tf_r); break;
-                        case DriverText.TypeE: _result = ReadTag_Fins3(tagID, out tf_r); break;
-                        case DriverText.TypeF: _result = ReadHostLinkTag(tagID, out tf_r); break;
-                        case DriverText.TypeG: _result = ReadTagData(tagID, out tf_r); break;
+                        case DriverText.SIEMENS_TCP: _result = ReadTagObject(tagID, out tf_r); break;
+                        case DriverText.SIEMENS_TCP_200: _result = ReadTagObject(tagID, out tf_r); break;
+                        case DriverText.SIEMENS_TCP_300: _result = ReadTagObject(tagID, out tf_r); break;
+                        case DriverText.SIEMENS_TCP_400: _result = ReadTagObject(tagID, out tf_r); break;
+                        case DriverText.SIEMENS_TCP_1200: _result = ReadTagObject(tagID, out tf_r); break;
+                        case DriverText.SIEMENS_TCP_1500: _result = ReadTagObject(tagID, out tf_r); break;
+                        case DriverText.FINSNET: _result = ReadTag_Fins(tagID, out tf_r); break;
+                        case DriverText.FINSNET_CJ2M: _result = ReadTagData_Omron(tagID, out tf_r); break;
+                        case DriverText.NFINS_FINSNET: _result = ReadTagByID(tagID, out tf_r); break;
+                        case DriverText.NFINS_FINSUDP: _result = ReadTag_Fins3(tagID, out tf_r); break;
+                        case DriverText.HOSTLINK: _result = ReadHostLinkTag(tagID, out tf_r); break;
+                        case DriverText.MC: _result = ReadTagData(tagID, out tf_r); break;
                         case DriverText.ModbusTcp: _result = ReadTagValue_ModbusTcp(tagID, out tf_r); break;
-                        case DriverText.TypeH: _result = ReadTagValue_WebApi(tagID, out tf_r); break;
-                        case DriverText.TypeI1: _result = ReadSingleTag_NoNeed_AddTag(tagID, out tf_r); break;
-                        case DriverText.TypeI2: _result = ReadSingleTag_NoNeed_AddTag(tagID, out tf_r); break;
-                        case DriverText.TypeI3: _result = ReadSingleTag_NoNeed_AddTag(tagID, out tf_r); break;
-                        case DriverText.TypeJ1: _result = Inovance_ReadTag(tagID, out tf_r); break;
-                        case DriverText.TypeJ2: _result = Inovance_ReadTag(tagID, out tf_r); break;
-                        case DriverText.TypeJ3: _result = Inovance_ReadTag(tagID, out tf_r); break;
-                        case DriverText.TypeK: _result = GetVar_KukaAvarProxyNet(tagID, out tf_r); break;
+                        case DriverText.S7_MODBUSTCP: _result = ReadTagValue_WebApi(tagID, out tf_r); break;
+                        case DriverText.OPCUA: _result = ReadSingleTag_NoNeed_AddTag(tagID, out tf_r); break;
+                        case DriverText.OPCUA_TCP: _result = ReadSingleTag_NoNeed_AddTag(tagID, out tf_r); break;
+                        case DriverText.OPCUA_HTTPS: _result = ReadSingleTag_NoNeed_AddTag(tagID, out tf_r); break;
+                        case DriverText.INOVANCE_TCP: _result = Inovance_ReadTag(tagID, out tf_r); break;
+                        case DriverText.INOVANCE_TCP_AM: _result = Inovance_ReadTag(tagID, out tf_r); break;
+                        case DriverText.INOVANCE_TCP_H: _result = Inovance_ReadTag(tagID, out tf_r); break;
+                        case DriverText.KUKA_AVAR: _result = GetVar_KukaAvarProxyNet(tagID, out tf_r); break;
                         default: break;
                     }
                 }

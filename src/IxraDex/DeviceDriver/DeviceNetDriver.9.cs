@@ -42,49 +42,49 @@ namespace IxraDex.DeviceDriver
             string deviceType = IpSeekDeviceType(ip);
             switch (deviceType.ToUpper())
             {
-                case DriverText.TypeA1:
-                case DriverText.TypeA2:
-                case DriverText.TypeA3:
-                case DriverText.TypeA4:
-                case DriverText.TypeA5:
-                case DriverText.TypeA6:
+                case DriverText.SIEMENS_TCP:
+                case DriverText.SIEMENS_TCP_200:
+                case DriverText.SIEMENS_TCP_300:
+                case DriverText.SIEMENS_TCP_400:
+                case DriverText.SIEMENS_TCP_1200:
+                case DriverText.SIEMENS_TCP_1500:
                     readFlag = ReadIpGroupMonitorList(ip, group, out value);
                     break;
-                case DriverText.TypeB:
+                case DriverText.FINSNET:
                     readFlag = ReadIpGroupMonitor_Fins(ip, group, out value);
                     break;
-                case DriverText.TypeC:
+                case DriverText.FINSNET_CJ2M:
                     readFlag = ReadPlcIpGroupTag_Omron(ip, group, out value);
                     break;
-                case DriverText.TypeD:
+                case DriverText.NFINS_FINSNET:
                     readFlag = ReadTagList_IpGroupMonitorList(ip, group, out value);
                     break;
-                case DriverText.TypeE:
+                case DriverText.NFINS_FINSUDP:
                     readFlag = ReadTagList_IpGroupMonitorList2(ip, group, out value);
                     break;
-                case DriverText.TypeF:
+                case DriverText.HOSTLINK:
                     readFlag = ReadIpGroupMonitor(ip, group, out value);
                     break;
-                case DriverText.TypeG:
+                case DriverText.MC:
                     readFlag = ReadPlcIpGroupTag(ip, group, out value);
                     break;
                 case DriverText.ModbusTcp:
                     readFlag = IpSeekGroupMonitorTagAdrList_CacheRead(ip, group, out value);
                     break;
-                case DriverText.TypeH:
+                case DriverText.S7_MODBUSTCP:
                     readFlag = ReadMonitorGroupData_WebApi(ip, group, out value);
                     break;
-                case DriverText.TypeI1:
-                case DriverText.TypeI2:
-                case DriverText.TypeI3:
+                case DriverText.OPCUA:
+                case DriverText.OPCUA_TCP:
+                case DriverText.OPCUA_HTTPS:
                     readFlag = GetGroupAllTagList(ip, group, out value);
                     break;
-                case DriverText.TypeJ1:
-                case DriverText.TypeJ2:
-                case DriverText.TypeJ3:
+                case DriverText.INOVANCE_TCP:
+                case DriverText.INOVANCE_TCP_AM:
+                case DriverText.INOVANCE_TCP_H:
                     readFlag = Gzg_Card_ReadIpDataList_Single(ip, group, out value);
                     break;
-                case DriverText.TypeK:
+                case DriverText.KUKA_AVAR:
                     readFlag = ReadPLC_WithCache_Default_IgnoreOffLine(ip, group, out value);
                     break;
             }
@@ -131,24 +131,24 @@ namespace IxraDex.DeviceDriver
 
             switch (deviceType.ToUpper())
             {
-                case DriverText.TypeA1:
-                case DriverText.TypeA2:
-                case DriverText.TypeA3:
-                case DriverText.TypeA4:
-                case DriverText.TypeA5:
-                case DriverText.TypeA6:
+                case DriverText.SIEMENS_TCP:
+                case DriverText.SIEMENS_TCP_200:
+                case DriverText.SIEMENS_TCP_300:
+                case DriverText.SIEMENS_TCP_400:
+                case DriverText.SIEMENS_TCP_1200:
+                case DriverText.SIEMENS_TCP_1500:
                     readFlag = ReadPLC(opName, startAdrr, length, out recPlcBuffer, out value);
                     break;
-                case DriverText.TypeB:
+                case DriverText.FINSNET:
                     readFlag = ReadOpBlock_Fins(opName, startAdrr, length, out recPlcBuffer, out value);
                     break;
-                case DriverText.TypeC:
+                case DriverText.FINSNET_CJ2M:
                     readFlag = ReadFinsGroupByOp(opName, startAdrr, length, out recPlcBuffer, out value);
                     break;
-                case DriverText.TypeD:
+                case DriverText.NFINS_FINSNET:
                     readFlag = ReadByte_StartAdr(opName, startAdrr, length, out recPlcBuffer, out value);
                     break;
-                case DriverText.TypeE:
+                case DriverText.NFINS_FINSUDP:
                     readFlag = ReadByte_StartAdr_Udp(opName, startAdrr, length, out recPlcBuffer, out value);
                     break;
             }
@@ -229,27 +229,27 @@ namespace IxraDex.DeviceDriver
 
             switch (deviceType.ToUpper())
             {
-                case DriverText.TypeA1:
-                case DriverText.TypeA2:
-                case DriverText.TypeA3:
-                case DriverText.TypeA4:
-                case DriverText.TypeA5:
-                case DriverText.TypeA6:
+                case DriverText.SIEMENS_TCP:
+                case DriverText.SIEMENS_TCP_200:
+                case DriverText.SIEMENS_TCP_300:
+                case DriverText.SIEMENS_TCP_400:
+                case DriverText.SIEMENS_TCP_1200:
+                case DriverText.SIEMENS_TCP_1500:
                     readFlag = ReadPLC(ip, startAdrr, length, out recPlcBuffer);
                     break;
-                case DriverText.TypeB:
+                case DriverText.FINSNET:
                     readFlag = ReadBytes_Fins(ip, startAdrr, length, out recPlcBuffer);
                     break;
-                case DriverText.TypeC:
+                case DriverText.FINSNET_CJ2M:
                     readFlag = ReadFinsByIp(ip, startAdrr, length, out recPlcBuffer);
                     break;
-                case DriverText.TypeD:
+                case DriverText.NFINS_FINSNET:
                     readFlag = ReadBytes_Fins3(ip, startAdrr, length, out recPlcBuffer);
                     break;
-                case DriverText.TypeE:
+                case DriverText.NFINS_FINSUDP:
                     readFlag = EmailRead_Fins(ip, startAdrr, length, out recPlcBuffer);
                     break;
-                case DriverText.TypeF:
+                case DriverText.HOSTLINK:
                     readFlag = ReadHostLinkByIp(ip, startAdrr, length, out recPlcBuffer);
                     break;
             }
@@ -277,33 +277,33 @@ namespace IxraDex.DeviceDriver
             errorMessage = "";
             switch (deviceType.ToUpper())
             {
-                case DriverText.TypeA1:
-                case DriverText.TypeA2:
-                case DriverText.TypeA3:
-                case DriverText.TypeA4:
-                case DriverText.TypeA5:
-                case DriverText.TypeA6:
+                case DriverText.SIEMENS_TCP:
+                case DriverText.SIEMENS_TCP_200:
+                case DriverText.SIEMENS_TCP_300:
+                case DriverText.SIEMENS_TCP_400:
+                case DriverText.SIEMENS_TCP_1200:
+                case DriverText.SIEMENS_TCP_1500:
                     return BufferSplit.BufferToCD_Siemens(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
-                case DriverText.TypeB:
+                case DriverText.FINSNET:
                     return BufferSplit.BufferToCD_Fins(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
-                case DriverText.TypeC:
-                case DriverText.TypeF:
+                case DriverText.FINSNET_CJ2M:
+                case DriverText.HOSTLINK:
                     return BufferSplit.BufferToCD_CJ2M(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
-                case DriverText.TypeD:
+                case DriverText.NFINS_FINSNET:
                     return BufferSplit.BufferToCD_Fins3(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
-                case DriverText.TypeE:
+                case DriverText.NFINS_FINSUDP:
                     return BufferSplit.BufferToCD_Fins2(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
-                case DriverText.TypeG:
+                case DriverText.MC:
                     return BufferSplit.BufferToCD_Melsec(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
                 case DriverText.ModbusTcp:
                     return BufferSplit.BufferToCD_MudbusTcp(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
-                case DriverText.TypeH:
+                case DriverText.S7_MODBUSTCP:
                     return BufferSplit.BufferToCD_WebApi(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
-                case DriverText.TypeJ1:
-                case DriverText.TypeJ2:
-                case DriverText.TypeJ3:
+                case DriverText.INOVANCE_TCP:
+                case DriverText.INOVANCE_TCP_AM:
+                case DriverText.INOVANCE_TCP_H:
                     return BufferSplit.BufferToCD_Inovance(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
-                case DriverText.TypeK:
+                case DriverText.KUKA_AVAR:
                     return BufferSplit.BufferToCD_KUKA(deviceType, recPlcBuffer, ref cdOpTagTemp, out errorMessage);
                 default:
                     return false;

@@ -681,7 +681,7 @@ namespace IxraDex.DeviceDriver
             if (omronFinsNetOp == null)
             {
                 // The flag gates only the diagnostic log; tags are still marked offline.
-                if (ne5k5Y73K4 == 1)
+                if (isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, strLogName_ERR, "[CheckLog] Can't find connection IP " + ipAdr + " by read PLC Tag Buffer " + tableName);
                 }
@@ -716,7 +716,7 @@ namespace IxraDex.DeviceDriver
 
             if (rByteArray == null)
             {
-                if (ne5k5Y73K4 == 1)
+                if (isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, strLogName_ERR, "[CheckLog] [Offline Or TimeOut] IP " + ipAdr + " by read PLC Tag Buffer " + tableName);
                 }

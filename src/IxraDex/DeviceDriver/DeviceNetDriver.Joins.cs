@@ -11,7 +11,7 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 1 turns on alarm logging of failed reads (LoadCache's IsWriteMonitorLog).
         /// </summary>
-        int ne5k5Y73K4 = 0;
+        int isWriteMonitorLog = 0;
 
         /// <summary>Log name of the read and write errors of the Omron and Melsec families.</summary>
         private const string strLogName_ERR = "DeviceNetDriver_ERR";

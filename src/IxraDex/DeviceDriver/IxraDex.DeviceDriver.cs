@@ -62,7 +62,7 @@ namespace IxraDex.DeviceDriver
             plc = (OmronFinsNet)OpSeekConn(opId);
             if(plc == null)
             {
-                if(ne5k5Y73K4 == 1)
+                if(isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "plc", "异常:" + "OP" + opId + ":" + address + ":" + length.ToString());
                 }
@@ -106,7 +106,7 @@ namespace IxraDex.DeviceDriver
             }
             if(buffer == null)
             {
-                if(ne5k5Y73K4 == 1)
+                if(isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "plc", "异常:" + "OP" + opId + ":" + address + ":" + length.ToString());
                 }
@@ -152,7 +152,7 @@ namespace IxraDex.DeviceDriver
             plc = (OmronFinsNet)IpSeekConn(ip);
             if(plc == null)
             {
-                if(ne5k5Y73K4 == 1)
+                if(isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "plc", "异常:" + "IP" + ip + ":" + address + ":" + length.ToString());
                 }
@@ -170,7 +170,7 @@ namespace IxraDex.DeviceDriver
             }
             if(buffer == null)
             {
-                if(ne5k5Y73K4 == 1)
+                if(isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "plc", "异常:" + "IP" + ip + ":" + address + ":" + length.ToString());
                 }
@@ -628,7 +628,7 @@ namespace IxraDex.DeviceDriver
             plc = (OmronHostLink)IpSeekConn(ip);
             if(plc == null)
             {
-                if(ne5k5Y73K4 == 1)
+                if(isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "plc", "异常:" + "IP" + ip + ":" + address + ":" + length.ToString());
                 }
@@ -646,7 +646,7 @@ namespace IxraDex.DeviceDriver
             }
             if(buffer == null)
             {
-                if(ne5k5Y73K4 == 1)
+                if(isWriteMonitorLog == 1)
                 {
                     MesMonitorLog.WriteLog(Enum_LogType.Alarm, "plc", "异常:" + "IP" + ip + ":" + address + ":" + length.ToString());
                 }
