@@ -6,7 +6,7 @@ using System.Text;
 
 namespace IxraDex.DeviceDriver
 {
-    /// <summary>Log names shared by the driver pieces.</summary>
+    /// <summary>Log names shared by the driver's device families.</summary>
     public static class GlobalConst
     {
         public const string GC_CONNECTSecsState = "CONNECTSecsState";

@@ -4,7 +4,7 @@ using System.Collections.Concurrent;
 namespace IxraDex.DeviceDriver
 {
     /// <summary>
-    /// The members that the pieces of DeviceNetDriver use and that no piece defines.
+    /// Members that several device families of DeviceNetDriver share.
     /// </summary>
     public partial class DeviceNetDriver : DriverInterface
     {
