@@ -5,7 +5,6 @@ using System.Text;
 using OpcBasic;
 using System.Collections.Concurrent;
 using System.Windows.Forms;
-using System.Runtime.CompilerServices;
 
 namespace IxraDex.DeviceDriver
 {
@@ -23,7 +22,6 @@ namespace IxraDex.DeviceDriver
         /// Returns true even when single tags fail, so read each tag's Code; returns false only
         /// when something outside the per-tag blocks throws.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool BufferToCD_Fins3(string whatDevice, byte[] recPlcBuffer, ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             // Results go into a fresh dictionary. The caller's reference is replaced at the end
@@ -342,7 +340,6 @@ namespace IxraDex.DeviceDriver
         /// Same word-addressed decoding, BADC order and return contract as BufferToCD_Fins3. True
         /// does not mean every tag decoded; false means cdPlcTag is now null.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool BufferToCD_Fins2(string whatDevice, byte[] recPlcBuffer, ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             ConcurrentDictionary<string, object> cdPlcTmp = new ConcurrentDictionary<string, object>();
@@ -618,7 +615,6 @@ namespace IxraDex.DeviceDriver
         /// Same decoding rules as BufferToCD_Fins3: BADC order, word offsets doubled, ASCII by
         /// Index. Per-tag failures still return true.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool BufferToCD_Inovance(string whatDevice, byte[] recPlcBuffer, ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             ConcurrentDictionary<string, object> cdPlcTmp = new ConcurrentDictionary<string, object>();
@@ -887,7 +883,6 @@ namespace IxraDex.DeviceDriver
         /// Same decoding rules and return contract as BufferToCD_Fins3, with BADC order and doubled
         /// word offsets.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool BufferToCD_KUKA(string whatDevice, byte[] recPlcBuffer, ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             ConcurrentDictionary<string, object> cdPlcTmp = new ConcurrentDictionary<string, object>();
@@ -1158,7 +1153,6 @@ namespace IxraDex.DeviceDriver
         /// Same decoding rules and return contract as BufferToCD_Fins3: BADC order, doubled word
         /// offsets, and true even when single tags fail.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool BufferToCD_WebApi(string whatDevice, byte[] recPlcBuffer, ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             ConcurrentDictionary<string, object> cdPlcTmp = new ConcurrentDictionary<string, object>();
@@ -1426,7 +1420,6 @@ namespace IxraDex.DeviceDriver
         /// Same decoding rules and return contract as BufferToCD_Fins3, with BADC order applied to
         /// every multi-register value.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool BufferToCD_MudbusTcp(string whatDevice, byte[] recPlcBuffer, ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             ConcurrentDictionary<string, object> cdPlcTmp = new ConcurrentDictionary<string, object>();
@@ -1692,7 +1685,6 @@ namespace IxraDex.DeviceDriver
         /// Same decoding rules and return contract as BufferToCD_Fins3: BADC order, doubled word
         /// offsets, ASCII by Index.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool BufferToCD_Melsec(string whatDevice, byte[] recPlcBuffer, ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             ConcurrentDictionary<string, object> cdPlcTmp = new ConcurrentDictionary<string, object>();
@@ -1958,7 +1950,6 @@ namespace IxraDex.DeviceDriver
         /// Same decoding rules and return contract as BufferToCD_Fins3, with BADC order and doubled
         /// word offsets.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool BufferToCD_Fins(string whatDevice, byte[] recPlcBuffer, ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             ConcurrentDictionary<string, object> cdPlcTmp = new ConcurrentDictionary<string, object>();
@@ -2223,7 +2214,6 @@ namespace IxraDex.DeviceDriver
         /// Same decoding rules and return contract as BufferToCD_Fins3: BADC order, doubled word
         /// offsets, true even when single tags fail.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool BufferToCD_CJ2M(string whatDevice, byte[] recPlcBuffer, ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             ConcurrentDictionary<string, object> cdPlcTmp = new ConcurrentDictionary<string, object>();
@@ -2491,7 +2481,6 @@ namespace IxraDex.DeviceDriver
         /// Code. Returns false, with cdPlcTag set to null, only when something outside the per-tag
         /// blocks throws.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool BufferToCD_Siemens_Dispersed(string whatDevice, byte[] recPlcBuffer, ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             ConcurrentDictionary<string, object> cdPlcTmp = new ConcurrentDictionary<string, object>();
@@ -2848,7 +2837,6 @@ namespace IxraDex.DeviceDriver
         /// true even when single tags fail; returns false, with cdPlcTag set to null, only for a
         /// failure outside the per-tag blocks.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool BufferToCD_Siemens(string whatDevice, byte[] recPlcBuffer, ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             ConcurrentDictionary<string, object> cdPlcTmp = new ConcurrentDictionary<string, object>();

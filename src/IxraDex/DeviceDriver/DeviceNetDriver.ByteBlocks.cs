@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 using System.Net.NetworkInformation;
 using OpcBasic;
 using System.Collections.Concurrent;
-using System.Runtime.CompilerServices;
 
 namespace IxraDex.DeviceDriver
 {
@@ -20,7 +19,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="group"></param>
         /// <param name="value"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadIpGroupDataList(string ip, string group, out ConcurrentDictionary<string, object> value)
         {
             // The method returns false and leaves value null whenever the device type matches no
@@ -106,7 +104,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="length">长度</param>
         /// <param name="recPlcBuffer">读取到的PLCbtye[]</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadStartAdrAndLength(string opName, string startAdrr, ushort length, out byte[] recPlcBuffer, out ConcurrentDictionary<string, object> value)
         {
             // Both out parameters start as null, so a false return always comes with null outputs
@@ -167,7 +164,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="length">长度16位</param>
         /// <param name="recPlcBuffer">byte[]</param>
         /// <returns>读取失败或成功</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadStartAdrAndLength_Op(string opName, string startAdrr, ushort length, out byte[] recPlcBuffer)
         {
             // The result is raw bytes only. The conversion to 16-bit values named in the region
@@ -206,7 +202,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="length">长度</param>
         /// <param name="recPlcBuffer">返回的PLC数据</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadStartAdrAndLength_Ip(string ip, string startAdrr, ushort length, out byte[] recPlcBuffer)
         {
             // ReadStartAdrAndLength_Op resolves its operation to an IP and comes here; this
@@ -262,7 +257,6 @@ namespace IxraDex.DeviceDriver
         /// Splits a raw block, as ReadStartAdrAndLength_Op gives it, into the tags of the
         /// dictionary with the converter of the operation's device family.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool BufferTransformationTagBytes(string opName, byte[] recPlcBuffer, ref ConcurrentDictionary<string, object> cdOpTagTemp, out string errorMessage)
         {
             return SplitBufferToTags(IpSeekDeviceType(OpSeekIp(opName)), recPlcBuffer, ref cdOpTagTemp, out errorMessage);

@@ -15,7 +15,6 @@ namespace IxraDex.DeviceDriver
         #region 特殊功能
 
         #region 读数据库配置集中监控比较
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         
         private bool ReadTagList_IpGroupMonitorList(string ip, string groupKey, out ConcurrentDictionary<string, object> cdPlcTag)
         {
@@ -56,7 +55,6 @@ namespace IxraDex.DeviceDriver
 
 
         #region 按起始地址群读
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool ReadByte_StartAdr(string opNo, string startAdr, ushort length, out byte[] buffer, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;
@@ -169,7 +167,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="length"></param>
         /// <param name="buffer"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool ReadBytes_Fins3(string ipAddress, string startAdr, ushort length, out byte[] buffer)
         {
             buffer = null;
@@ -213,7 +210,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="cdPlcTag"></param>
         /// <param name="errorMessage"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool ReadTagList_Fins3(ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             // The refreshed tags go into a new dictionary, which replaces the caller's reference
@@ -259,7 +255,6 @@ namespace IxraDex.DeviceDriver
         /// <typeparam name="T"></typeparam>
         /// <param name="opResults"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool GetOperateValue_Fins<T>(OperateResult<T> opResults, ref TagFormat tagValue)
         {
             if (opResults.IsSuccess)
@@ -306,7 +301,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="adr"></param>
         /// <param name="writeBytes"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool WriteTag_Fins(string ipAddress, string adr, byte[] writeBytes)
         {
             //声明返回值
@@ -344,7 +338,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="tagName"></param>
         /// <param name="writeValue"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool WriteTag_Fins2(string tagName, object writeValue)
         {
             //声明返回值
@@ -495,7 +488,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="tagName"></param>
         /// <param name="tagValue"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool ReadTag_Fins3(string tagName, out TagFormat tagValue)
         {
             //声明返回值
@@ -618,7 +610,6 @@ namespace IxraDex.DeviceDriver
         }
 
         #region 读工位质量数据
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool ReadTagList_OpQualityDataList(string opNo, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;
@@ -639,7 +630,6 @@ namespace IxraDex.DeviceDriver
             return readResult;
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool ReadTagList_OpQualityDataListQd(string opNo, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;
@@ -661,7 +651,6 @@ namespace IxraDex.DeviceDriver
         #endregion
 
         #region 按IP读监控列表
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool ReadTagList_IpSeekList(string ip, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;
@@ -681,7 +670,6 @@ namespace IxraDex.DeviceDriver
             return readResult;
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool ReadTagList_IpGroupMonitorList2(string ip, string groupKey, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;
@@ -710,7 +698,6 @@ namespace IxraDex.DeviceDriver
         #endregion
 
         #region 按起始地址群读 omron Fins新加
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool ReadByte_StartAdr_Udp(string opNo, string startAdr, ushort length, out byte[] buffer, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;

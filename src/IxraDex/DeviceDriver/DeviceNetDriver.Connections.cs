@@ -7,7 +7,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO.Ports;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -24,7 +23,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="url"></param>
         /// <param name="paramPLC"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public object CreateConn_Device(string url,string paramPLC)
         {
             // Calls for the same url string instance are serialised, so two callers cannot open a
@@ -142,7 +140,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="ipAddress"></param>
         /// <param name="_Port"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public SiemensS7Net CreateConn_S7(SiemensPLCS siemensPLCS, string ipAddress, string _Port)
         {
             try
@@ -178,7 +175,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="_Station"></param>
         /// <param name="_DataFormat"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public HslCommunication.Profinet.Omron.OmronFinsNet CreateConn_Fins(string ipAddress, string _Port, string _Station, string _DataFormat)
         {
             try
@@ -233,7 +229,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="_Station"></param>
         /// <param name="_DataFormat"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ConLink.Profinet.Omron.OmronFinsNet CreateConn_Fins3(string ipAddress, string _Port, string _Station, string _DataFormat)
         {
             try
@@ -285,7 +280,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="_Station"></param>
         /// <param name="_DataFormat"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ConLink.Profinet.Omron.OmronFinsUdp CreateConn_Fins2(string ipAddress, string _Port, string _Station, string _DataFormat)
         {
             try
@@ -333,7 +327,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="_StopBits"></param>
         /// <param name="_Parity"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public HslCommunication.Profinet.Omron.OmronHostLink CreateConn_OmronHostLink(string url, string _DataFormat, string _BaudRate, string _DataBits, string _StopBits, string _Parity)
         {
             try
@@ -387,7 +380,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="ipAddress"></param>
         /// <param name="_Port"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public HslCommunication.Profinet.Melsec.MelsecMcNet CreateConn_MelsecMc(string ipAddress, string _Port)
         {
             try
@@ -422,7 +414,6 @@ namespace IxraDex.DeviceDriver
         /// </summary>
         /// <param name="strConn">Opc UA主机链接</param>
         /// <returns></returns> 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<OpcUaClient> CreateConn_OpcUa(string strConn)
         {
             
@@ -434,7 +425,6 @@ namespace IxraDex.DeviceDriver
             
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public HslCommunication.ModBus.ModbusTcpNet CreateConn_ModbusTcp(string ip, string _Port, string _Station, string _DataFormat)
         {
             try
@@ -477,7 +467,6 @@ namespace IxraDex.DeviceDriver
                 return null;
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public HslCommunication.Profinet.Inovance.InovanceTcpNet CreateConn_Inovance(HslCommunication.Profinet.Inovance.InovanceSeries t, string ipAddress, string _Port, string _DataFormat)
         {
             try
@@ -515,7 +504,6 @@ namespace IxraDex.DeviceDriver
                 return null;
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public HslCommunication.Robot.KUKA.KukaAvarProxyNet CreateConn_KUKA(string ipAddress, string _Port)
         {
             try
@@ -551,7 +539,6 @@ namespace IxraDex.DeviceDriver
         /// 监控ip的线程池方法
         /// </summary>
         /// <param name="state"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void MonitorIpGroup(object state)
         {
             // state must be a list whose first item is the device IP and second the group name;

@@ -6,14 +6,12 @@ using OpcBasic;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Threading;
 
 namespace IxraDex.DeviceDriver
 {
     public partial class DeviceNetDriver : DriverInterface
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool CheckDeviceOnLine(string ip)
         {
             bool isOnLine = false;
@@ -274,7 +272,6 @@ namespace IxraDex.DeviceDriver
         }
 
         //获取设备在线状态
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<DeviceDriver_BasicData.DeviceState> CheckDeviceOnLine()
         {
             List<DeviceDriver_BasicData.DeviceState> deviceStates = new List<DeviceDriver_BasicData.DeviceState>();
@@ -314,7 +311,6 @@ namespace IxraDex.DeviceDriver
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DisposeISDconnObj(object obj)
         {
             if (obj == null)
@@ -404,7 +400,6 @@ namespace IxraDex.DeviceDriver
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool CloseConn_Device()
         {
             var isSucc = false;
@@ -435,7 +430,6 @@ namespace IxraDex.DeviceDriver
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string TryUsingNormalTagsTest(JObject jo, string str_TagKey)
         {
             var str_CntAdr = "";

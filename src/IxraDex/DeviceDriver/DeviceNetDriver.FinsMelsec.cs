@@ -7,7 +7,6 @@ using OpcBasic;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 

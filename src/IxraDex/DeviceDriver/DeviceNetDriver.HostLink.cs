@@ -16,7 +16,6 @@ using System.Data;
 using System.IO.Ports;
 using System.Management;
 using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
@@ -41,7 +40,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="buffer"></param>
         /// <param name="tagList"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadFinsGroupByOp(string opId, string address, ushort length, out byte[] buffer, out ConcurrentDictionary<string, object> tagList)
         {
             // Reads one block for an op group and spreads it over that group's tags. On false the
@@ -144,7 +142,6 @@ namespace IxraDex.DeviceDriver
         /// Raw block read by IP with no tag cache updates. On false, buffer is null and only the
         /// optional alarm log records the failure.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadFinsByIp(string ip, string address, ushort length, out byte[] buffer)
         {
             buffer = null;
@@ -190,7 +187,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="cdPlcTag"></param>
         /// <param name="errorMessage"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadTagList_CJ2M(ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             // Results go into a new dictionary, and the caller's reference is replaced only after
@@ -237,7 +233,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="address"></param>
         /// <param name="data"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool WriteHostLinkBytes(string ip, string address, byte[] data)
         {
             // True means the port was open and the write succeeded.
@@ -258,7 +253,6 @@ namespace IxraDex.DeviceDriver
             }
             return result;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool WriteHostLinkTag(string tagId, object value)
         {
             bool result = false;
@@ -369,7 +363,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="tagId"></param>
         /// <param name="TagFormat"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadHostLinkTag(string tagId, out TagFormat TagFormat)
         {
             bool result = false;
@@ -473,7 +466,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="opId"></param>
         /// <param name="tagList"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadOpQualityData(string opId, out ConcurrentDictionary<string, object> tagList)
         {
             tagList = null;
@@ -500,7 +492,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="monitorId"></param>
         /// <param name="monitorList"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadOpQualityDataQd(string monitorId, out ConcurrentDictionary<string, object> monitorList)
         {
             monitorList = null;
@@ -528,7 +519,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="MonitorIndex"></param>
         /// <param name="items"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadIpMonitor(string MonitorIndex, out ConcurrentDictionary<string, object> items)
         {
             items = null;
@@ -554,7 +544,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="groupId"></param>
         /// <param name="items"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadIpGroupMonitor(string ip, string groupId, out ConcurrentDictionary<string, object> items)
         {
             items = null;
@@ -594,7 +583,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="startAddress"></param>
         /// <param name="maxLength"></param>
         /// <param name="tagFormats"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadTagGroup(string ip, string area, string startAddress, ushort maxLength, ref ConcurrentDictionary<string, object> tagFormats)
         {
             // Each tag is read individually through ReadHostLinkTag, one request per tag. The
@@ -620,7 +608,6 @@ namespace IxraDex.DeviceDriver
         }
         #endregion
         #region 从PLC获取格式化字符
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadHostLinkByIp(string ip, string address, ushort length, out byte[] buffer)
         {
             buffer = null;
@@ -661,7 +648,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 写CD数据扩展
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool WriteOpcUaTag(string tagId, object value)
         {
             bool result = false;

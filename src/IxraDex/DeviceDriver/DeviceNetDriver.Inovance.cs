@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Runtime.CompilerServices;
 using HslCommunication;
 using HslCommunication.ModBus;
 using HslCommunication.Profinet.Inovance;
@@ -9,7 +8,6 @@ namespace IxraDex.DeviceDriver
 {
     public partial class DeviceNetDriver : OpcBasic.DriverInterface
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Call_ReadQualityDataList_Qd(bool isSingleTagRead, string opName, out ConcurrentDictionary<string, object> value)
         {
             bool _machineReadValueFlag = false;
@@ -81,7 +79,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 读取数据列表(指定镜像读取参数列表)
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Call_ReadIpDataList(bool isSingleTagRead, string ip, out ConcurrentDictionary<string, object> value)
         {
             bool _machineReadValueFlag = false;
@@ -151,7 +148,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// bit写域方法通用(逻辑PLC码表)
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool Inovance_WriteBit(string tmpIp, string tmpWriteAdr, byte[] tmpValue)
         {
             bool _flag = false;
@@ -174,7 +170,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// Tag值写域方法通用(逻辑PLC码表)
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool Inovance_WriteTag(string tmpTagID, object tmpValue)
         {
             bool _flag = false;
@@ -268,7 +263,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 设备读域方法通用(返回值用,配方码表分组)
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool Inovance_ReadTag(string tmpTagID, out OpcBasic.TagFormat tmpValue)
         {
             bool _returnFlag = false;
@@ -359,7 +353,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 通用-读域方法->接收数据列表(配方码表分组)(返回采集数据)
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool Inovance_ActiveReportIpReadQualityDataList(string tmpOpName, out ConcurrentDictionary<string, object> cdPhyMagazine)
         {
             cdPhyMagazine = null;
@@ -378,7 +371,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 通用-读域方法->接收数据列表(配方码表分组)(返回采集数据)
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool Gzg_Card_ReadQualityDataList_Qd(string tmpOpName, out ConcurrentDictionary<string, object> cdPhyMagazine)
         {
             cdPhyMagazine = null;
@@ -395,7 +387,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 通用-读域方法->接收数据列表(IP分组)(返回采集数据)
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool Gzg_Card_ReadIpDataList(string tmpIp, out ConcurrentDictionary<string, object> cdPhyMagazine)
         {
             ConcurrentDictionary<string, object> cdCarton = new ConcurrentDictionary<string, object>();
@@ -410,7 +401,6 @@ namespace IxraDex.DeviceDriver
             cdPhyMagazine = cdCartonMagazine;
             return readResult;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool Gzg_Card_ReadIpDataList_Single(string tmpIp, string tmpGroup, out ConcurrentDictionary<string, object> cdPhyMagazine)
         {
             cdPhyMagazine = null;
@@ -437,7 +427,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 通用-读域方法->接收数据列表(配方码表分组)(返回采集数据)
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadTagList_InovanceTcpNet(ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             ConcurrentDictionary<string, object> cdc = new ConcurrentDictionary<string, object>();

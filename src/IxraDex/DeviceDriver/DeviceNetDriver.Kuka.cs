@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using HslCommunication;
@@ -29,7 +28,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="length"></param>
         /// <param name="content"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EmailRead_Fins(string ip, string adr, ushort length, out byte[] content)
         {
             content = null;
@@ -82,7 +80,6 @@ namespace IxraDex.DeviceDriver
         /// </summary>
         /// <param name="cdPlcTag"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadTagList_Fins2(ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             ConcurrentDictionary<string, object> cdReturn = new ConcurrentDictionary<string, object>();
@@ -131,7 +128,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="result"></param>
         /// <param name="tagFormat"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool TagIsSuccessProc<T>(ConLink.OperateResult<T> result, ref TagFormat tagFormat)
         {
             if (result.IsSuccess)
@@ -181,7 +177,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="Address"></param>
         /// <param name="content"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool WriteEx_KukaAvarProxyNet(string DeviceIp, string Address, byte[] content)
         {
             bool IsWriteExSuccess = false;
@@ -211,7 +206,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="TagAdr"></param>
         /// <param name="Value"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool WriteTag_KUKA(string TagAdr, object Value)
         {
             bool IsVaryExSuccess = false;
@@ -270,7 +264,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="TagAdr"></param>
         /// <param name="tagFormat"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool GetVar_KukaAvarProxyNet(string TagAdr, out TagFormat tagFormat)
         {
             bool result = false;
@@ -344,7 +337,6 @@ namespace IxraDex.DeviceDriver
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadPLC_WithCache_OpQualityDataList(string opName,out ConcurrentDictionary<string, object> value)
         {
             value = null;
@@ -366,7 +358,6 @@ namespace IxraDex.DeviceDriver
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadPLC_WithCache_OpQualityDataList_Qd(string opName, out ConcurrentDictionary<string, object> value)
         {
             value = null;
@@ -387,7 +378,6 @@ namespace IxraDex.DeviceDriver
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadPLC_WithCache_IpSeekConn(string ip, out ConcurrentDictionary<string, object> value)
         {
             ConcurrentDictionary<string, object> cdReturn = new ConcurrentDictionary<string, object>();
@@ -407,7 +397,6 @@ namespace IxraDex.DeviceDriver
             return readResult;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadPLC_WithCache_Default_IgnoreOffLine(string ip,string opName, out ConcurrentDictionary<string, object> value)
         {
             value = null;
@@ -444,7 +433,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="cdPlcTag"></param>
         /// <param name="errorMessage"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadTagList_KUKA(ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             ConcurrentDictionary<string, object> cdResult = new ConcurrentDictionary<string, object>();
@@ -493,7 +481,6 @@ namespace IxraDex.DeviceDriver
         /// </summary>
         /// <param name="result"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private double[] StringToDouble(string result)
         {
             double[] veresult = new double[12];
@@ -523,7 +510,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="opName">区域名</param>
         /// <param name="value"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Call_ReadQualityDataList(bool isSingleTagRead, string opName, out ConcurrentDictionary<string, object> value)
         {
             bool IsOk = false;

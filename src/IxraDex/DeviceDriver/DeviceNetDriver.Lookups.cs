@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 
 namespace IxraDex.DeviceDriver
@@ -20,7 +19,6 @@ namespace IxraDex.DeviceDriver
         /// </summary>
         /// <param name="tagID"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static object TagIDSeekConn(string tagID)
         {
             ConcurrentDictionary<string, object> conQT = DriverCache[CacheType.Cache_Tag];
@@ -54,7 +52,6 @@ namespace IxraDex.DeviceDriver
 
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static object OpSeekConn(string opName)
         {
             ConcurrentDictionary<string, object> conQD = DriverCache[CacheType.Cache_Device];
@@ -72,7 +69,6 @@ namespace IxraDex.DeviceDriver
             }
             return retObj;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static object IpSeekConn(string connIp)
         {
             ConcurrentDictionary<string, object> conQD = DriverCache[CacheType.Cache_Device];
@@ -91,7 +87,6 @@ namespace IxraDex.DeviceDriver
 
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string IpSeekDeviceType(string connIp)
         {
             ConcurrentDictionary<string, object> conQD = DriverCache[CacheType.Cache_Device];
@@ -110,7 +105,6 @@ namespace IxraDex.DeviceDriver
         /// </summary>
         /// <param name="ip"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool IpExist(string ip)
         {
             bool bExist = false;
@@ -126,7 +120,6 @@ namespace IxraDex.DeviceDriver
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool IsOnLinePLC(string ip)
         {
             ConcurrentDictionary<string, object> conQD = DriverCache[CacheType.Cache_Device];
@@ -139,7 +132,6 @@ namespace IxraDex.DeviceDriver
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string OpSeekIp(string opName)
         {
             ConcurrentDictionary<string, object> conQD = DriverCache[CacheType.Cache_Device];
@@ -149,7 +141,6 @@ namespace IxraDex.DeviceDriver
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] MakeSimulationBytes(UInt16 length)
         {
             // Builds 52 bytes: the uppercase ASCII letters (65..90) at 0..25, then the lowercase
@@ -191,7 +182,6 @@ namespace IxraDex.DeviceDriver
         /// 这个是硬件PLC监控方法
         /// </summary>
         /// <param name="args1"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReadPLCThread_ByIpGroup(object args1)
         {
             List<string> list = (List<string>)args1;
@@ -245,7 +235,6 @@ namespace IxraDex.DeviceDriver
         /// 初次更新设备所有IP及分组的PLC数据
         /// </summary>
         /// <param name="args1"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReadPLCThread_ByIpGroup_First(object args1)
         {
             List<string> list = (List<string>)args1;
@@ -291,7 +280,6 @@ namespace IxraDex.DeviceDriver
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void TagSerialsToTagListThreadFunc(string plc_IP, string Group_Name, string StartAdr, UInt16 MaxLength, ConcurrentDictionary<string, object> cache_TagDBNameAndNewTagListTagFormat)
         {
             TagFormat newTag;
@@ -361,7 +349,6 @@ namespace IxraDex.DeviceDriver
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void FirstTagSerialsToTagListThreadFunc(string plc_IP, string Group_Name, string StartAdr, UInt16 MaxLength, ConcurrentDictionary<string, object> cache_TagDBNameAndNewTagListTagFormat)
         {
             Stopwatch stopwatch = new Stopwatch();
@@ -427,7 +414,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 从点位数据表中获取并整合成可采集/输出数据的列表
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CollectTagListFromFile(bool UpdataCache, DataTable dataTable, ref List<string> tagAdrList, ref List<UInt16> tagAdrListlen, ref ConcurrentDictionary<string, object> cache_NewTagList, out UInt16 tagAdrListMinLength, out UInt16 tagAdrListMaxLength, out UInt16 devStatAddr)
         {
             tagAdrListMinLength = 0;
@@ -692,7 +678,6 @@ namespace IxraDex.DeviceDriver
         /// </summary>
         /// <param name="tagID"></param>
         /// <param name="tag"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpDataCache(string tagID, TagFormat tag)
         {
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Text;
 using IxraDex.DeviceDriver;
 using OpcBasic;
@@ -25,7 +24,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="tagId">TagID</param>
         /// <param name="tagFormat">标签对象</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadTagData(string tagId, out TagFormat tagFormat)
         {
 
@@ -133,7 +131,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="opQualityTagGroup"></param>
         /// <param name="cdPlcTag"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadOpQualityTagGroup(string opQualityTagGroup, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;
@@ -162,7 +159,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="opQualityTagGroup"></param>
         /// <param name="cdPlcTag"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadOpQualityTagGroupQd(string opQualityTagGroup, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;
@@ -190,7 +186,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="ipAdr"></param>
         /// <param name="cdPlcTag"></param>
         /// <returns></returns>	
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadPlcIpTag(string ipAdr, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;
@@ -215,7 +210,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="equipID"></param>
         /// <param name="cdPlcTag"></param>
         /// <returns></returns>	
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadPlcIpGroupTag(string groupID, string equipID, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;
@@ -247,7 +241,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="cdPlcTag"></param>
         /// <param name="errorMessage"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadTagList_Melsec(ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             // Results go into a fresh dictionary because the source is being enumerated; replacing
@@ -298,7 +291,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="wordStartAdr"></param>
         /// <param name="data"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool WriteTagData(string ipAdr, string wordStartAdr, byte[] data)
         {
             bool returnValue = false;
@@ -330,7 +322,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="tagId"></param>
         /// <param name="tagValue"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool WriteTagData(string tagId, object tagValue)
         {
             bool returnValue = false;
@@ -433,7 +424,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="tagId">TagID</param>
         /// <param name="tagFormat">标签对象</param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadTagData_Omron(string tagId, out TagFormat tagFormat)
         {
             bool returnValue = false;
@@ -514,7 +504,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="opQualityTagGroup"></param>
         /// <param name="cdPlcTag"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadOpQualityTagGroup_Omron(bool checkTagMode, string opQualityTagGroup, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;
@@ -556,7 +545,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="opQualityTagGroup"></param>
         /// <param name="cdPlcTag"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadOpQualityTagGroupQd_Omron(bool checkTagMode, string opQualityTagGroup, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;
@@ -593,7 +581,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="ipAdr"></param>
         /// <param name="cdPlcTag"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadPlcIpTag_Omron(bool checkTagMode, string ipAdr, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;
@@ -629,7 +616,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="equipID"></param>
         /// <param name="cdPlcTag"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadPlcIpGroupTag_Omron(string groupID, string equipID, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;
@@ -671,7 +657,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="wordStartAdr">PLC开始地址</param>
         /// <param name="wordLength">PLC读取标签的最大长度</param>
         /// <param name="cdTag2Format">读取TAG结果集</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ReadTagBufferToCD(string ipAdr, string tableName, string wordStartAdr, ushort wordLength, ref ConcurrentDictionary<string, object> cdTag2Format)
         {
 

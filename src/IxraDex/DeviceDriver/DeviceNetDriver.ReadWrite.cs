@@ -2,7 +2,6 @@ using OpcBasic;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using NPOI.SS.Formula.Functions;
 
@@ -14,7 +13,6 @@ namespace IxraDex.DeviceDriver
         /// Looks up the per-ip tag list in the Cache_IpSeekList cache and refreshes every tag value
         /// in it through the ModbusTcp reader.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IpSeekTagAdrList_CacheRead(string ip, out System.Collections.Concurrent.ConcurrentDictionary<string, object> cdPlcTag)
         {
             bool result = false;
@@ -38,7 +36,6 @@ namespace IxraDex.DeviceDriver
         /// Same as the per-ip lookup, but one level deeper: ip, then monitor group name, then the
         /// tag list.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IpSeekGroupMonitorTagAdrList_CacheRead(string ip, string groupMonitorName, out System.Collections.Concurrent.ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;
@@ -65,7 +62,6 @@ namespace IxraDex.DeviceDriver
         }
         #region  讀取 PLC Tag 的最後一次狀態
         //--拉回快取資料--
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadTagList_ModbusTcp(ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
         {
             // Results go into a fresh dictionary rather than the one being enumerated, so the
@@ -113,7 +109,6 @@ namespace IxraDex.DeviceDriver
         /// Resolves the device ip from the operation name, then writes the byte block through the
         /// ip-based writer.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool WritePLC_Bytes_Op(string opName, string startAddr, byte[] bytes)
         {
             // A null opName throws here instead of returning false; only an empty string is
@@ -131,7 +126,6 @@ namespace IxraDex.DeviceDriver
         /// Writes a byte block starting at startAddr, with the handler chosen by the device type
         /// registered for the ip.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool WritePLC_Bytes_Ip(string ip, string startAddr, byte[] bytes)
         {
             bool _result = false;
@@ -188,7 +182,6 @@ namespace IxraDex.DeviceDriver
         /// Writes one tag. When currentReadType is 1 the simulator takes the write; otherwise the
         /// handler is chosen by the device type of the tag's ip.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool WritePLC(string tagID, object value)
         {
             bool _result = false;
@@ -246,7 +239,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// Convenience wrapper that returns only the value part of ReadPLC_TF.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadPLC(string tagID, out object tagValue)
         {
             // This default is always overwritten by rr.TagValue below, because ReadPLC_TF assigns
@@ -264,7 +256,6 @@ namespace IxraDex.DeviceDriver
         /// Reads one tag into a full TagFormat, with value, code, message and online flag, from the
         /// simulator or from the handler for the device type.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadPLC_TF(string tagID, out TagFormat tf_r)
         {
             bool _result = false;
@@ -325,7 +316,6 @@ namespace IxraDex.DeviceDriver
         /// Reads the data list for an operation; false selects the multi-tag mode of the shared
         /// reader.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadQualityDataList(string opName, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
         {
             bool _result = Call_ReadQualityDataList(false, opName, out value);
@@ -334,7 +324,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// Same reader with true, the single-tag mode.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadQualityDataList_SingleTag(string opName, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
         {
             bool _result = Call_ReadQualityDataList(true, opName, out value);
@@ -343,7 +332,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// The Qd reader in multi-tag mode.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadQualityDataList_Qd(string opName, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
         {
             bool _result = Call_ReadQualityDataList_Qd(false, opName, out value);
@@ -352,7 +340,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// The Qd reader in single-tag mode.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadQualityDataList_Qd_SingleTag(string opName, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
         {
             bool _result = Call_ReadQualityDataList_Qd(true, opName, out value);
@@ -363,7 +350,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// Reads the data list for a device ip; false selects the multi-tag mode.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadIpDataList(string ip, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
         {
             bool _result = Call_ReadIpDataList(false, ip, out value);
@@ -372,7 +358,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// Same ip reader with true, the single-tag mode.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ReadIpDataList_SingleTag(string ip, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
         {
             bool _result = Call_ReadIpDataList(true, ip, out value);

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Net.NetworkInformation;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using ConLink;
 using Newtonsoft.Json;
@@ -18,7 +17,6 @@ namespace IxraDex.DeviceDriver
 		/// throws, the caller gets null instead of a half-filled map, so callers must check the
 		/// result before using cdPlcTag.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool ReadTagList_Siemens(ref ConcurrentDictionary<string, object> cdPlcTag, out string errorMessage)
 		{
 			// Results go into a fresh dictionary rather than the one being enumerated, so the
@@ -64,7 +62,6 @@ namespace IxraDex.DeviceDriver
 			return result;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public DeviceNetDriver()
 		{
 			this.currentReadType = 0;
@@ -74,7 +71,6 @@ namespace IxraDex.DeviceDriver
 			this.lockObj = new object();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		static DeviceNetDriver()
 		{
 			// These caches are static, so every driver instance reads and writes the same
@@ -87,7 +83,6 @@ namespace IxraDex.DeviceDriver
 			DeviceNetDriver.staticCache = null;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void RunExclusive()
 		{
 			// The flag is static, so while one instance is inside the call below, calls from every
@@ -112,12 +107,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer01()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				// The old value is discarded even if it is newer than the captured tag.
@@ -129,12 +122,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer02()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -151,18 +142,15 @@ namespace IxraDex.DeviceDriver
 
 			public string Text;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public ConnStateReplacer()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object ReplaceState(string key, object oldValue)
 			{
 				return this.State;
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object ReplaceText(string key, object oldValue)
 			{
 				return this.Text;
@@ -177,12 +165,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public string Value;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public StringReplacer()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal string Replace(string key, string oldValue)
 			{
 				return this.Value;
@@ -193,12 +179,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer03()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -213,12 +197,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public ConcurrentDictionary<string, object> Tags;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public DictionaryReplacer1()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal ConcurrentDictionary<string, object> Replace(string key, ConcurrentDictionary<string, object> oldValue)
 			{
 				return this.Tags;
@@ -229,12 +211,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer04()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -245,12 +225,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer05()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -261,12 +239,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer06()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -277,12 +253,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer07()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -293,12 +267,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer08()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -309,12 +281,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer09()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -325,12 +295,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer10()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -341,12 +309,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer11()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -357,12 +323,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer12()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -381,24 +345,20 @@ namespace IxraDex.DeviceDriver
 
 			public Func<string, object, object> SecondFactory;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public ConnStateMultiReplacer()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object ReplaceState1(string key, object oldValue)
 			{
 				return this.State;
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object ReplaceState2(string key, object oldValue)
 			{
 				return this.State;
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object ReplaceState3(string key, object oldValue)
 			{
 				return this.State;
@@ -409,12 +369,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public object Value;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public ObjectReplacer()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Value;
@@ -437,7 +395,6 @@ namespace IxraDex.DeviceDriver
 
 			public string ParityText;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public SerialPortSettings()
 			{
 			}
@@ -446,7 +403,6 @@ namespace IxraDex.DeviceDriver
 			/// Every text field must be non-null. A null field throws NullReferenceException on the
 			/// Length check.
 			/// </summary>
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal void Apply(SerialPort serialPort)
 			{
 				serialPort.PortName = this.PortNameText;
@@ -492,12 +448,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer13()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -508,12 +462,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer14()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -524,12 +476,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer15()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -540,12 +490,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer16()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -556,12 +504,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer17()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -572,12 +518,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer18()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -588,12 +532,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer19()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -604,12 +546,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer20()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -620,12 +560,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer21()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -636,12 +574,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer22()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -652,12 +588,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer23()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -668,12 +602,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer24()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -684,12 +616,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer25()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -700,12 +630,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public TagReplacer26()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -721,12 +649,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public ConcurrentDictionary<string, object> Tags;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public DictionaryObjectReplacer1()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tags;
@@ -737,12 +663,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public ConcurrentDictionary<string, object> Tags;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public DictionaryReplacer2()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal ConcurrentDictionary<string, object> Replace(string key, ConcurrentDictionary<string, object> oldValue)
 			{
 				return this.Tags;
@@ -753,12 +677,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public ConcurrentDictionary<string, object> Tags;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public DictionaryObjectReplacer2()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tags;
@@ -769,12 +691,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public ConcurrentDictionary<string, object> Tags;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public DictionaryReplacer3()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal ConcurrentDictionary<string, object> Replace(string key, ConcurrentDictionary<string, object> oldValue)
 			{
 				return this.Tags;
@@ -785,12 +705,10 @@ namespace IxraDex.DeviceDriver
 		{
 			public ConcurrentDictionary<string, object> Tags;
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			public DictionaryObjectReplacer3()
 			{
 			}
 
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tags;

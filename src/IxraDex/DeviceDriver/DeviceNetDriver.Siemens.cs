@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 
@@ -26,7 +25,6 @@ namespace IxraDex.DeviceDriver
     {
         //PLC读取
         //多组的PLC读取值触发推送
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void ReadPLC_ByIpGroupStart(string ip, string dbName, string[] arrayTagCode, ushort[] arrayTagLength, ConcurrentDictionary<string, object> tagFormatList)
         {
             Stopwatch stopWatch = new Stopwatch();
@@ -111,7 +109,6 @@ namespace IxraDex.DeviceDriver
             stopWatch.Stop();
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool WriteTagByte(string ip, string address, byte[] dataValue)
         {
             bool blnReturn = false;
@@ -137,7 +134,6 @@ namespace IxraDex.DeviceDriver
             return blnReturn;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool WriteTag(string tagid, object tagvalue)
         {
             bool blnReturn = false;
@@ -293,7 +289,6 @@ namespace IxraDex.DeviceDriver
 
 
         //读单个值
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool ReadTagObject(string tagid, out TagFormat tagformat)
         {
             bool blnReturn = false;
@@ -450,7 +445,6 @@ namespace IxraDex.DeviceDriver
         }
 
         //读组=》一般都全部的标签=》op的全部
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool ReadOpList(bool useVector, string dbName, out ConcurrentDictionary<string, object> tagFormatList)
         {
             tagFormatList = null;
@@ -487,7 +481,6 @@ namespace IxraDex.DeviceDriver
             return readResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool ReadOpList_Qd(bool useVector, string dbName, out ConcurrentDictionary<string, object> tagFormatList)
         {
 
@@ -523,7 +516,6 @@ namespace IxraDex.DeviceDriver
         }
 
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool ReadIpSeekList(bool useVector, string ip, out ConcurrentDictionary<string, object> tagFormatList)
         {
 
@@ -554,7 +546,6 @@ namespace IxraDex.DeviceDriver
             return readResult;
         }
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool ReadIpGroupMonitorList(string ip, string dbName, out ConcurrentDictionary<string, object> tagFormatList)
         {
             tagFormatList = null;
@@ -589,7 +580,6 @@ namespace IxraDex.DeviceDriver
 
 
         //读多组
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool ReadPLC_ByIpGroup(string ip, string dbname, string[] arrayTagAdrList, ushort[] arrayTagLength, ref ConcurrentDictionary<string, object> tagAdrListTagFormat)
         {
 
@@ -689,7 +679,6 @@ namespace IxraDex.DeviceDriver
         }
 
         //读组法
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool ReadPLC(string dbName, string address, ushort nLength, out byte[] arrReturn, out ConcurrentDictionary<string, object> tagFormatList)
         {
             // In this overload a group read takes one continuous block of nLength bytes starting
@@ -794,7 +783,6 @@ namespace IxraDex.DeviceDriver
         }
 
 
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool ReadPLC(string ip, string dbName, ushort nLength, out byte[] arrReturn)
         {
             arrReturn = null;
@@ -834,7 +822,6 @@ namespace IxraDex.DeviceDriver
         }
 
         //读取结果转换到标签
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool templatereadtag<T>(OperateResult<T> result, ref TagFormat tagformat)
         {
             int code = -5;

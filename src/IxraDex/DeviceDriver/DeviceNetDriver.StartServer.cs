@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
-using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -13,7 +12,6 @@ namespace IxraDex.DeviceDriver
 {
     public partial class DeviceNetDriver : DriverInterface
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartServer(int delay)
         {
             // The flag is cleared before any monitor thread is created, so threads started below
@@ -236,7 +234,6 @@ namespace IxraDex.DeviceDriver
                 MesMonitorLog.WriteLog(Enum_LogType.Exception, "Method:", "Exception:" + ex);
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool LoadCache(DataTable dt_BasicData, DataTable dt_DeviceData, int isDemo, int IsWriteMonitorLog)
         {
             try
@@ -402,7 +399,6 @@ namespace IxraDex.DeviceDriver
         /// gives 5. The text after the ',' is cut at '.', and a regex strips it to an integer.
         /// soft_offset stays 0 except in the second branch.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string ParseDbAddress(string addressString, out int soft_offset)
         {
             string result = "";
@@ -453,7 +449,6 @@ namespace IxraDex.DeviceDriver
         /// Throws KeyNotFoundException when the tag ID has not been loaded into the tag cache. The
         /// cached value must be a TagFormat, or the cast throws.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string TagIDSeekIp(string tagID)
         {
             ConcurrentDictionary<string, object> concurrentDictionary =

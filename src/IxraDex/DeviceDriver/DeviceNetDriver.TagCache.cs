@@ -10,7 +10,6 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using TcpListener = System.Net.Sockets.TcpListener;
 
@@ -29,7 +28,6 @@ namespace IxraDex.DeviceDriver
         /// 缓存监测变量表
         /// </summary>
         /// <param name="TagTable">变量表</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void TagCacheAddDeviceGroupTag(string IpText, DataTable TagTable)
         {
             try
@@ -128,7 +126,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 将监听连接添加进静态缓存区
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void TagCacheAddIpGroupMonitorTagList(string IpText, ConcurrentDictionary<string, object> IpGroupReadList)
         {
             try
@@ -159,7 +156,6 @@ namespace IxraDex.DeviceDriver
         /// 缓存品质测试监测变量表
         /// </summary>
         /// <param name="TagTable">变量表</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void TagCacheAddQualityDataTagList(DataTable TagTable)
         {
             try
@@ -230,7 +226,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 将监听连接添加进静态缓存区
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CacheAddChannelQualityDataTagList(string ChannelName, ConcurrentDictionary<string, object> QualityDataReadList)
         {
             try
@@ -259,7 +254,6 @@ namespace IxraDex.DeviceDriver
         /// 缓存品质数据点表信息
         /// </summary>
         /// <param name="TagTable">检测点表</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void TagCacheAddQualityDataTagList_Qd(DataTable TagTable)
         {
             try
@@ -322,7 +316,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 将监听连接添加进静态缓存区
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CacheAddChannelQualityDataTagList_Qd(string ChannelName, ConcurrentDictionary<string, object> TagCache)
         {
             try
@@ -351,7 +344,6 @@ namespace IxraDex.DeviceDriver
         /// 外部线程执行函数
         /// </summary>
         /// <param name="obj"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void MonitorIpGroupThread(object obj)
         {
             // The thread argument must be a List<string> holding the IP at index 0 and the
@@ -406,7 +398,6 @@ namespace IxraDex.DeviceDriver
         /// 遍历设备设备的变量集合
         /// </summary>
         /// <param name="UsableTagData">当前需要监测遍历的变量数据和值[可用]</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SocketMonitorOneIpLoop(string IpText, string GroupChannelName, string TagStartAdr, ushort TagAdrListMaxLength, ConcurrentDictionary<string, object> UsableTagData)
         {
             TagFormat HistoryTagFormat;
@@ -476,7 +467,6 @@ namespace IxraDex.DeviceDriver
         /// 外部线程执行函数
         /// </summary>
         /// <param name="obj"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void MonitorIpGroupThread_Qd(object obj)
         {
             List<string> ThreadInfo = (List<string>)obj;
@@ -524,7 +514,6 @@ namespace IxraDex.DeviceDriver
         /// 遍历设备设备的变量集合
         /// </summary>
         /// <param name="UsableTagData">当前需要监测遍历的变量数据和值[可用]</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SocketMonitorOneIpLoop_Qd(string IpText, string GroupChannelName, string TagStartAdr, ushort TagAdrListMaxLength, ConcurrentDictionary<string, object> UsableTagData)
         {
             TagFormat HistoryTagFormat;
@@ -580,7 +569,6 @@ namespace IxraDex.DeviceDriver
         /// 外部线程执行函数
         /// </summary>
         /// <param name="obj"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void MonitorIpGroupThread_Qd_Qs(object obj)
         {
             List<string> ThreadInfo = (List<string>)obj;
@@ -625,7 +613,6 @@ namespace IxraDex.DeviceDriver
         /// 遍历设备设备的变量集合
         /// </summary>
         /// <param name="UsableTagData">当前需要监测遍历的变量数据和值[可用]</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SocketMonitorOneIpLoop_Qd_Qs(string IpText, string GroupChannelName, string TagStartAdr, ushort TagAdrListMaxLength, ConcurrentDictionary<string, object> UsableTagData)
         {
             TagFormat HistoryTagFormat;
@@ -685,7 +672,6 @@ namespace IxraDex.DeviceDriver
         /// 写一个设备的变量点表信息
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool WriteDeviceTagData(string IpText, string TagAdr, byte[] WriteData)
         {
             bool WriteResult = false;

@@ -9,7 +9,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Windows.Forms;
 using OpcBasic;
-using System.Runtime.CompilerServices;
 
 #endregion
 namespace IxraDex.DeviceDriver
@@ -18,7 +17,6 @@ namespace IxraDex.DeviceDriver
     public partial class DeviceNetDriver : DriverInterface
     {
         #region 写TAG点数值
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         private bool WriteTagValue_WebApi(string tagName, object tagValue)
         {
             bool result = false;
@@ -53,7 +51,6 @@ namespace IxraDex.DeviceDriver
         }
         #endregion
         #region 读TAG点数值
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         private bool ReadTagValue_WebApi(string tagName, out TagFormat tagFormat)
         {
             bool result = false;
@@ -94,7 +91,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 读取质量数据
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         private bool ReadQualityData_WebApi(string key, out ConcurrentDictionary<string, object> cdResult)
         {
             cdResult = null;
@@ -115,7 +111,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 读取质量数据
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         private bool ReadQualityDataQd_WebApi(string key, out ConcurrentDictionary<string, object> cdResult)
         {
             cdResult = null;
@@ -131,7 +126,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 读取站口全部数据
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         private bool ReadStationData_WebApi(string ip, out ConcurrentDictionary<string, object> cdResult)
         {
             cdResult = null;
@@ -147,7 +141,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 读取监控点全部数据
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         private bool ReadMonitorGroupData_WebApi(string ip, string group, out ConcurrentDictionary<string, object> cdResult)
         {
             cdResult = null;
@@ -177,7 +170,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="cdPlcTag">TAG点</param>
         /// <param name="errorMessage">返回信息</param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         public bool ReadTagList_WebApi(ref ConcurrentDictionary<string, object> cdPlcTag,
             out string errorMessage)
         {
@@ -292,7 +284,6 @@ namespace IxraDex.DeviceDriver
         /// <param name="cdPlcTag">TAG点</param>
         /// <param name="errorMessage">返回信息</param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         public bool WriteTagList_WebApi(ref ConcurrentDictionary<string, object> cdPlcTag,
                 out string errorMessage)
         {
@@ -363,7 +354,6 @@ namespace IxraDex.DeviceDriver
         }
         #endregion
         #region ModbusTcp写
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         private bool WriteBytes_ModbusTcp(string arg_device_id, string address, byte[] value)
         {
             bool bol = false;
@@ -387,7 +377,6 @@ namespace IxraDex.DeviceDriver
             }
             return bol;
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         private bool WriteTagValue_ModbusTcp(string Tag_Name, object Tag_Value)
         {
             bool bol = false;
@@ -481,7 +470,6 @@ namespace IxraDex.DeviceDriver
         }
         #endregion
         #region ModbusTcp读Tag数据
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         private bool ReadTagValue_ModbusTcp(string tagName, out TagFormat tagFormat)
         {
             bool result = false;
@@ -565,7 +553,6 @@ namespace IxraDex.DeviceDriver
         }
         #endregion  
         #region ModbusTcp读Tag数据
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         private bool ReadTagValueDirect_ModbusTcp(string tagName, out TagFormat tagFormat)
         {
             bool result = false;
@@ -637,7 +624,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 读取质量数据
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         private bool ReadQualityData_ModbusTcp(string key, out ConcurrentDictionary<string, object> cdResult)
         {
             cdResult = null;
@@ -654,7 +640,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 读取质量数据
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
         private bool ReadQualityDataQd_ModbusTcp(string key, out ConcurrentDictionary<string, object> cdResult)
         {
             cdResult = null;
