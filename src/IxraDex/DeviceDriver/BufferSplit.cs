@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text;
 using OpcBasic;
 using System.Collections.Concurrent;
-using System.Windows.Forms;
 
 namespace IxraDex.DeviceDriver
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Data;
 using System.Text;
 using ConLink;
-using ConLink.Core;
 using ConLink.Profinet.Omron;
 using OpcBasic;
 

@@ -1,7 +1,5 @@
-using HslCommunication;
 using HslCommunication.Profinet.Siemens;
 using Newtonsoft.Json.Linq;
-using Opc.Ua;
 using OpcUaHelper;
 using System;
 using System.Collections.Concurrent;

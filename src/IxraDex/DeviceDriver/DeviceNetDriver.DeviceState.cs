@@ -1,4 +1,3 @@
-using HslCommunication;
 using HslCommunication.ModBus;
 using Newtonsoft.Json.Linq;
 using Opc.Ua;
@@ -434,9 +433,9 @@ namespace IxraDex.DeviceDriver
         {
             var str_CntAdr = "";
             // A missing key returns an empty string rather than null.
-            if ((object) jo[str_TagKey] != null)
+            if (jo[str_TagKey] != null)
             {
-                str_CntAdr = ((object) jo[str_TagKey]).ToString();
+                str_CntAdr = jo[str_TagKey].ToString();
             }
 
             return str_CntAdr;

@@ -1,14 +1,12 @@
 using HslCommunication;
 using HslCommunication.Profinet.Melsec;
 using HslCommunication.Profinet.Omron;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using OpcBasic;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Text;
-using System.Windows.Forms;
 
 namespace IxraDex.DeviceDriver
 {

@@ -1,9 +1,7 @@
 using HslCommunication;
-using HslCommunication.Core;
 using HslCommunication.ModBus;
 using HslCommunication.Profinet.Melsec;
 using HslCommunication.Profinet.Omron;
-using HslCommunication.Profinet.Siemens;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
@@ -12,12 +10,10 @@ using OpcUaHelper;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Data;
 using System.IO.Ports;
 using System.Management;
 using System.Net.Sockets;
 using System.Text;
-using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 
 using System.CodeDom;
@@ -206,7 +202,7 @@ namespace IxraDex.DeviceDriver
                     TempTagFormat.Message = TagFormat.Message;
                     // Online status is derived solely from the code: 0 means online, any other
                     // code means offline.
-                    TempTagFormat.IsOnLine = TagFormat.Code == 0 ? true : false;
+                    TempTagFormat.IsOnLine = TagFormat.Code == 0;
                     // Keys come from the source dictionary and are unique, so TryAdd cannot be
                     // refused here.
                     result.TryAdd(kV.Key, TempTagFormat);
@@ -599,7 +595,7 @@ namespace IxraDex.DeviceDriver
                 tag.Code = readTag.Code;
                 tag.Message = readTag.Message;
                 // Online again follows the code: only 0 counts as online.
-                tag.IsOnLine = readTag.Code == 0 ? true : false;
+                tag.IsOnLine = readTag.Code == 0;
                 // Updates reuse existing keys, so the tag count never changes during the loop.
                 tagFormats.AddOrUpdate(TagAdrID.ToString(), tag,
                 (key, oldValue) => tag);

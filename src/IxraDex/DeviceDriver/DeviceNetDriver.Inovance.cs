@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using HslCommunication;
 using HslCommunication.ModBus;
 using HslCommunication.Profinet.Inovance;
 
@@ -447,7 +446,7 @@ namespace IxraDex.DeviceDriver
                     // A tag counts as online only when the read left Code at zero; every failure
                     // path in Inovance_ReadTag leaves a non-zero code from ErrorHandler or from
                     // the library result.
-                    _tag.IsOnLine = tagreturnValue.Code == 0 ? true : false;
+                    _tag.IsOnLine = tagreturnValue.Code == 0;
                     cdc.TryAdd(tag.Key, _tag);
                 }
                 errorMessage = "";

@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Data;
 using System.Text;
 using System.Text.RegularExpressions;
-using HslCommunication;
 using HslCommunication.Profinet.Omron;
 using HslCommunication.Profinet.Siemens;
 using OpcBasic;
-using ConLink;
 using HslCommunication.Robot.KUKA;
-using Opc.Ua.Client;
 using Opc.Ua;
 using System.Windows.Forms;
 
@@ -100,7 +96,7 @@ namespace IxraDex.DeviceDriver
 
                     // A tag counts as online only when the read produced code 0; any other code
                     // marks it offline.
-                    tagFormat.IsOnLine = tagFormat_new.Code == 0 ? true : false;
+                    tagFormat.IsOnLine = tagFormat_new.Code == 0;
 
                
                  

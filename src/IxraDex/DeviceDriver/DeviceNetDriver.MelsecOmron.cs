@@ -2,10 +2,8 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Text;
-using IxraDex.DeviceDriver;
 using OpcBasic;
 
-using HslCommunication;
 using HslCommunication.Core;
 using HslCommunication.Profinet.Melsec;
 using HslCommunication.Profinet.Omron;
@@ -263,7 +261,7 @@ namespace IxraDex.DeviceDriver
                     tagFormat.Message = tfNew.Message;
                     // Online status follows only the code, so any failure, including an unknown
                     // type, marks the tag offline.
-                    tagFormat.IsOnLine = tfNew.Code == 0 ? true : false;
+                    tagFormat.IsOnLine = tfNew.Code == 0;
                     // TagFormat is cast and mutated, then stored; if it is a reference type, this
                     // also changes the entry shared with the source dictionary.
                     copqual.TryAdd(b.Key, tagFormat);

@@ -1,11 +1,9 @@
-using ConLink;
 using Opc.Ua;
 using OpcBasic;
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows.Forms;
 
 namespace IxraDex.DeviceDriver
 {
@@ -418,7 +416,7 @@ namespace IxraDex.DeviceDriver
                     // The entry for this IP in IpConnList is overwritten with a status string, and
                     // the list is then written back to the channel cache.
                     cdOpList.AddOrUpdate(ip, ipResult, (newKey, oldValue) => oldValue = ipResult);
-                    CacheAddChannelDevice(OpcBasic.CacheType.IpConnList, cdOpList);
+                    CacheAddChannelDevice(CacheType.IpConnList, cdOpList);
               
                 }
             }

@@ -1,12 +1,9 @@
 using Opc.Ua;
-using Opc.Ua.Client;
 using OpcBasic;
 using OpcUaHelper;
-using System.Collections.Concurrent;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using System.Windows.Forms;
 
 namespace IxraDex.DeviceDriver
 {

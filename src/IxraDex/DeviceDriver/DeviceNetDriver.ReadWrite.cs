@@ -1,19 +1,17 @@
 using OpcBasic;
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Windows.Forms;
-using NPOI.SS.Formula.Functions;
 
 namespace IxraDex.DeviceDriver
 {
-    public partial class DeviceNetDriver : OpcBasic.DriverInterface
+    public partial class DeviceNetDriver : DriverInterface
     {
         /// <summary>
         /// Looks up the per-ip tag list in the Cache_IpSeekList cache and refreshes every tag value
         /// in it through the ModbusTcp reader.
         /// </summary>
-        private bool IpSeekTagAdrList_CacheRead(string ip, out System.Collections.Concurrent.ConcurrentDictionary<string, object> cdPlcTag)
+        private bool IpSeekTagAdrList_CacheRead(string ip, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             bool result = false;
             cdPlcTag = null;
@@ -36,7 +34,7 @@ namespace IxraDex.DeviceDriver
         /// Same as the per-ip lookup, but one level deeper: ip, then monitor group name, then the
         /// tag list.
         /// </summary>
-        private bool IpSeekGroupMonitorTagAdrList_CacheRead(string ip, string groupMonitorName, out System.Collections.Concurrent.ConcurrentDictionary<string, object> cdPlcTag)
+        private bool IpSeekGroupMonitorTagAdrList_CacheRead(string ip, string groupMonitorName, out ConcurrentDictionary<string, object> cdPlcTag)
         {
             cdPlcTag = null;
             // A missing ip or group key, or a failed cast, lands in the catch and returns false
@@ -86,7 +84,7 @@ namespace IxraDex.DeviceDriver
                     tagFormat.Message = tfWrite.Message;
                     // Only Code 0 counts as online. Any other code, for example 3, sets IsOnLine
                     // to false and keeps the returned Message.
-                    tagFormat.IsOnLine = tfWrite.Code == 0 ? true : false;
+                    tagFormat.IsOnLine = tfWrite.Code == 0;
                     //--回寫回TagList--
                     returnTagFormatListNotSort.TryAdd(obj.Key, tagFormat);
                 }
@@ -316,7 +314,7 @@ namespace IxraDex.DeviceDriver
         /// Reads the data list for an operation; false selects the multi-tag mode of the shared
         /// reader.
         /// </summary>
-        public bool ReadQualityDataList(string opName, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
+        public bool ReadQualityDataList(string opName, out ConcurrentDictionary<string, object> value)
         {
             bool _result = Call_ReadQualityDataList(false, opName, out value);
             return _result;
@@ -324,7 +322,7 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// Same reader with true, the single-tag mode.
         /// </summary>
-        public bool ReadQualityDataList_SingleTag(string opName, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
+        public bool ReadQualityDataList_SingleTag(string opName, out ConcurrentDictionary<string, object> value)
         {
             bool _result = Call_ReadQualityDataList(true, opName, out value);
             return _result;
@@ -332,7 +330,7 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// The Qd reader in multi-tag mode.
         /// </summary>
-        public bool ReadQualityDataList_Qd(string opName, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
+        public bool ReadQualityDataList_Qd(string opName, out ConcurrentDictionary<string, object> value)
         {
             bool _result = Call_ReadQualityDataList_Qd(false, opName, out value);
             return _result;
@@ -340,7 +338,7 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// The Qd reader in single-tag mode.
         /// </summary>
-        public bool ReadQualityDataList_Qd_SingleTag(string opName, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
+        public bool ReadQualityDataList_Qd_SingleTag(string opName, out ConcurrentDictionary<string, object> value)
         {
             bool _result = Call_ReadQualityDataList_Qd(true, opName, out value);
             return _result;
@@ -350,7 +348,7 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// Reads the data list for a device ip; false selects the multi-tag mode.
         /// </summary>
-        public bool ReadIpDataList(string ip, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
+        public bool ReadIpDataList(string ip, out ConcurrentDictionary<string, object> value)
         {
             bool _result = Call_ReadIpDataList(false, ip, out value);
             return _result;
@@ -358,7 +356,7 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// Same ip reader with true, the single-tag mode.
         /// </summary>
-        public bool ReadIpDataList_SingleTag(string ip, out System.Collections.Concurrent.ConcurrentDictionary<string, object> value)
+        public bool ReadIpDataList_SingleTag(string ip, out ConcurrentDictionary<string, object> value)
         {
             bool _result = Call_ReadIpDataList(true, ip, out value);
             return _result;

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO.Ports;
-using System.Net.NetworkInformation;
 using System.Threading;
-using ConLink;
 using Newtonsoft.Json;
 using OpcBasic;
 

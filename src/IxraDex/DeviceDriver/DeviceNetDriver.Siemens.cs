@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
 using OpcBasic;
 
-using Opc.Ua;
 using Opc.Ua.Client;
 
 using System.Data;
@@ -838,9 +836,9 @@ namespace IxraDex.DeviceDriver
             }
 
             // Byte arrays are decoded as ASCII text, which is the reverse of the byte-array write.
-            if ((object)result.Content is byte[])
+            if (result.Content is byte[])
             {
-                tagformat.TagValue = Encoding.ASCII.GetString((object)result.Content as byte[]);
+                tagformat.TagValue = Encoding.ASCII.GetString(result.Content as byte[]);
             }
             else
             {

@@ -1,4 +1,3 @@
-using HslCommunication;
 using HslCommunication.ModBus;
 using HslCommunication.Profinet.Melsec;
 using HslCommunication.Profinet.Omron;
@@ -6,11 +5,9 @@ using HslCommunication.Profinet.Siemens;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Linq;
 using System.Collections.Concurrent;
 using OpcBasic;
 using System.Text;
-using HslCommunication.Core;
 using IxraDex;
 
 namespace IxraDex.DeviceDriver

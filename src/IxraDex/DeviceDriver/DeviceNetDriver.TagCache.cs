@@ -1,17 +1,12 @@
-using HslCommunication;
 using HslCommunication.ModBus;
-using Newtonsoft.Json;
 using OpcBasic;
-using Opc.Ua;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
-using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
-using TcpListener = System.Net.Sockets.TcpListener;
 
 namespace IxraDex.DeviceDriver
 {
@@ -87,11 +82,11 @@ namespace IxraDex.DeviceDriver
                         // quality-data tables pass true. The total length comes out but is not
                         // cached.
                         CollectTagListFromFile(false, TableTemp, ref Eqpt_Group_TagAdr_List, ref Eqpt_Group_TagAdr_Lengths_List, ref Eqpt_Group_Cache, out TagStartCollectAdr, out TagTotalLength, out TagMaxDataLength);
-                        Eqpt_Cache_List.TryAdd(OpcBasic.CacheType.TagAdrList, Eqpt_Group_TagAdr_List.ToArray());
-                        Eqpt_Cache_List.TryAdd(OpcBasic.CacheType.TagAdrListLength, Eqpt_Group_TagAdr_Lengths_List.ToArray());
-                        Eqpt_Cache_List.TryAdd(OpcBasic.CacheType.TagAdrListTagFormat, Eqpt_Group_Cache);
-                        Eqpt_Cache_List.TryAdd(OpcBasic.CacheType.GroupMonitorInterval, GroupMonitorInterval);
-                        Eqpt_Cache_List.TryAdd(OpcBasic.CacheType.GroupIsMonitor, GroupIsMonitor);
+                        Eqpt_Cache_List.TryAdd(CacheType.TagAdrList, Eqpt_Group_TagAdr_List.ToArray());
+                        Eqpt_Cache_List.TryAdd(CacheType.TagAdrListLength, Eqpt_Group_TagAdr_Lengths_List.ToArray());
+                        Eqpt_Cache_List.TryAdd(CacheType.TagAdrListTagFormat, Eqpt_Group_Cache);
+                        Eqpt_Cache_List.TryAdd(CacheType.GroupMonitorInterval, GroupMonitorInterval);
+                        Eqpt_Cache_List.TryAdd(CacheType.GroupIsMonitor, GroupIsMonitor);
                         // The start address uses the first row's table type plus the lowest
                         // collected offset. For an S7 type, "DB1000" with offset 100 becomes
                         // "DB1000.DBW100". Other types just append the number, as in type + "100".
@@ -99,14 +94,14 @@ namespace IxraDex.DeviceDriver
                         if (TagAdr.Contains("S7"))
                         {
                             //西门子,合并内存类型,如DB1000.DBW,S,100,C
-                            Eqpt_Cache_List.TryAdd(OpcBasic.CacheType.TagStartAdr, TagAdr + ".DBW" + TagStartCollectAdr.ToString());
+                            Eqpt_Cache_List.TryAdd(CacheType.TagStartAdr, TagAdr + ".DBW" + TagStartCollectAdr.ToString());
                         }
                         else
                         {
                             //如AB,OMRON,MITSUBISHI,422为地址相关
-                            Eqpt_Cache_List.TryAdd(OpcBasic.CacheType.TagStartAdr, TagAdr + TagStartCollectAdr.ToString());
+                            Eqpt_Cache_List.TryAdd(CacheType.TagStartAdr, TagAdr + TagStartCollectAdr.ToString());
                         }
-                        Eqpt_Cache_List.TryAdd(OpcBasic.CacheType.TagAdrListMaxLength, TagMaxDataLength);
+                        Eqpt_Cache_List.TryAdd(CacheType.TagAdrListMaxLength, TagMaxDataLength);
 
                         // TryAdd keeps the first entry when two groups end up with the same flag
                         // and name key.
@@ -131,9 +126,9 @@ namespace IxraDex.DeviceDriver
             try
             {
                 ConcurrentDictionary<string, object> IP_Group_Monitor_List;
-                if (DriverCache.ContainsKey(OpcBasic.CacheType.Cache_IpGroupMonitorList))
+                if (DriverCache.ContainsKey(CacheType.Cache_IpGroupMonitorList))
                 {
-                    IP_Group_Monitor_List = DriverCache[OpcBasic.CacheType.Cache_IpGroupMonitorList];
+                    IP_Group_Monitor_List = DriverCache[CacheType.Cache_IpGroupMonitorList];
                 }
                 else
                 {
@@ -144,7 +139,7 @@ namespace IxraDex.DeviceDriver
                 IP_Group_Monitor_List.AddOrUpdate(IpText, IpGroupReadList, (key, oldValue) => IpGroupReadList);
                 // The same dictionary instance is stored back, so entries for other IPs that were
                 // added earlier are kept.
-                DriverCache.AddOrUpdate(OpcBasic.CacheType.Cache_IpGroupMonitorList, IP_Group_Monitor_List, (key, oldvalue) => IP_Group_Monitor_List);
+                DriverCache.AddOrUpdate(CacheType.Cache_IpGroupMonitorList, IP_Group_Monitor_List, (key, oldvalue) => IP_Group_Monitor_List);
             }
             catch (Exception ex)
             {
@@ -191,26 +186,26 @@ namespace IxraDex.DeviceDriver
                 // True selects the quality-data form of the address build, unlike the false used
                 // for device groups.
                 CollectTagListFromFile(true, TagTable, ref TagAdrList, ref TagAdrListLengths, ref TagAdrListTagFormat, out TagStartCollectAdr, out TagTotalLength, out TagMaxDataLength);
-                TableCache.TryAdd(OpcBasic.CacheType.TagAdrList, TagAdrList.ToArray()); //以下对TagAdrList\TagLengths\TagFormat数组进行缓存
-                TableCache.TryAdd(OpcBasic.CacheType.TagAdrListLength, TagAdrListLengths.ToArray());
-                TableCache.TryAdd(OpcBasic.CacheType.TagAdrListTagFormat, TagAdrListTagFormat);
+                TableCache.TryAdd(CacheType.TagAdrList, TagAdrList.ToArray()); //以下对TagAdrList\TagLengths\TagFormat数组进行缓存
+                TableCache.TryAdd(CacheType.TagAdrListLength, TagAdrListLengths.ToArray());
+                TableCache.TryAdd(CacheType.TagAdrListTagFormat, TagAdrListTagFormat);
 
                 // The table type must carry the PLC family text, because only "S7" triggers the
                 // ".DBW" form below.
                 string TagAdr = TagTable.Rows[0]["点表类型"].ToString();//注意获取的点表类型要包含PLC类型关系符,如 S7.200.Smart
                 if (TagAdr.Contains("S7"))
                 {//西门子,合并内存类型,如DB1000.DBW,注意缓存时候的变量间隔地址
-                    TableCache.TryAdd(OpcBasic.CacheType.TagStartAdr, TagAdr + ".DBW" + TagStartCollectAdr.ToString());
+                    TableCache.TryAdd(CacheType.TagStartAdr, TagAdr + ".DBW" + TagStartCollectAdr.ToString());
                 }
                 else //如AB,OMRON,MITSUBISHI
                 {//注意缓存时候的变量间隔地址
-                    TableCache.TryAdd(OpcBasic.CacheType.TagStartAdr, TagAdr + TagStartCollectAdr.ToString());
+                    TableCache.TryAdd(CacheType.TagStartAdr, TagAdr + TagStartCollectAdr.ToString());
                 }
-                TableCache.TryAdd(OpcBasic.CacheType.TagAdrListMaxLength, TagMaxDataLength);
+                TableCache.TryAdd(CacheType.TagAdrListMaxLength, TagMaxDataLength);
                 // The interval and flag are added last, but readers fetch keys by name, so the
                 // order inside the dictionary does not matter.
-                TableCache.TryAdd(OpcBasic.CacheType.GroupMonitorInterval, TableMonitorInterval);
-                TableCache.TryAdd(OpcBasic.CacheType.GroupIsMonitor, TableIsMonitor);
+                TableCache.TryAdd(CacheType.GroupMonitorInterval, TableMonitorInterval);
+                TableCache.TryAdd(CacheType.GroupIsMonitor, TableIsMonitor);
 
                 //缓存品质数据监测列表
                 CacheAddChannelQualityDataTagList(QualityDataChannel, TableCache);
@@ -231,9 +226,9 @@ namespace IxraDex.DeviceDriver
             try
             {
                 ConcurrentDictionary<string, object> QDataMonitor_List;
-                if (DriverCache.ContainsKey(OpcBasic.CacheType.Cache_OpQualityDataList))
+                if (DriverCache.ContainsKey(CacheType.Cache_OpQualityDataList))
                 {
-                    QDataMonitor_List = DriverCache[OpcBasic.CacheType.Cache_OpQualityDataList];
+                    QDataMonitor_List = DriverCache[CacheType.Cache_OpQualityDataList];
                 }
                 else
                 {
@@ -242,7 +237,7 @@ namespace IxraDex.DeviceDriver
                 // The channel name is used as-is without the "$" prefix, so a channel loaded again
                 // replaces its earlier entry.
                 QDataMonitor_List.AddOrUpdate(ChannelName, QualityDataReadList, (key, oldValue) => QualityDataReadList);
-                DriverCache.AddOrUpdate(OpcBasic.CacheType.Cache_OpQualityDataList, QDataMonitor_List, (key, oldvalue) => QDataMonitor_List);
+                DriverCache.AddOrUpdate(CacheType.Cache_OpQualityDataList, QDataMonitor_List, (key, oldvalue) => QDataMonitor_List);
             }
             catch (Exception ex)
             {
@@ -285,22 +280,22 @@ namespace IxraDex.DeviceDriver
                 ushort TagTotalLength;
                 ushort TagMaxDataLength;
                 CollectTagListFromFile(true, TagTable, ref TagAdrList, ref TagAdrListLengths, ref TagAdrListTagFormat, out TagStartCollectAdr, out TagTotalLength, out TagMaxDataLength);
-                TableCache.TryAdd(OpcBasic.CacheType.TagAdrList, TagAdrList.ToArray()); //以下对TagAdrList\TagLengths\TagFormat数组进行缓存
-                TableCache.TryAdd(OpcBasic.CacheType.TagAdrListLength, TagAdrListLengths.ToArray());
-                TableCache.TryAdd(OpcBasic.CacheType.TagAdrListTagFormat, TagAdrListTagFormat);
+                TableCache.TryAdd(CacheType.TagAdrList, TagAdrList.ToArray()); //以下对TagAdrList\TagLengths\TagFormat数组进行缓存
+                TableCache.TryAdd(CacheType.TagAdrListLength, TagAdrListLengths.ToArray());
+                TableCache.TryAdd(CacheType.TagAdrListTagFormat, TagAdrListTagFormat);
 
                 string TagAdr = TagTable.Rows[0]["点表类型"].ToString();//注意获取的点表类型要包含PLC类型关系符,如 S7.200.Smart
                 if (TagAdr.Contains("S7"))
                 {//西门子,合并内存类型,如DB1000.DBW,注意缓存时候的变量间隔地址
-                    TableCache.TryAdd(OpcBasic.CacheType.TagStartAdr, TagAdr + ".DBW" + TagStartCollectAdr.ToString());
+                    TableCache.TryAdd(CacheType.TagStartAdr, TagAdr + ".DBW" + TagStartCollectAdr.ToString());
                 }
                 else //如AB,OMRON,MITSUBISHI
                 {//注意缓存时候的变量间隔地址
-                    TableCache.TryAdd(OpcBasic.CacheType.TagStartAdr, TagAdr + TagStartCollectAdr.ToString());
+                    TableCache.TryAdd(CacheType.TagStartAdr, TagAdr + TagStartCollectAdr.ToString());
                 }
-                TableCache.TryAdd(OpcBasic.CacheType.TagAdrListMaxLength, TagMaxDataLength);
-                TableCache.TryAdd(OpcBasic.CacheType.GroupMonitorInterval, TableMonitorInterval);
-                TableCache.TryAdd(OpcBasic.CacheType.GroupIsMonitor, TableIsMonitor);
+                TableCache.TryAdd(CacheType.TagAdrListMaxLength, TagMaxDataLength);
+                TableCache.TryAdd(CacheType.GroupMonitorInterval, TableMonitorInterval);
+                TableCache.TryAdd(CacheType.GroupIsMonitor, TableIsMonitor);
 
 
                 //缓存品质数据监测列表
@@ -321,9 +316,9 @@ namespace IxraDex.DeviceDriver
             try
             {
                 ConcurrentDictionary<string, object> QDataMonitor_List;
-                if (DriverCache.ContainsKey(OpcBasic.CacheType.Cache_OpQualityDataList_Qd))
+                if (DriverCache.ContainsKey(CacheType.Cache_OpQualityDataList_Qd))
                 {
-                    QDataMonitor_List = DriverCache[OpcBasic.CacheType.Cache_OpQualityDataList_Qd];
+                    QDataMonitor_List = DriverCache[CacheType.Cache_OpQualityDataList_Qd];
                 }
                 else
                 {
@@ -332,7 +327,7 @@ namespace IxraDex.DeviceDriver
                 // Entries live under Cache_OpQualityDataList_Qd, apart from the
                 // Cache_OpQualityDataList entries.
                 QDataMonitor_List.AddOrUpdate(ChannelName, TagCache, (key, oldValue) => TagCache);
-                DriverCache.AddOrUpdate(OpcBasic.CacheType.Cache_OpQualityDataList_Qd, QDataMonitor_List, (key, oldvalue) => QDataMonitor_List);
+                DriverCache.AddOrUpdate(CacheType.Cache_OpQualityDataList_Qd, QDataMonitor_List, (key, oldvalue) => QDataMonitor_List);
             }
             catch (Exception ex)
             {
@@ -354,19 +349,19 @@ namespace IxraDex.DeviceDriver
 
             // The IP cache must be built before the thread starts. A missing IP or group key
             // throws KeyNotFoundException here, outside any try, and ends the thread.
-            ConcurrentDictionary<string, object> IpGroupMonitorList = DriverCache[OpcBasic.CacheType.Cache_IpGroupMonitorList];
+            ConcurrentDictionary<string, object> IpGroupMonitorList = DriverCache[CacheType.Cache_IpGroupMonitorList];
             ConcurrentDictionary<string, object> IPGroup_Cache = (ConcurrentDictionary<string, object>)IpGroupMonitorList[IpText];
             ConcurrentDictionary<string, object> IpGroup_Value_Cache = (ConcurrentDictionary<string, object>)IPGroup_Cache[GroupChannelName];
 
-            string TagStartAdr = (string)IpGroup_Value_Cache[OpcBasic.CacheType.TagStartAdr];
+            string TagStartAdr = (string)IpGroup_Value_Cache[CacheType.TagStartAdr];
             // The unboxing casts need the exact stored types: ushort for max length and int for
             // interval and flag. Any other stored type throws InvalidCastException.
-            ushort TagAdrListMaxLength = (ushort)IpGroup_Value_Cache[OpcBasic.CacheType.TagAdrListMaxLength];
-            ConcurrentDictionary<string, object> TagAdr_CacheZ = (ConcurrentDictionary<string, object>)IpGroup_Value_Cache[OpcBasic.CacheType.TagAdrListTagFormat];
+            ushort TagAdrListMaxLength = (ushort)IpGroup_Value_Cache[CacheType.TagAdrListMaxLength];
+            ConcurrentDictionary<string, object> TagAdr_CacheZ = (ConcurrentDictionary<string, object>)IpGroup_Value_Cache[CacheType.TagAdrListTagFormat];
             int TableMonitorInterval = 1000;
-            TableMonitorInterval = (int)IpGroup_Value_Cache[OpcBasic.CacheType.GroupMonitorInterval];
+            TableMonitorInterval = (int)IpGroup_Value_Cache[CacheType.GroupMonitorInterval];
             int GroupIsMonitor = 0;
-            GroupIsMonitor = (int)IpGroup_Value_Cache[OpcBasic.CacheType.GroupIsMonitor];
+            GroupIsMonitor = (int)IpGroup_Value_Cache[CacheType.GroupIsMonitor];
             // When the group flag is not 1, the thread returns at once without polling.
             if (GroupIsMonitor == 1)
             {
@@ -421,7 +416,7 @@ namespace IxraDex.DeviceDriver
             {
                 // Every read tag must already exist in Cache_Tag. A missing key throws, the caller
                 // logs it, and the rest of the tags in this cycle are skipped.
-                HistoryTagFormat = (TagFormat)DriverCache[OpcBasic.CacheType.Cache_Tag][tag.Key.ToString()];
+                HistoryTagFormat = (TagFormat)DriverCache[CacheType.Cache_Tag][tag.Key.ToString()];
                 usableTag = (TagFormat)UsableTagData[tag.Key.ToString()];
                 // The IsMonitor filter applies only to simulated data. For live reads, every
                 // returned tag is compared.
@@ -475,17 +470,17 @@ namespace IxraDex.DeviceDriver
 
             // The _Qd thread also reads its group from Cache_IpGroupMonitorList, not from the _Qd
             // quality list. The same composed key rules apply.
-            ConcurrentDictionary<string, object> IpGroupMonitorList = DriverCache[OpcBasic.CacheType.Cache_IpGroupMonitorList];
+            ConcurrentDictionary<string, object> IpGroupMonitorList = DriverCache[CacheType.Cache_IpGroupMonitorList];
             ConcurrentDictionary<string, object> IPGroup_Cache = (ConcurrentDictionary<string, object>)IpGroupMonitorList[IpText];
             ConcurrentDictionary<string, object> IpGroup_Value_Cache = (ConcurrentDictionary<string, object>)IPGroup_Cache[GroupChannelName];
 
-            string TagStartAdr = (string)IpGroup_Value_Cache[OpcBasic.CacheType.TagStartAdr];
-            ushort TagAdrListMaxLength = (ushort)IpGroup_Value_Cache[OpcBasic.CacheType.TagAdrListMaxLength];
-            ConcurrentDictionary<string, object> TagAdr_CacheZ = (ConcurrentDictionary<string, object>)IpGroup_Value_Cache[OpcBasic.CacheType.TagAdrListTagFormat];
+            string TagStartAdr = (string)IpGroup_Value_Cache[CacheType.TagStartAdr];
+            ushort TagAdrListMaxLength = (ushort)IpGroup_Value_Cache[CacheType.TagAdrListMaxLength];
+            ConcurrentDictionary<string, object> TagAdr_CacheZ = (ConcurrentDictionary<string, object>)IpGroup_Value_Cache[CacheType.TagAdrListTagFormat];
             int TableMonitorInterval = 1000;
-            TableMonitorInterval = (int)IpGroup_Value_Cache[OpcBasic.CacheType.GroupMonitorInterval];
+            TableMonitorInterval = (int)IpGroup_Value_Cache[CacheType.GroupMonitorInterval];
             int GroupIsMonitor = 0;
-            GroupIsMonitor = (int)IpGroup_Value_Cache[OpcBasic.CacheType.GroupIsMonitor];
+            GroupIsMonitor = (int)IpGroup_Value_Cache[CacheType.GroupIsMonitor];
             // As in the base thread, a flag other than 1 ends the thread without polling.
             if (GroupIsMonitor == 1)
             {
@@ -534,7 +529,7 @@ namespace IxraDex.DeviceDriver
             if (UsableTagData == null) return;
             foreach (var tag in UsableTagData)
             {
-                HistoryTagFormat = (TagFormat)DriverCache[OpcBasic.CacheType.Cache_Tag][tag.Key.ToString()];
+                HistoryTagFormat = (TagFormat)DriverCache[CacheType.Cache_Tag][tag.Key.ToString()];
                 usableTag = (TagFormat)UsableTagData[tag.Key.ToString()];
                 if (currentReadType == 1)
                 {
@@ -575,17 +570,17 @@ namespace IxraDex.DeviceDriver
             string IpText = ThreadInfo[0];
             string GroupChannelName = ThreadInfo[1];
 
-            ConcurrentDictionary<string, object> IpGroupMonitorList = DriverCache[OpcBasic.CacheType.Cache_IpGroupMonitorList];
+            ConcurrentDictionary<string, object> IpGroupMonitorList = DriverCache[CacheType.Cache_IpGroupMonitorList];
             ConcurrentDictionary<string, object> IPGroup_Cache = (ConcurrentDictionary<string, object>)IpGroupMonitorList[IpText];
             ConcurrentDictionary<string, object> IpGroup_Value_Cache = (ConcurrentDictionary<string, object>)IPGroup_Cache[GroupChannelName];
 
-            string TagStartAdr = (string)IpGroup_Value_Cache[OpcBasic.CacheType.TagStartAdr];
-            ushort TagAdrListMaxLength = (ushort)IpGroup_Value_Cache[OpcBasic.CacheType.TagAdrListMaxLength];
-            ConcurrentDictionary<string, object> TagAdr_CacheZ = (ConcurrentDictionary<string, object>)IpGroup_Value_Cache[OpcBasic.CacheType.TagAdrListTagFormat];
+            string TagStartAdr = (string)IpGroup_Value_Cache[CacheType.TagStartAdr];
+            ushort TagAdrListMaxLength = (ushort)IpGroup_Value_Cache[CacheType.TagAdrListMaxLength];
+            ConcurrentDictionary<string, object> TagAdr_CacheZ = (ConcurrentDictionary<string, object>)IpGroup_Value_Cache[CacheType.TagAdrListTagFormat];
             int TableMonitorInterval = 1000;
-            TableMonitorInterval = (int)IpGroup_Value_Cache[OpcBasic.CacheType.GroupMonitorInterval];
+            TableMonitorInterval = (int)IpGroup_Value_Cache[CacheType.GroupMonitorInterval];
             int GroupIsMonitor = 0;
-            GroupIsMonitor = (int)IpGroup_Value_Cache[OpcBasic.CacheType.GroupIsMonitor];
+            GroupIsMonitor = (int)IpGroup_Value_Cache[CacheType.GroupIsMonitor];
             // A flag other than 1 ends this thread immediately.
             if (GroupIsMonitor == 1)
             {
@@ -635,7 +630,7 @@ namespace IxraDex.DeviceDriver
             {
                 // A tag missing from Cache_Tag throws and drops the rest of this cycle, the same
                 // as in the other loops.
-                HistoryTagFormat = (TagFormat)DriverCache[OpcBasic.CacheType.Cache_Tag][tag.Key.ToString()];
+                HistoryTagFormat = (TagFormat)DriverCache[CacheType.Cache_Tag][tag.Key.ToString()];
                 usableTag = (TagFormat)UsableTagData[tag.Key.ToString()];
                 if (currentReadType == 1)
                 {

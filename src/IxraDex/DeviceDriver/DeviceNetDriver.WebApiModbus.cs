@@ -2,10 +2,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Data;
 using HslCommunication.Core;
 using HslCommunication.ModBus;
-using System.Net.Sockets;
 using System.Text;
 using System.Windows.Forms;
 using OpcBasic;

@@ -1,17 +1,15 @@
-using ConLink.Core;
 using ConLink.Profinet.Omron;
-using Opc.Ua;
+using OpcBasic;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Data;
 using System.Text;
 using System.Threading;
 
 
 namespace IxraDex.DeviceDriver
 {
-    public partial class DeviceNetDriver : OpcBasic.DriverInterface
+    public partial class DeviceNetDriver : DriverInterface
     {
         /// <summary>
         /// 委托类句柄
@@ -28,7 +26,7 @@ namespace IxraDex.DeviceDriver
 
         private void OnWriteLog(Enum_LogType logType, string method, string message)
         {
-            if ((object)writeLogAction != null)
+            if (writeLogAction != null)
             {
                 writeLogAction.Invoke(logType, method, message);
             }
@@ -81,21 +79,21 @@ namespace IxraDex.DeviceDriver
             // The parameter must be a List<string> holding the PLC IP at index 0 and the group id
             // at index 1. Each cache lookup below uses the indexer, so an unknown IP or group
             // throws KeyNotFoundException and ends the thread before it polls.
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> DriverCache_IpGroupMonitor_List = DriverCache[OpcBasic.CacheType.Cache_IpGroupMonitorList];
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> DriverCache_Ip_GroupList = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)DriverCache_IpGroupMonitor_List[PLC_Ip];
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> DriverCache_Ip_GroupList_Values = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList[Group_id];
+            ConcurrentDictionary<string, object> DriverCache_IpGroupMonitor_List = DriverCache[CacheType.Cache_IpGroupMonitorList];
+            ConcurrentDictionary<string, object> DriverCache_Ip_GroupList = (ConcurrentDictionary<string, object>)DriverCache_IpGroupMonitor_List[PLC_Ip];
+            ConcurrentDictionary<string, object> DriverCache_Ip_GroupList_Values = (ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList[Group_id];
 
-            string TagStartAdr_val = (string)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.TagStartAdr];
+            string TagStartAdr_val = (string)DriverCache_Ip_GroupList_Values[CacheType.TagStartAdr];
             // Unboxing needs the exact stored type. The cache must hold a ushort here and an int
             // for the interval and monitor flag, or an InvalidCastException is thrown.
-            ushort TagAdrListMaxLength_val = (ushort)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.TagAdrListMaxLength];
-            var TagAdrList_val = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.TagAdrListTagFormat];
+            ushort TagAdrListMaxLength_val = (ushort)DriverCache_Ip_GroupList_Values[CacheType.TagAdrListMaxLength];
+            var TagAdrList_val = (ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList_Values[CacheType.TagAdrListTagFormat];
             int groupInterval_val = 1000;
             // The interval and every other group setting are read once, when the thread starts.
             // Later changes in the cache take effect only on a new thread.
-            groupInterval_val = (int)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.GroupMonitorInterval];
+            groupInterval_val = (int)DriverCache_Ip_GroupList_Values[CacheType.GroupMonitorInterval];
             int groupIsMonitor_val = 0;
-            groupIsMonitor_val = (int)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.GroupIsMonitor];
+            groupIsMonitor_val = (int)DriverCache_Ip_GroupList_Values[CacheType.GroupIsMonitor];
             // Any flag value other than 1 makes the thread return at once without polling.
             if (groupIsMonitor_val == 1)
             {
@@ -124,9 +122,9 @@ namespace IxraDex.DeviceDriver
         /// Reads a group and records every tag whose value changed since the last cycle. The cached
         /// entry in Cache_Tag holds the previous state and the fresh read supplies the new one.
         /// </summary>
-        private void GetPCL_Data(string plcIp, string groupId, string startAdr, ushort maxLength, System.Collections.Concurrent.ConcurrentDictionary<string, object> tagList)
+        private void GetPCL_Data(string plcIp, string groupId, string startAdr, ushort maxLength, ConcurrentDictionary<string, object> tagList)
         {
-            OpcBasic.TagFormat Tf, Tf1;
+            TagFormat Tf, Tf1;
             System.Diagnostics.Stopwatch stopw = new System.Diagnostics.Stopwatch();
             stopw.Start();
             // The current read mode picks the source. Mode 1 reads simulated data and any other
@@ -146,8 +144,8 @@ namespace IxraDex.DeviceDriver
 
                 // Every key in the fresh list must also exist in Cache_Tag, or the indexer throws
                 // and the rest of the cycle is skipped.
-                Tf = (OpcBasic.TagFormat)DriverCache[OpcBasic.CacheType.Cache_Tag][item.Key.ToString()];
-                Tf1 = (OpcBasic.TagFormat)tagList[item.Key.ToString()];
+                Tf = (TagFormat)DriverCache[CacheType.Cache_Tag][item.Key.ToString()];
+                Tf1 = (TagFormat)tagList[item.Key.ToString()];
                 // Tags not flagged for monitoring are skipped only in simulated mode. In device
                 // mode every returned tag is compared.
                 if (currentReadType == 1)
@@ -198,18 +196,18 @@ namespace IxraDex.DeviceDriver
             List<string> paramList = (List<string>)param;
             string PLC_Ip = paramList[0];
             string Group_id = paramList[1];
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> DriverCache_IpGroupMonitor_List = DriverCache[OpcBasic.CacheType.Cache_IpGroupMonitorList];
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> DriverCache_Ip_GroupList = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)DriverCache_IpGroupMonitor_List[PLC_Ip];
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> DriverCache_Ip_GroupList_Values = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList[Group_id];
+            ConcurrentDictionary<string, object> DriverCache_IpGroupMonitor_List = DriverCache[CacheType.Cache_IpGroupMonitorList];
+            ConcurrentDictionary<string, object> DriverCache_Ip_GroupList = (ConcurrentDictionary<string, object>)DriverCache_IpGroupMonitor_List[PLC_Ip];
+            ConcurrentDictionary<string, object> DriverCache_Ip_GroupList_Values = (ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList[Group_id];
 
 
-            string TagStartAdr_val = (string)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.TagStartAdr];
-            ushort TagAdrListMaxLength_val = (ushort)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.TagAdrListMaxLength];
-            var TagAdrList_val = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.TagAdrListTagFormat];
+            string TagStartAdr_val = (string)DriverCache_Ip_GroupList_Values[CacheType.TagStartAdr];
+            ushort TagAdrListMaxLength_val = (ushort)DriverCache_Ip_GroupList_Values[CacheType.TagAdrListMaxLength];
+            var TagAdrList_val = (ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList_Values[CacheType.TagAdrListTagFormat];
             int groupInterval_val = 1000;
-            groupInterval_val = (int)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.GroupMonitorInterval];
+            groupInterval_val = (int)DriverCache_Ip_GroupList_Values[CacheType.GroupMonitorInterval];
             int groupIsMonitor_val = 0;
-            groupIsMonitor_val = (int)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.GroupIsMonitor];
+            groupIsMonitor_val = (int)DriverCache_Ip_GroupList_Values[CacheType.GroupIsMonitor];
             if (groupIsMonitor_val == 1)
             {
                 while (true)
@@ -233,9 +231,9 @@ namespace IxraDex.DeviceDriver
         /// FINS version of the change detection. The compare, the hold time and the order of the
         /// cache update before the event all match GetPCL_Data.
         /// </summary>
-        private void GetPCL_Data_Fins(string plcIp, string groupId, string startAdr, ushort maxLength, System.Collections.Concurrent.ConcurrentDictionary<string, object> tagList)
+        private void GetPCL_Data_Fins(string plcIp, string groupId, string startAdr, ushort maxLength, ConcurrentDictionary<string, object> tagList)
         {
-            OpcBasic.TagFormat Tf, Tf1;
+            TagFormat Tf, Tf1;
             System.Diagnostics.Stopwatch stopw = new System.Diagnostics.Stopwatch();
             stopw.Start();
             if (currentReadType != 1)
@@ -250,8 +248,8 @@ namespace IxraDex.DeviceDriver
             foreach (System.Collections.Generic.KeyValuePair<string, object> item in tagList)
             {
 
-                Tf = (OpcBasic.TagFormat)DriverCache[OpcBasic.CacheType.Cache_Tag][item.Key.ToString()];
-                Tf1 = (OpcBasic.TagFormat)tagList[item.Key.ToString()];
+                Tf = (TagFormat)DriverCache[CacheType.Cache_Tag][item.Key.ToString()];
+                Tf1 = (TagFormat)tagList[item.Key.ToString()];
                 if (currentReadType == 1)
                 {
                     if (Tf1.IsMonitor != 1)
@@ -289,18 +287,18 @@ namespace IxraDex.DeviceDriver
             List<string> paramList = (List<string>)param;
             string PLC_Ip = paramList[0];
             string Group_id = paramList[1];
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> DriverCache_IpGroupMonitor_List = DriverCache[OpcBasic.CacheType.Cache_IpGroupMonitorList];
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> DriverCache_Ip_GroupList = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)DriverCache_IpGroupMonitor_List[PLC_Ip];
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> DriverCache_Ip_GroupList_Values = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList[Group_id];
+            ConcurrentDictionary<string, object> DriverCache_IpGroupMonitor_List = DriverCache[CacheType.Cache_IpGroupMonitorList];
+            ConcurrentDictionary<string, object> DriverCache_Ip_GroupList = (ConcurrentDictionary<string, object>)DriverCache_IpGroupMonitor_List[PLC_Ip];
+            ConcurrentDictionary<string, object> DriverCache_Ip_GroupList_Values = (ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList[Group_id];
 
 
-            string TagStartAdr_val = (string)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.TagStartAdr];
-            ushort TagAdrListMaxLength_val = (ushort)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.TagAdrListMaxLength];
-            var TagAdrList_val = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.TagAdrListTagFormat];
+            string TagStartAdr_val = (string)DriverCache_Ip_GroupList_Values[CacheType.TagStartAdr];
+            ushort TagAdrListMaxLength_val = (ushort)DriverCache_Ip_GroupList_Values[CacheType.TagAdrListMaxLength];
+            var TagAdrList_val = (ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList_Values[CacheType.TagAdrListTagFormat];
             int groupInterval_val = 1000;
-            groupInterval_val = (int)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.GroupMonitorInterval];
+            groupInterval_val = (int)DriverCache_Ip_GroupList_Values[CacheType.GroupMonitorInterval];
             int groupIsMonitor_val = 0;
-            groupIsMonitor_val = (int)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.GroupIsMonitor];
+            groupIsMonitor_val = (int)DriverCache_Ip_GroupList_Values[CacheType.GroupIsMonitor];
             if (groupIsMonitor_val == 1)
             {
                 while (true)
@@ -324,9 +322,9 @@ namespace IxraDex.DeviceDriver
         /// S7 version of the change detection. Only the device read differs, and simulated mode
         /// uses the same SIM source as the other protocols.
         /// </summary>
-        private void GetPCL_Data_S7(string plcIp, string groupId, string startAdr, ushort maxLength, System.Collections.Concurrent.ConcurrentDictionary<string, object> tagList)
+        private void GetPCL_Data_S7(string plcIp, string groupId, string startAdr, ushort maxLength, ConcurrentDictionary<string, object> tagList)
         {
-            OpcBasic.TagFormat Tf, Tf1;
+            TagFormat Tf, Tf1;
             System.Diagnostics.Stopwatch stopw = new System.Diagnostics.Stopwatch();
             stopw.Start();
             if (currentReadType != 1)
@@ -341,8 +339,8 @@ namespace IxraDex.DeviceDriver
             foreach (System.Collections.Generic.KeyValuePair<string, object> item in tagList)
             {
 
-                Tf = (OpcBasic.TagFormat)DriverCache[OpcBasic.CacheType.Cache_Tag][item.Key.ToString()];
-                Tf1 = (OpcBasic.TagFormat)tagList[item.Key.ToString()];
+                Tf = (TagFormat)DriverCache[CacheType.Cache_Tag][item.Key.ToString()];
+                Tf1 = (TagFormat)tagList[item.Key.ToString()];
                 if (currentReadType == 1)
                 {
                     if (Tf1.IsMonitor != 1)
@@ -379,18 +377,18 @@ namespace IxraDex.DeviceDriver
             List<string> paramList = (List<string>)param;
             string PLC_Ip = paramList[0];
             string Group_id = paramList[1];
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> DriverCache_IpGroupMonitor_List = DriverCache[OpcBasic.CacheType.Cache_IpGroupMonitorList];
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> DriverCache_Ip_GroupList = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)DriverCache_IpGroupMonitor_List[PLC_Ip];
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> DriverCache_Ip_GroupList_Values = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList[Group_id];
+            ConcurrentDictionary<string, object> DriverCache_IpGroupMonitor_List = DriverCache[CacheType.Cache_IpGroupMonitorList];
+            ConcurrentDictionary<string, object> DriverCache_Ip_GroupList = (ConcurrentDictionary<string, object>)DriverCache_IpGroupMonitor_List[PLC_Ip];
+            ConcurrentDictionary<string, object> DriverCache_Ip_GroupList_Values = (ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList[Group_id];
 
 
-            string TagStartAdr_val = (string)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.TagStartAdr];
-            ushort TagAdrListMaxLength_val = (ushort)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.TagAdrListMaxLength];
-            var TagAdrList_val = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.TagAdrListTagFormat];
+            string TagStartAdr_val = (string)DriverCache_Ip_GroupList_Values[CacheType.TagStartAdr];
+            ushort TagAdrListMaxLength_val = (ushort)DriverCache_Ip_GroupList_Values[CacheType.TagAdrListMaxLength];
+            var TagAdrList_val = (ConcurrentDictionary<string, object>)DriverCache_Ip_GroupList_Values[CacheType.TagAdrListTagFormat];
             int groupInterval_val = 1000;
-            groupInterval_val = (int)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.GroupMonitorInterval];
+            groupInterval_val = (int)DriverCache_Ip_GroupList_Values[CacheType.GroupMonitorInterval];
             int groupIsMonitor_val = 0;
-            groupIsMonitor_val = (int)DriverCache_Ip_GroupList_Values[OpcBasic.CacheType.GroupIsMonitor];
+            groupIsMonitor_val = (int)DriverCache_Ip_GroupList_Values[CacheType.GroupIsMonitor];
             if (groupIsMonitor_val == 1)
             {
                 while (true)
@@ -414,9 +412,9 @@ namespace IxraDex.DeviceDriver
         /// EIP version of the change detection. Only the device read call differs from the other
         /// protocols.
         /// </summary>
-        private void GetPCL_Data_EIP(string plcIp, string groupId, string startAdr, ushort maxLength, System.Collections.Concurrent.ConcurrentDictionary<string, object> tagList)
+        private void GetPCL_Data_EIP(string plcIp, string groupId, string startAdr, ushort maxLength, ConcurrentDictionary<string, object> tagList)
         {
-            OpcBasic.TagFormat Tf, Tf1;
+            TagFormat Tf, Tf1;
             System.Diagnostics.Stopwatch stopw = new System.Diagnostics.Stopwatch();
             stopw.Start();
             if (currentReadType != 1)
@@ -431,8 +429,8 @@ namespace IxraDex.DeviceDriver
             foreach (System.Collections.Generic.KeyValuePair<string, object> item in tagList)
             {
 
-                Tf = (OpcBasic.TagFormat)DriverCache[OpcBasic.CacheType.Cache_Tag][item.Key.ToString()];
-                Tf1 = (OpcBasic.TagFormat)tagList[item.Key.ToString()];
+                Tf = (TagFormat)DriverCache[CacheType.Cache_Tag][item.Key.ToString()];
+                Tf1 = (TagFormat)tagList[item.Key.ToString()];
                 if (currentReadType == 1)
                 {
                     if (Tf1.IsMonitor != 1)
@@ -470,7 +468,7 @@ namespace IxraDex.DeviceDriver
             // The connection is cast to OmronFinsNet, so a connection of another type registered
             // under this IP throws InvalidCastException.
             Plc = (OmronFinsNet)IpSeekConn(ip);
-            if ((object)Plc == null)
+            if (Plc == null)
             {
                 return false;
             }
@@ -497,14 +495,14 @@ namespace IxraDex.DeviceDriver
         {
             bool result = false;
 
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> TagIDList_val = DriverCache[OpcBasic.CacheType.Cache_Tag];
+            ConcurrentDictionary<string, object> TagIDList_val = DriverCache[CacheType.Cache_Tag];
             if (TagIDList_val.ContainsKey(tagId.ToString()))
             {
-                OpcBasic.TagFormat tagInfo = (OpcBasic.TagFormat)TagIDList_val[tagId.ToString()];
+                TagFormat tagInfo = (TagFormat)TagIDList_val[tagId.ToString()];
                 OmronFinsNet Plc;
 
                 Plc = (OmronFinsNet)TagIDSeekConn(tagId);
-                if ((object)Plc == null)
+                if (Plc == null)
                 {
                     return false;
                 }
@@ -605,17 +603,17 @@ namespace IxraDex.DeviceDriver
         /// Reads one tag from its FINS connection into tagInfo. tagInfo carries the result code and
         /// message, and the return value tells whether the read succeeded.
         /// </summary>
-        private bool ReadTagByID(string tagId, out OpcBasic.TagFormat tagInfo)
+        private bool ReadTagByID(string tagId, out TagFormat tagInfo)
         {
             bool result = false;
             // A fresh object is returned when the tag id is not found, so callers always receive a
             // non-null tagInfo.
-            tagInfo = new OpcBasic.TagFormat();
+            tagInfo = new TagFormat();
 
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> TagIDList_val = DriverCache[OpcBasic.CacheType.Cache_Tag];
+            ConcurrentDictionary<string, object> TagIDList_val = DriverCache[CacheType.Cache_Tag];
             if (TagIDList_val.ContainsKey(tagId.ToString()))
             {
-                tagInfo = (OpcBasic.TagFormat)TagIDList_val[tagId.ToString()];
+                tagInfo = (TagFormat)TagIDList_val[tagId.ToString()];
                 int code;
                 string msg;
                 OmronFinsNet Plc;
@@ -627,7 +625,7 @@ namespace IxraDex.DeviceDriver
                 tagInfo.Code = code;
                 tagInfo.Message = msg ?? "";
                 Plc = (OmronFinsNet)TagIDSeekConn(tagId);
-                if ((object)Plc == null)
+                if (Plc == null)
                 {
                     // When no connection is found, the Offline code replaces the Undefined code.
                     // The value keeps the Undefined code text set above.
@@ -710,15 +708,15 @@ namespace IxraDex.DeviceDriver
         /// Reads the quality data list of one station in place through ReadTagList_Fins3. It returns
         /// false when the list read threw; a failed tag read shows in the entries of the list.
         /// </summary>
-        private bool ReadOpQualityData_Fins3(string opId, out System.Collections.Concurrent.ConcurrentDictionary<string, object> tagList)
+        private bool ReadOpQualityData_Fins3(string opId, out ConcurrentDictionary<string, object> tagList)
         {
             tagList = null;
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> IpSeekList = DriverCache[OpcBasic.CacheType.Cache_OpQualityDataList];
+            ConcurrentDictionary<string, object> IpSeekList = DriverCache[CacheType.Cache_OpQualityDataList];
             // An unknown station id throws KeyNotFoundException from the indexer.
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> IpValues = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)IpSeekList[opId];
-            string ListStartaddress = (string)IpValues[OpcBasic.CacheType.TagStartAdr];
-            ushort ListMaxLength = (ushort)IpValues[OpcBasic.CacheType.TagAdrListMaxLength];
-            var TagIDList = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)IpValues[OpcBasic.CacheType.TagAdrListTagFormat];
+            ConcurrentDictionary<string, object> IpValues = (ConcurrentDictionary<string, object>)IpSeekList[opId];
+            string ListStartaddress = (string)IpValues[CacheType.TagStartAdr];
+            ushort ListMaxLength = (ushort)IpValues[CacheType.TagAdrListMaxLength];
+            var TagIDList = (ConcurrentDictionary<string, object>)IpValues[CacheType.TagAdrListTagFormat];
 
             string ip_val = OpSeekIp(opId);
 
@@ -735,14 +733,14 @@ namespace IxraDex.DeviceDriver
         /// Same as ReadOpQualityData, but it takes its list from the Cache_OpQualityDataList_Qd
         /// cache.
         /// </summary>
-        private bool ReadOpQualityData_Qd(string opId, out System.Collections.Concurrent.ConcurrentDictionary<string, object> tagList)
+        private bool ReadOpQualityData_Qd(string opId, out ConcurrentDictionary<string, object> tagList)
         {
             tagList = null;
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> IpSeekList = DriverCache[OpcBasic.CacheType.Cache_OpQualityDataList_Qd];
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> IpValues = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)IpSeekList[opId];
-            string ListStartaddress = (string)IpValues[OpcBasic.CacheType.TagStartAdr];
-            ushort ListMaxLength = (ushort)IpValues[OpcBasic.CacheType.TagAdrListMaxLength];
-            var TagIDList = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)IpValues[OpcBasic.CacheType.TagAdrListTagFormat];
+            ConcurrentDictionary<string, object> IpSeekList = DriverCache[CacheType.Cache_OpQualityDataList_Qd];
+            ConcurrentDictionary<string, object> IpValues = (ConcurrentDictionary<string, object>)IpSeekList[opId];
+            string ListStartaddress = (string)IpValues[CacheType.TagStartAdr];
+            ushort ListMaxLength = (ushort)IpValues[CacheType.TagAdrListMaxLength];
+            var TagIDList = (ConcurrentDictionary<string, object>)IpValues[CacheType.TagAdrListTagFormat];
 
             string ip_val = OpSeekIp(opId);
 
@@ -757,14 +755,14 @@ namespace IxraDex.DeviceDriver
         /// Reads the whole tag list registered for an IP, in place, through ReadTagList_Fins3. An
         /// unknown IP throws KeyNotFoundException, and the list read's result is returned.
         /// </summary>
-        private bool ReadTagListByIp(string ip, out System.Collections.Concurrent.ConcurrentDictionary<string, object> tagList)
+        private bool ReadTagListByIp(string ip, out ConcurrentDictionary<string, object> tagList)
         {
             tagList = null;
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> IpSeekList = DriverCache[OpcBasic.CacheType.Cache_IpSeekList];
-            System.Collections.Concurrent.ConcurrentDictionary<string, object> IpValues = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)IpSeekList[ip];
-            string ListStartaddress = (string)IpValues[OpcBasic.CacheType.TagStartAdr];
-            ushort ListMaxLength = (ushort)IpValues[OpcBasic.CacheType.TagAdrListMaxLength];
-            var TagIDList = (System.Collections.Concurrent.ConcurrentDictionary<string, object>)IpValues[OpcBasic.CacheType.TagAdrListTagFormat];
+            ConcurrentDictionary<string, object> IpSeekList = DriverCache[CacheType.Cache_IpSeekList];
+            ConcurrentDictionary<string, object> IpValues = (ConcurrentDictionary<string, object>)IpSeekList[ip];
+            string ListStartaddress = (string)IpValues[CacheType.TagStartAdr];
+            ushort ListMaxLength = (ushort)IpValues[CacheType.TagAdrListMaxLength];
+            var TagIDList = (ConcurrentDictionary<string, object>)IpValues[CacheType.TagAdrListTagFormat];
 
 
 
