@@ -279,44 +279,45 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 推送Tag
         /// </summary>
-        /// <param name="tagFormat"></param>
-        private void PushTag(string timeStamp, int isFirstValue, TagFormat tagFormat1, TagFormat tagFormat2)
+        /// <param name="oldTag">the tag as it was before the read</param>
+        /// <param name="newTag">the tag as it was read</param>
+        private void PushTag(string timeStamp, int isFirstValue, TagFormat oldTag, TagFormat newTag)
         {
             DeviceDriver_BasicData.CustomeEvetnArgs newValue = new DeviceDriver_BasicData.CustomeEvetnArgs();
 
-            newValue.TagID = tagFormat2.TagID;//ID
-            newValue.TagKey = tagFormat2.TagID;//ID
-            newValue.TagName = tagFormat2.TagName;//标签名称
-            newValue.OpName = tagFormat2.OpName;
-            newValue.DataDources = tagFormat2.DataSources;
-            newValue.TagTypeCodeID = tagFormat2.TagTypeCodeID;//数据类型码
-            newValue.TagType = tagFormat2.TagTypeCodeID;//数据类型码
-            newValue.TagValue = tagFormat2.TagValue;//值
+            newValue.TagID = newTag.TagID;//ID
+            newValue.TagKey = newTag.TagID;//ID
+            newValue.TagName = newTag.TagName;//标签名称
+            newValue.OpName = newTag.OpName;
+            newValue.DataDources = newTag.DataSources;
+            newValue.TagTypeCodeID = newTag.TagTypeCodeID;//数据类型码
+            newValue.TagType = newTag.TagTypeCodeID;//数据类型码
+            newValue.TagValue = newTag.TagValue;//值
             newValue.TimeStamp = timeStamp;//时间
             newValue.TagQuality = "";//质量戳
-            newValue.TagTypeActual = tagFormat2.TagType;//数据类型
-            newValue.TagTypeID = tagFormat2.TagTypeID;
-            newValue.TagValueType = tagFormat2.TagTypeID;
-            newValue.IsSaveToSql = tagFormat2.IsSaveToSql;
-            newValue.IsWebSocket = tagFormat2.IsWebSocket;
+            newValue.TagTypeActual = newTag.TagType;//数据类型
+            newValue.TagTypeID = newTag.TagTypeID;
+            newValue.TagValueType = newTag.TagTypeID;
+            newValue.IsSaveToSql = newTag.IsSaveToSql;
+            newValue.IsWebSocket = newTag.IsWebSocket;
             newValue.IsFirstValue = isFirstValue;
-            newValue.ShaftID = tagFormat2.ShaftID;
-            newValue.ItemName = tagFormat2.ItemName;
-            newValue.Unit = tagFormat2.Unit;
-            newValue.TagItemOrderBy = tagFormat2.TagItemOrderBy;
-            newValue.TagOrderBy = tagFormat2.TagOrderBy;
-            newValue.TagValueDown = tagFormat2.TagValueDown;
-            newValue.TagValeNormal = tagFormat2.TagValeNormal;
-            newValue.TagValueUp = tagFormat2.TagValueUp;
-            newValue.IsGoodBad = tagFormat2.IsGoodBad;
-            newValue.IsMonitor = tagFormat2.IsMonitor;
-            newValue.TagProperty = tagFormat2.TagProperty;
-            newValue.TagKeepTime = tagFormat2.TagKeepTime;
-            newValue.TagValueBefore = tagFormat2.TagValueBefore;
-            newValue.TimeStampBefore = tagFormat2.TimeStampBefore;
+            newValue.ShaftID = newTag.ShaftID;
+            newValue.ItemName = newTag.ItemName;
+            newValue.Unit = newTag.Unit;
+            newValue.TagItemOrderBy = newTag.TagItemOrderBy;
+            newValue.TagOrderBy = newTag.TagOrderBy;
+            newValue.TagValueDown = newTag.TagValueDown;
+            newValue.TagValeNormal = newTag.TagValeNormal;
+            newValue.TagValueUp = newTag.TagValueUp;
+            newValue.IsGoodBad = newTag.IsGoodBad;
+            newValue.IsMonitor = newTag.IsMonitor;
+            newValue.TagProperty = newTag.TagProperty;
+            newValue.TagKeepTime = newTag.TagKeepTime;
+            newValue.TagValueBefore = newTag.TagValueBefore;
+            newValue.TimeStampBefore = newTag.TimeStampBefore;
 
             // When currentReadType is 1, the event is always raised. Otherwise it is raised only when
-            // both formats agree on IsOnLine and tagFormat2 is online, so any change in online
+            // both formats agree on IsOnLine and newTag is online, so any change in online
             // state suppresses the event.
             if (currentReadType == 1)
             {
@@ -325,9 +326,9 @@ namespace IxraDex.DeviceDriver
             }
             else
             {
-                if (tagFormat1.IsOnLine == tagFormat2.IsOnLine)
+                if (oldTag.IsOnLine == newTag.IsOnLine)
                 {
-                    if (tagFormat2.IsOnLine)
+                    if (newTag.IsOnLine)
                     {
                         //触发服务器数据变化事件
                         InvokeTagData(newValue);

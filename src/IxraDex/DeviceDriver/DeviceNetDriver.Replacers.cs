@@ -25,19 +25,19 @@ namespace IxraDex.DeviceDriver
 			{
 				foreach (KeyValuePair<string, object> keyValuePair in cdPlcTag)
 				{
-					string str = keyValuePair.Key.ToString();
+					string tagAdr = keyValuePair.Key.ToString();
 					// Every value in cdPlcTag must be a TagFormat. Any other type throws
 					// InvalidCastException, which lands in the catch and nulls the caller's
 					// dictionary.
 					TagFormat tagFormat = (TagFormat)keyValuePair.Value;
-					TagFormat tagFormat2;
-					this.ReadTagObject(str, out tagFormat2);
-					tagFormat.TagValue = tagFormat2.TagValue;
-					tagFormat.Code = tagFormat2.Code;
-					tagFormat.Message = tagFormat2.Message;
+					TagFormat readTag;
+					this.ReadTagObject(tagAdr, out readTag);
+					tagFormat.TagValue = readTag.TagValue;
+					tagFormat.Code = readTag.Code;
+					tagFormat.Message = readTag.Message;
 					// A tag counts as online only when its read code is exactly 0. Any nonzero
 					// code, including negative ones, marks it offline.
-					tagFormat.IsOnLine = (tagFormat2.Code == 0);
+					tagFormat.IsOnLine = (readTag.Code == 0);
 					// Keys come from a dictionary, so they are unique and TryAdd never rejects one
 					// here.
 					concurrentDictionary.TryAdd(keyValuePair.Key, tagFormat);

@@ -134,17 +134,17 @@ namespace IxraDex.DeviceDriver
                         {
                             // Same per-port pattern as the demo branch, but using the entry point
                             // chosen above.
-                            foreach (KeyValuePair<string, object> keyValuePair2 in (ConcurrentDictionary<string, object>)(ncache[ncache_Key]))
+                            foreach (KeyValuePair<string, object> portEntry in (ConcurrentDictionary<string, object>)(ncache[ncache_Key]))
                             {
-                                string text = keyValuePair2.Key.ToString();
-                                List<string> list = new List<string>();
-                                list.Add(ncache_Key);
-                                list.Add(text);
+                                string port = portEntry.Key.ToString();
+                                List<string> ipPort = new List<string>();
+                                ipPort.Add(ncache_Key);
+                                ipPort.Add(port);
                                 Thread thread = new Thread(monitorStart);
                                 thread.IsBackground = true;
                                 this.threadList.Add(thread);
-                                thread.Start(list);
-                                list = null;
+                                thread.Start(ipPort);
+                                ipPort = null;
                             }
                         }
                         catch { }
@@ -264,32 +264,32 @@ namespace IxraDex.DeviceDriver
                 MesMonitorLog.WriteLog(Enum_LogType.Load,
                     global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9444),
                     global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21050));
-                DataTable dataTable2 = DataTableSelect.SelectDistinct(dt_DeviceData,
+                DataTable devices = DataTableSelect.SelectDistinct(dt_DeviceData,
                     new string[] {global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9364)});
-                List<string> list = new List<string>();
-                for (int i = 0; i < dataTable2.Rows.Count; i++)
+                List<string> deviceKeys = new List<string>();
+                for (int i = 0; i < devices.Rows.Count; i++)
                 {
-                    string text = dataTable2.Rows[i][global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9364)]
+                    string deviceKey = devices.Rows[i][global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9364)]
                         .ToString();
                     // Each distinct value is wrapped in the same quoting token on both sides, then
                     // joined into a list for the Select filter below. A value containing that
                     // token would break the filter expression.
-                    list.Add(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(862) + text +
+                    deviceKeys.Add(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(862) + deviceKey +
                              global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(862));
                 }
 
-                string text2 = string.Join(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(176), list);
-                DataRow[] array =
-                    dt_BasicData.Select(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21126) + text2 +
+                string deviceFilter = string.Join(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(176), deviceKeys);
+                DataRow[] deviceRows =
+                    dt_BasicData.Select(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21126) + deviceFilter +
                                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(1456));
-                if (array != null)
+                if (deviceRows != null)
                 {
                     // With no matching rows, no cache is built, yet the method still logs
                     // completion and returns true.
-                    if (array.Length != 0)
+                    if (deviceRows.Length != 0)
                     {
-                        dt_BasicData = array.CopyToDataTable<DataRow>();
-                        string[] array2 =
+                        dt_BasicData = deviceRows.CopyToDataTable<DataRow>();
+                        string[] opIpColumns =
                         {
                             global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(7514),
                             global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(10026)
@@ -297,17 +297,17 @@ namespace IxraDex.DeviceDriver
                         // The distinct rows are pairs of two columns. A first-column value paired
                         // with several second-column values is processed once per pair in the loop
                         // below.
-                        DataTable dataTable3 = DataTableSelect.SelectDistinct(dt_BasicData, array2);
-                        if (dataTable3.Rows.Count > 0)
+                        DataTable opIpPairs = DataTableSelect.SelectDistinct(dt_BasicData, opIpColumns);
+                        if (opIpPairs.Rows.Count > 0)
                         {
-                            for (int j = 0; j < dataTable3.Rows.Count; j++)
+                            for (int j = 0; j < opIpPairs.Rows.Count; j++)
                             {
-                                string text3 =
-                                    dataTable3.Rows[j][global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(7514)]
+                                string opName =
+                                    opIpPairs.Rows[j][global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(7514)]
                                         .ToString();
                                 DataTable dt =
                                     DataTableSelect.SelectTable(dt_BasicData,
-                                        global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21144) + text3 +
+                                        global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21144) + opName +
                                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(862));
                                 // Both loaders receive the same filtered rows, in this order.
                                 TagCacheAddQualityDataTagList(dt);
@@ -318,11 +318,11 @@ namespace IxraDex.DeviceDriver
                             // not fail the load.
                             try
                             {
-                                for (int k = 0; k < dataTable3.Rows.Count; k++)
+                                for (int k = 0; k < opIpPairs.Rows.Count; k++)
                                 {
-                                    string text = dataTable3.Rows[k][global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(7514)].ToString();
+                                    string opName = opIpPairs.Rows[k][global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(7514)].ToString();
                                     var dataTableChannel = DataTableSelect.SelectTable(dt_BasicData,
-                                                global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21144) + text + global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(862));
+                                                global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21144) + opName + global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(862));
                                     var dtFilter = dataTableChannel.Select(global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21158));
                                     // Only channels with more than one row matching the filter are
                                     // passed on. With zero or one matching row, the channel is
@@ -346,40 +346,40 @@ namespace IxraDex.DeviceDriver
 
                         }
 
-                        string[] array3 = {global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(10026)};
-                        DataTable dataTable4 = DataTableSelect.SelectDistinct(dt_BasicData, array3);
-                        if (dataTable4.Rows.Count > 0)
+                        string[] ipColumns = {global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(10026)};
+                        DataTable ips = DataTableSelect.SelectDistinct(dt_BasicData, ipColumns);
+                        if (ips.Rows.Count > 0)
                         {
-                            for (int l = 0; l < dataTable4.Rows.Count; l++)
+                            for (int l = 0; l < ips.Rows.Count; l++)
                             {
-                                string text4 = dataTable4.Rows[l][global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(10026)]
+                                string ip = ips.Rows[l][global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(10026)]
                                     .ToString();
-                                DataTable dataTable5 =
+                                DataTable ipTags =
                                     DataTableSelect.SelectTable(dt_BasicData,
-                                        global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19458) + text4 +
+                                        global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19458) + ip +
                                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(862));
                                 // TagCacheAddDeviceGroupTag receives the key together with its rows, before
                                 // LoadChannelIPSeekTagIDIxradex handles the same rows.
-                                TagCacheAddDeviceGroupTag(text4, dataTable5);
-                                LoadChannelIPSeekTagIDIxradex(dataTable5);
+                                TagCacheAddDeviceGroupTag(ip, ipTags);
+                                LoadChannelIPSeekTagIDIxradex(ipTags);
                             }
                         }
 
                         // This runs only after both per-group loops have filled their caches.
-                        LoadRunChannelSet_MT4K(dataTable3, dataTable4, dt_DeviceData);
+                        LoadRunChannelSet_MT4K(opIpPairs, ips, dt_DeviceData);
                     }
                 }
 
                 MesMonitorLog.WriteLog(Enum_LogType.Load,
                     global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9444),
                     global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21214));
-                long fileTimeUtc2 = DateTime.Now.ToFileTimeUtc();
+                long endFileTimeUtc = DateTime.Now.ToFileTimeUtc();
                 // Dividing by 10,000,000 turns ticks into whole seconds, truncating. For example,
                 // 25,000,000 ticks gives "2".
-                string str = ((fileTimeUtc2 - fileTimeUtc) / 10000000L).ToString();
+                string seconds = ((endFileTimeUtc - fileTimeUtc) / 10000000L).ToString();
                 MesMonitorLog.WriteLog(Enum_LogType.Load,
                     global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(9444),
-                    global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21290) + str +
+                    global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21290) + seconds +
                     global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21316));
                 return true;
             }
@@ -405,42 +405,42 @@ namespace IxraDex.DeviceDriver
             // A string without ']' or ',' makes these indexers throw IndexOutOfRangeException.
             // Text that cannot be read as a number after the regex makes Convert.ToInt32 throw
             // FormatException.
-            string text = addressString.Split(new char[] {']'})[1].Split(new char[] {','})[0];
-            string text2 = addressString.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[0];
-            int num = Convert.ToInt32(text.Split(new char[] {'B'})[1]);
-            string input = Regex.Replace(
+            string dbText = addressString.Split(new char[] {']'})[1].Split(new char[] {','})[0];
+            string offsetText = addressString.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[0];
+            int dbNumber = Convert.ToInt32(dbText.Split(new char[] {'B'})[1]);
+            string area = Regex.Replace(
                 addressString.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[0],
                 global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21354),
                 "");
-            int num2 = Convert.ToInt32(
-                Regex.Replace(text2, global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21370), ""));
+            int offset = Convert.ToInt32(
+                Regex.Replace(offsetText, global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21370), ""));
             soft_offset = 0;
             // The letters left after the regex decide the result. The first branch appends the
             // number after '.', the second returns it through soft_offset, and any other kind
             // ignores it.
-            if (input == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21388))
+            if (area == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21388))
             {
                 // This branch requires a '.' in the second part. Without one the index throws.
-                int num3 =
+                int bit =
                     Convert.ToInt32(
                         addressString.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[1]);
-                result = global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19650) + num.ToString() +
-                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(5590) + num2.ToString() +
-                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(5590) + num3.ToString();
+                result = global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19650) + dbNumber.ToString() +
+                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(5590) + offset.ToString() +
+                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(5590) + bit.ToString();
             }
-            else if (input == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21394))
+            else if (area == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(21394))
             {
-                int num4 =
+                int bitOffset =
                     Convert.ToInt32(
                         addressString.Split(new char[] {']'})[1].Split(new char[] {','})[1].Split(new char[] {'.'})[1]);
-                soft_offset = num4;
-                result = global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19650) + num.ToString() +
-                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(5590) + num2.ToString();
+                soft_offset = bitOffset;
+                result = global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19650) + dbNumber.ToString() +
+                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(5590) + offset.ToString();
             }
             else
             {
-                result = global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19650) + num.ToString() +
-                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(5590) + num2.ToString();
+                result = global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19650) + dbNumber.ToString() +
+                         global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(5590) + offset.ToString();
             }
 
             return result;
