@@ -241,7 +241,7 @@ namespace IxraDex.DeviceDriver
                     readFlag = ReadBytes_Fins3(ip, startAdrr, length, out recPlcBuffer);
                     break;
                 case DriverText.NFINS_FINSUDP:
-                    readFlag = EmailRead_Fins(ip, startAdrr, length, out recPlcBuffer);
+                    readFlag = ReadBytes_Fins2(ip, startAdrr, length, out recPlcBuffer);
                     break;
                 case DriverText.HOSTLINK:
                     readFlag = ReadHostLinkByIp(ip, startAdrr, length, out recPlcBuffer);

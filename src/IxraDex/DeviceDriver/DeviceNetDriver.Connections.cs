@@ -40,13 +40,13 @@ namespace IxraDex.DeviceDriver
                 }
                 // Port, station and the serial settings are read once here and passed only to the
                 // creators that use them; an empty value means "keep that creator's default".
-                string _port = TryUsingNormalTagsTest(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22474));
-                string _DataFormat = TryUsingNormalTagsTest(jo, "DataFormat");
-                string _station = TryUsingNormalTagsTest(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22486));
-                string _BaudRate = TryUsingNormalTagsTest(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22504));
-                string _DataBits = TryUsingNormalTagsTest(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22524));
-                string _StopBits = TryUsingNormalTagsTest(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22544));
-                string _Parity = TryUsingNormalTagsTest(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22564));
+                string _port = GetJsonValue(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22474));
+                string _DataFormat = GetJsonValue(jo, "DataFormat");
+                string _station = GetJsonValue(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22486));
+                string _BaudRate = GetJsonValue(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22504));
+                string _DataBits = GetJsonValue(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22524));
+                string _StopBits = GetJsonValue(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22544));
+                string _Parity = GetJsonValue(jo, T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(22564));
                 try
                 {
                     // Kinds are matched without regard to case, but the original devicetype string

@@ -429,7 +429,7 @@ namespace IxraDex.DeviceDriver
         }
 
 
-        private string TryUsingNormalTagsTest(JObject jo, string str_TagKey)
+        private string GetJsonValue(JObject jo, string str_TagKey)
         {
             var str_CntAdr = "";
             // A missing key returns an empty string rather than null.

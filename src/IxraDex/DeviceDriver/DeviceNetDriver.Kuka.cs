@@ -24,7 +24,7 @@ namespace IxraDex.DeviceDriver
         /// <param name="length"></param>
         /// <param name="content"></param>
         /// <returns></returns>
-        private bool EmailRead_Fins(string ip, string adr, ushort length, out byte[] content)
+        private bool ReadBytes_Fins2(string ip, string adr, ushort length, out byte[] content)
         {
             content = null;
 

@@ -399,7 +399,7 @@ namespace IxraDex.DeviceDriver
         /// 开始通讯监测 - 指定组
         /// </summary>
         /// <param name="IP_Device_Name_Group">IP与监控组名</param>
-        void NextStep(object IP_Device_Name_Group)
+        void MonitorGroupThread_OpcUa(object IP_Device_Name_Group)
         {
             // The argument must be a list whose first item is the IP and second the group name, as
             // passed to a thread start.
@@ -543,7 +543,7 @@ namespace IxraDex.DeviceDriver
 
             if (intMonitor == 1)
             {
-                // Like NextStep, the loop stops when isExitApp is set.
+                // Like MonitorGroupThread_OpcUa, the loop stops when isExitApp is set.
                 while (!isExitApp)
                 {
                     try

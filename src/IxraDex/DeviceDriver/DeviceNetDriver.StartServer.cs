@@ -111,7 +111,7 @@ namespace IxraDex.DeviceDriver
                             || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(11408)
                             || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(11418))
                         {
-                            monitorStart = NextStep;
+                            monitorStart = MonitorGroupThread_OpcUa;
                         }
                         else if (deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19382)
                             || deviceType == global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(19390)
@@ -196,7 +196,7 @@ namespace IxraDex.DeviceDriver
                         jO_JsonData = JObject.Parse(json_m);
                     }
 
-                    onLineTagState.Value = TryUsingNormalTagsTest(jO_JsonData, global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20972));
+                    onLineTagState.Value = GetJsonValue(jO_JsonData, global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(20972));
 
                     // AddOrUpdate lets a repeated StartServer call write over an address that
                     // already has an entry, instead of failing on a duplicate key.
