@@ -1,6 +1,3 @@
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using System.Net.NetworkInformation;
 using OpcBasic;
 using System.Collections.Concurrent;
 

@@ -1,7 +1,6 @@
 using HslCommunication;
 using HslCommunication.Profinet.Melsec;
 using HslCommunication.Profinet.Omron;
-using Newtonsoft.Json.Linq;
 using OpcBasic;
 using System;
 using System.Collections.Concurrent;

@@ -1,26 +1,11 @@
 using HslCommunication;
-using HslCommunication.ModBus;
-using HslCommunication.Profinet.Melsec;
 using HslCommunication.Profinet.Omron;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
-using Newtonsoft.Json.Linq;
 using OpcBasic;
 using OpcUaHelper;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO.Ports;
-using System.Management;
-using System.Net.Sockets;
 using System.Text;
-using System.Windows.Forms.DataVisualization.Charting;
-
-using System.CodeDom;
-using Microsoft.CSharp;
-using System.CodeDom.Compiler;
-using IxraDex;
-using System.Windows.Forms.VisualStyles;
 
 namespace IxraDex.DeviceDriver
 {

@@ -3,12 +3,8 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
-using HslCommunication.Profinet.Omron;
-using HslCommunication.Profinet.Siemens;
 using OpcBasic;
 using HslCommunication.Robot.KUKA;
-using Opc.Ua;
-using System.Windows.Forms;
 
 namespace IxraDex.DeviceDriver
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using OpcBasic;
 
-using HslCommunication.Core;
 using HslCommunication.Profinet.Melsec;
 using HslCommunication.Profinet.Omron;
 

@@ -1,4 +1,3 @@
-using Opc.Ua;
 using OpcBasic;
 using System;
 using System.Collections.Concurrent;

@@ -1,8 +1,6 @@
 using Opc.Ua;
 using OpcBasic;
 using OpcUaHelper;
-using System;
-using System.Linq;
 using System.Threading.Tasks;
 
 namespace IxraDex.DeviceDriver

@@ -1,7 +1,6 @@
 using OpcBasic;
 using System;
 using System.Collections.Concurrent;
-using System.Windows.Forms;
 
 namespace IxraDex.DeviceDriver
 {

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Threading;
-using Newtonsoft.Json;
 using OpcBasic;
 
 namespace IxraDex.DeviceDriver

@@ -6,9 +6,7 @@ using System.Threading;
 
 using OpcBasic;
 
-using Opc.Ua.Client;
 
-using System.Data;
 using System.Collections.Concurrent;
 
 using HslCommunication.Profinet.Siemens;

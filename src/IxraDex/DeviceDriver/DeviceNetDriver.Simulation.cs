@@ -1,14 +1,9 @@
-using HslCommunication.ModBus;
-using HslCommunication.Profinet.Melsec;
-using HslCommunication.Profinet.Omron;
-using HslCommunication.Profinet.Siemens;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Collections.Concurrent;
 using OpcBasic;
 using System.Text;
-using IxraDex;
 
 namespace IxraDex.DeviceDriver
 {

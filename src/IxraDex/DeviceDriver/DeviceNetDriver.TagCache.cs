@@ -5,7 +5,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
-using System.Net.Sockets;
 using System.Threading;
 
 namespace IxraDex.DeviceDriver

@@ -2,10 +2,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using HslCommunication.Core;
 using HslCommunication.ModBus;
-using System.Text;
-using System.Windows.Forms;
 using OpcBasic;
 
 #endregion
