@@ -1,7 +1,3 @@
-using System.Windows.Forms;
-using Opc.Ua;
-using Opc.Ua.Client;
-
 /// <summary>
 /// Every property is a string, so numeric fields such as length, bit and value are kept as text and
 /// must be parsed by whoever reads them.

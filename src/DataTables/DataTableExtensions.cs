@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
-using System.Linq;
 using XToiV4YeXm1xKsdlJUB;
 
 namespace DataTables
@@ -12,7 +11,6 @@ namespace DataTables
         /// <summary>
         /// List转DataTable
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static DataTable ToNamedDataTable<T>(this IList<T> _data, string DateTableName)
         {
             DataTable dt = new DataTable(DateTableName);
@@ -65,7 +63,6 @@ namespace DataTables
         /// 将泛类型集合List类转换成DataTable  
         /// </summary>  
         /// <param name="list">泛类型集合</param>  
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static DataTable ReflectToDataTable<T>(List<T> list)
         {
             // A null or empty list gives an unnamed table with no columns.

@@ -1,10 +1,8 @@
 using IxraDex.DeviceDriver;
-using OpcBasic;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
-using System.Security.Cryptography;
 
 /// <summary>
 /// Byte orders for multi-byte values, each letter naming one byte of the value in the order it sits

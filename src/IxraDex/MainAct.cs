@@ -1,12 +1,3 @@
-using NPOI.HSSF.UserModel;
-using NPOI.SS.UserModel;
-using NPOI.XSSF.UserModel;
-using Opc.Ua;
-using Opc.Ua.Client;
-using System.IO.Ports;
-using System.Net.Sockets;
-using System.Windows.Forms;
-
 namespace IxraDex
 {
     /// <summary>

@@ -1,9 +1,3 @@
-using Opc.Ua;
-using Opc.Ua.Client;
-using System.Windows.Forms;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-
 namespace IxraDex
 {
     /// <summary>

@@ -6,11 +6,9 @@ using OpcBasic;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Data;
 using System.Diagnostics;
 using System.Linq;
-using System.Net.NetworkInformation;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -119,7 +117,6 @@ namespace IxraDex
         private static Dictionary<string, int> basicNameRepeatRowIndex = new Dictionary<string, int>();
         private static Dictionary<string, int> ipNameRepeatRowIndex = new Dictionary<string, int>();
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string CheckBasicData_Format(DataTable basicTable,DataTable ipTable)
         {
             string err = "";
@@ -224,7 +221,6 @@ namespace IxraDex
         /// <param name="tagTypeCodeID"></param>
         /// <param name="opName"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetTagIDByTagTypeCodeID(int tagTypeCodeID, string opName)
         {
             // Returns an empty string when the code ID is not found for the station or when any
@@ -259,7 +255,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="opName"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetIpIDByOpName(string opName)
         {
             // Returns an empty string if the station is unknown or the cache is not loaded; the
@@ -283,7 +278,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="ip_HD"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static List<string> GetOpNameByIp(string ip_HD)
         {
             // Returns null rather than throwing when the IP is unknown or the cache is missing;
@@ -308,7 +302,6 @@ namespace IxraDex
         /// <param name="tagStartAdr"></param>
         /// <param name="tagAdrListMaxLength"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool GetDbAndMaxLengthByOpName(string opName, out string tagStartAdr, out ushort tagAdrListMaxLength)
         {
             // Nothing here is caught: an unknown station or a missing cache throws to the caller,
@@ -330,7 +323,6 @@ namespace IxraDex
         /// 获取所有工位名称
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<string> GetOpNameList()
         {
             // Returns an empty list when the device cache has no station table; names come back
@@ -354,7 +346,6 @@ namespace IxraDex
         /// 获取所有设备IP
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<string> GetIpList()
         {
             // Same as GetOpNameList but over the keys of the IP-to-station table, so it yields
@@ -382,7 +373,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="connIp"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string IpSeekDeviceType(string connIp)
         {
             // Throws if the IP is not in the device-type table or its value is null; the result is
@@ -393,7 +383,6 @@ namespace IxraDex
             return res.ToUpper();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool LoadOPCData(string BasicDataTableFile, int IsDemoMesServer, int IsWriteMonitorLog, bool IsShowStartPage, bool IsCheckExcelFormat, out string err)
         {
             err = "";
@@ -533,7 +522,6 @@ namespace IxraDex
         /// <summary>
         /// 开启服务器
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void StartServer(int delay = 2000)
         {
             // The start and stop calls do nothing when no driver exists, that is before a
@@ -547,7 +535,6 @@ namespace IxraDex
         /// <summary>
         /// 关闭服务器
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void StopServer(int interval = 6000)
         {
             if (Driver != null)
@@ -559,7 +546,6 @@ namespace IxraDex
         /// <summary>
         /// 完成首读，用于未配制HD的系统
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void First_TagMonitor()
         {
             // Unlike StartServer, this and InvokeTagData call the driver without a null check and
@@ -570,7 +556,6 @@ namespace IxraDex
         /// <summary>
         /// 手动执行关闭网络通信
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void CloseDeviceConn()
         {
             if (Driver != null)
@@ -583,7 +568,6 @@ namespace IxraDex
         /// 用于外部调用发送已获取的数据到前端
         /// </summary>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void OPCTagData_TagDataOnChangeMIS(object sender, CustomeEvetnArgs e)
         {
 
@@ -592,7 +576,6 @@ namespace IxraDex
         /// <summary>
         /// 用于外部调用，反馈PLC通信状态
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void PlcStateEvent(object sender, PlcStateEvetnArgs eState)
         {
 
@@ -604,7 +587,6 @@ namespace IxraDex
         /// <param name="t"></param>
         /// <param name="location"></param>
         /// <param name="content"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void E_WriteLog(Enum_LogType t, string location, string content)
         {
         }
@@ -613,7 +595,6 @@ namespace IxraDex
         /// 主动触发前端数据更新
         /// </summary>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void InvokeTagData(CustomeEvetnArgs e)
         {
             Driver.InvokeTagData(e);
@@ -624,7 +605,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="tagID"></param>
         /// <param name="value"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void InvokeTagData(string tagID, object value)
         {
             Driver.InvokeTagData(tagID, value);
@@ -636,7 +616,6 @@ namespace IxraDex
         /// <param name="tagTypeCodeID"></param>
         /// <param name="opName"></param>
         /// <param name="value"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void InvokeTagData(int tagTypeCodeID, string opName, object value)
         {
             // An unknown code ID gives an empty tagID here, which is passed on to the driver as it
@@ -650,7 +629,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="opName"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ConcurrentDictionary<string, object> ReadPLC_GroupData(string opName)
         {
             ConcurrentDictionary<string, object> tagValue;
@@ -665,7 +643,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="opName"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ConcurrentDictionary<string, object> ReadPLC_GroupData_SingleTag(string opName)
         {
             ConcurrentDictionary<string, object> tagValue;
@@ -678,7 +655,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="opName"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ConcurrentDictionary<string, object> ReadPLC_GroupMonitor(string opName)
         {
             ConcurrentDictionary<string, object> tagValue;
@@ -703,7 +679,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="opName"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ConcurrentDictionary<string, object> ReadPLC_GroupMonitor_SingleTag(string opName)
         {
             ConcurrentDictionary<string, object> tagValue;
@@ -726,7 +701,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="opName"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ConcurrentDictionary<string, object> ReadPLC_GroupData_Qd(string opName)
         {
             ConcurrentDictionary<string, object> tagValue;
@@ -739,7 +713,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="opName"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ConcurrentDictionary<string, object> ReadPLC_GroupData_Qd_SingleTag(string opName)
         {
             ConcurrentDictionary<string, object> tagValue;
@@ -752,7 +725,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="ip"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ConcurrentDictionary<string, object> ReadPLC_IpTag(string ip)
         {
             ConcurrentDictionary<string, object> tagValue;
@@ -765,7 +737,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="ip"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ConcurrentDictionary<string, object> ReadPLC_IpTag_SingleTag(string ip)
         {
             ConcurrentDictionary<string, object> tagValue;
@@ -778,7 +749,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="ip"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ConcurrentDictionary<string, object> ReadPLC_IpMonitorTag(string ip)
         {
             ConcurrentDictionary<string, object> tagValue;
@@ -801,7 +771,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="ip"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ConcurrentDictionary<string, object> ReadPLC_IpMonitorTag_SingleTag(string ip)
         {
             ConcurrentDictionary<string, object> tagValue;
@@ -825,7 +794,6 @@ namespace IxraDex
         /// <param name="ip"></param>
         /// <param name="group"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ConcurrentDictionary<string, object> ReadPLC_IpGroupDataList(string ip, string group)
         {
             ConcurrentDictionary<string, object> tagValue;
@@ -838,7 +806,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="opOrIp"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DataTable ReadAllTagValue(string opOrIp = "OP1010")
         {
             // The table has four text columns; the last one, 监控状态, holds the TagID and not a
@@ -922,7 +889,6 @@ namespace IxraDex
         /// <param name="startAdrr"></param>
         /// <param name="length"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ConcurrentDictionary<string, object> ReadQualityDataList(string opName, string startAdrr, ushort length)
         {
             ConcurrentDictionary<string, object> tagValue;
@@ -938,7 +904,6 @@ namespace IxraDex
         /// <param name="startAdrr"></param>
         /// <param name="length"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] ReadByteData_Op(string opName, string startAdrr, ushort length)
         {
             byte[] recPlcBuffer;
@@ -953,7 +918,6 @@ namespace IxraDex
         /// <param name="startAdrr"></param>
         /// <param name="length"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] ReadByteData_Ip(string ip, string startAdrr, ushort length)
         {
             byte[] recPlcBuffer;
@@ -969,7 +933,6 @@ namespace IxraDex
         /// <param name="tagValue"></param>
         /// <param name="errorMessage"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ConcurrentDictionary<string, object> BufferTransformationTagBytes(string opName, byte[] recPlcBuffer, ConcurrentDictionary<string, object> tagValue, out string errorMessage)
         {
             errorMessage = "";
@@ -984,7 +947,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="tagID"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static object ReadPLC(string tagID)
         {
             // The empty-string start is overwritten by the driver's out value, which can be null
@@ -1001,7 +963,6 @@ namespace IxraDex
         /// <param name="tagTypeCodeID"></param>
         /// <param name="opName"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static object ReadPLC(int tagTypeCodeID, string opName)
         {
             object value = "";
@@ -1015,7 +976,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="tagID"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static TagFormat ReadPLC_TF(string tagID)
         {
             TagFormat tagFormat;
@@ -1030,7 +990,6 @@ namespace IxraDex
         /// <param name="tagTypeCodeID"></param>
         /// <param name="opName"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static TagFormat ReadPLC_TF(int tagTypeCodeID, string opName)
         {
             object value = "";
@@ -1047,7 +1006,6 @@ namespace IxraDex
         /// <param name="startAddr"></param>
         /// <param name="bytes"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool WritePLC_Bytes_Op(string opName, string startAddr, byte[] bytes)
         {
             return Driver.WritePLC_Bytes_Op(opName, startAddr, bytes);
@@ -1060,7 +1018,6 @@ namespace IxraDex
         /// <param name="startAddr"></param>
         /// <param name="bytes"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool WritePLC_Bytes_Ip(string ip, string startAddr, byte[] bytes)
         {
             return Driver.WritePLC_Bytes_Ip(ip, startAddr, bytes);
@@ -1072,7 +1029,6 @@ namespace IxraDex
         /// <param name="tagID"></param>
         /// <param name="tagValue"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool WritePLC(string tagID, object tagValue)
         {
             return Driver.WritePLC(tagID, tagValue);
@@ -1084,7 +1040,6 @@ namespace IxraDex
         /// <param name="tagTypeCodeID"></param>
         /// <param name="tagValue"></param>
         /// <param name="opName"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool WritePLC(int tagTypeCodeID, string opName, object tagValue)
         {
             string tagID = GetTagIDByTagTypeCodeID(tagTypeCodeID, opName);
@@ -1094,7 +1049,6 @@ namespace IxraDex
         /// <summary>
         /// 浏览OPC-UA工位结点
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void OpenOpc(string url)
         {
             FormBrowseServer formBrowseServer = new FormBrowseServer(url);
@@ -1106,7 +1060,6 @@ namespace IxraDex
         /// </summary>
         /// <param name="ip"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool CheckDeviceOnLine(string ip)
         {
             return Driver.CheckDeviceOnLine(ip);
@@ -1116,7 +1069,6 @@ namespace IxraDex
         /// 辅助函数，查询所有PLC设备是否在线
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static List<DeviceState> CheckDeviceOnLine()
         {
             return Driver.CheckDeviceOnLine();
@@ -1130,7 +1082,6 @@ namespace IxraDex
         /// <param name="opCount"></param>
         /// <param name="plcCount"></param>
         /// <param name="plcOnLineCount"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SelectLoadCount(out int tagCount, out int tagMonitorCount, out int opCount, out int plcCount, out int plcOnLineCount)
         {
             // Each count has its own try, so one missing cache table gives -1 for that count only
@@ -1197,7 +1148,6 @@ namespace IxraDex
         /// <param name="opName"></param>
         /// <param name="qualityTagCount"></param>
         /// <param name="monitorTagCount"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SelectOpTagCount(string opName, out int qualityTagCount, out int monitorTagCount)
         {
             try
@@ -1225,7 +1175,6 @@ namespace IxraDex
         /// <param name="ip"></param>
         /// <param name="ipQualityTagCount"></param>
         /// <param name="ipMonitorTagCount"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SelectIpTagCount(string ip, out int ipQualityTagCount, out int ipMonitorTagCount)
         {
             try

@@ -1,12 +1,3 @@
-using IxraDex;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using Opc.Ua;
-using Opc.Ua.Client;
-using System.Data.SqlClient;
-using System.Net.NetworkInformation;
-using System.Windows.Forms;
-
 namespace IxraDex
 {
     /// <summary>
