@@ -16,7 +16,7 @@ namespace IxraDex.DeviceDriver
     {
         /// <summary>
         /// Word-addressed converter: offsets come from AbsAddrDiff doubled, except ASCII, which
-        /// uses Index. The JIT never inlines this method, so it always appears as its own frame.
+        /// uses Index.
         /// Returns true even when single tags fail, so read each tag's Code; returns false only
         /// when something outside the per-tag blocks throws.
         /// </summary>
@@ -41,11 +41,11 @@ namespace IxraDex.DeviceDriver
                     // recPlcBuffer.Length and get the error code.
                     if (recPlcBuffer == null)
                     {
-                        TagFormat nullTagFormat = ((TagFormat)tagName.Value);
+                        TagFormat nullTagFormat = (TagFormat)tagName.Value;
                         nullTagFormat.TagValue = "";
                     }
                     string keyName = tagName.Key.ToString();
-                    TagFormat myTagFormat = ((TagFormat)tagName.Value);
+                    TagFormat myTagFormat = (TagFormat)tagName.Value;
                     // Set before decoding and not cleared when this tag's decode fails.
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     // Type IDs with an empty case ("21", LREAL, LWORD, Bit) and unknown IDs end
@@ -65,11 +65,11 @@ namespace IxraDex.DeviceDriver
                             {
                                 // AbsAddrDiff counts 2-byte words, so it is doubled into a byte
                                 // offset: AbsAddrDiff 7 reads from byte 14.
-                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
+                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
                                 // BitIndex must fall inside the array TransBool returns. An index
                                 // past it throws, is caught below, and only this tag is marked
                                 // failed.
-                                recValue = (rBuffer[(myTagFormat).BitIndex]);
+                                recValue = rBuffer[myTagFormat.BitIndex];
                                 int iErrCd; string sErrMsg;
                                 // On success Code gets the NoError value, and Message is cleared
                                 // rather than set from sErrMsg.
@@ -91,13 +91,13 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "WORD":    /// Int16
+                        case "WORD":    // Int16
 
                             try
                             {
                                 // Signed 16-bit: a word whose two bytes are both 0xFF gives -1
                                 // here and 65535 in the "W" branch.
-                                recValue = byteTransform.TransInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -113,13 +113,13 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "DWORD":   /// Int32
+                        case "DWORD":   // Int32
 
                             try
                             {
                                 // Int32 spans two words: AbsAddrDiff 10 reads bytes 20 to 23. A
                                 // tag in the last word of the buffer throws and is caught below.
-                                recValue = byteTransform.TransInt32(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt32(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -141,7 +141,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // Single spans two words from the doubled offset, under the BADC
                                 // order.
-                                recValue = byteTransform.TransSingle(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransSingle(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -168,7 +168,7 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // UInt64 spans four words: AbsAddrDiff 4 reads bytes 8 to 15.
-                                recValue = byteTransform.TransUInt64(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt64(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -192,7 +192,7 @@ namespace IxraDex.DeviceDriver
                                 int bufLength = recPlcBuffer.Length;
                                 // For STRING tags BitIndex is passed as the text length, not used
                                 // as a bit position.
-                                recValue = byteTransform.TransString(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
+                                recValue = byteTransform.TransString(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
                                 // Every NUL is removed, including ones in the middle. Bytes 41 00
                                 // 42 give "AB", not "A".
                                 recValue = recValue.ToString().Replace("\0", "");
@@ -224,7 +224,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // Reads one byte at an even offset, because the word offset is
                                 // doubled: AbsAddrDiff 3 reads byte 6.
-                                recValue = byteTransform.TransByte(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransByte(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -245,7 +245,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // Unsigned counterpart of the WORD branch, read at the same
                                 // doubled offset.
-                                recValue = byteTransform.TransUInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -265,7 +265,7 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // Double spans four words from the doubled offset.
-                                recValue = byteTransform.TransDouble(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransDouble(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -287,7 +287,7 @@ namespace IxraDex.DeviceDriver
                                 // ASCII tags are addressed by Index as a plain byte offset with
                                 // Length bytes, unlike the other branches. NULs are kept, and
                                 // Encoding.ASCII turns any byte above 0x7F into '?'.
-                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, (myTagFormat).Index, myTagFormat.Length);
+                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
                                 recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
@@ -353,11 +353,11 @@ namespace IxraDex.DeviceDriver
                     // fail on the Length read and carry the error code.
                     if (recPlcBuffer == null)
                     {
-                        TagFormat nullTagFormat = ((TagFormat)tagName.Value);
+                        TagFormat nullTagFormat = (TagFormat)tagName.Value;
                         nullTagFormat.TagValue = "";
                     }
                     string keyName = tagName.Key.ToString();
-                    TagFormat myTagFormat = ((TagFormat)tagName.Value);
+                    TagFormat myTagFormat = (TagFormat)tagName.Value;
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     // Stays "" for the empty cases and for unknown type IDs, whose Code and
                     // Message are not touched.
@@ -374,8 +374,8 @@ namespace IxraDex.DeviceDriver
                             {
                                 // Doubled word offset: AbsAddrDiff 2 reads from byte 4, and
                                 // BitIndex picks the bit.
-                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
-                                recValue = (rBuffer[(myTagFormat).BitIndex]);
+                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
+                                recValue = rBuffer[myTagFormat.BitIndex];
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -391,11 +391,11 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "WORD":    /// Int16
+                        case "WORD":    // Int16
 
                             try
                             {
-                                recValue = byteTransform.TransInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -411,13 +411,13 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "DWORD":   /// Int32
+                        case "DWORD":   // Int32
 
                             try
                             {
                                 // Two words from the doubled offset; reading past the end throws
                                 // and marks only this tag.
-                                recValue = byteTransform.TransInt32(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt32(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -437,7 +437,7 @@ namespace IxraDex.DeviceDriver
 
                             try
                             {
-                                recValue = byteTransform.TransSingle(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransSingle(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -463,7 +463,7 @@ namespace IxraDex.DeviceDriver
                         case "ULINT":
                             try
                             {
-                                recValue = byteTransform.TransUInt64(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt64(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -484,7 +484,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 int bufLength = recPlcBuffer.Length;
                                 // BitIndex serves as the text length here.
-                                recValue = byteTransform.TransString(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
+                                recValue = byteTransform.TransString(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
                                 // Embedded NULs are removed as well as trailing ones.
                                 recValue = recValue.ToString().Replace("\0", "");
                                 if (recValue.ToString().Length > bufLength)
@@ -511,7 +511,7 @@ namespace IxraDex.DeviceDriver
                         case "B":
                             try
                             {
-                                recValue = byteTransform.TransByte(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransByte(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -530,7 +530,7 @@ namespace IxraDex.DeviceDriver
                         case "W":
                             try
                             {
-                                recValue = byteTransform.TransUInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -549,7 +549,7 @@ namespace IxraDex.DeviceDriver
                         case "DOUBLE":
                             try
                             {
-                                recValue = byteTransform.TransDouble(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransDouble(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -570,7 +570,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // Index is used as a byte offset with Length bytes; no doubling
                                 // for ASCII.
-                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, (myTagFormat).Index, myTagFormat.Length);
+                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
                                 recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
@@ -626,11 +626,11 @@ namespace IxraDex.DeviceDriver
                     // against null.
                     if (recPlcBuffer == null)
                     {
-                        TagFormat nullTagFormat = ((TagFormat)tagName.Value);
+                        TagFormat nullTagFormat = (TagFormat)tagName.Value;
                         nullTagFormat.TagValue = "";
                     }
                     string keyName = tagName.Key.ToString();
-                    TagFormat myTagFormat = ((TagFormat)tagName.Value);
+                    TagFormat myTagFormat = (TagFormat)tagName.Value;
                     // Stays true even when this tag's decode fails.
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     object recValue = "";
@@ -646,8 +646,8 @@ namespace IxraDex.DeviceDriver
                             {
                                 // Byte offset is AbsAddrDiff * 2; BitIndex out of range fails only
                                 // this tag.
-                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
-                                recValue = (rBuffer[(myTagFormat).BitIndex]);
+                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
+                                recValue = rBuffer[myTagFormat.BitIndex];
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -663,12 +663,12 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "WORD":    /// Int16
+                        case "WORD":    // Int16
 
                             try
                             {
                                 // WORD is signed; "W" reads the same two bytes unsigned.
-                                recValue = byteTransform.TransInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -684,11 +684,11 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "DWORD":   /// Int32
+                        case "DWORD":   // Int32
 
                             try
                             {
-                                recValue = byteTransform.TransInt32(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt32(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -708,7 +708,7 @@ namespace IxraDex.DeviceDriver
 
                             try
                             {
-                                recValue = byteTransform.TransSingle(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransSingle(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -734,7 +734,7 @@ namespace IxraDex.DeviceDriver
                         case "ULINT":
                             try
                             {
-                                recValue = byteTransform.TransUInt64(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt64(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -755,7 +755,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 int bufLength = recPlcBuffer.Length;
                                 // BitIndex is passed as the byte count for the text.
-                                recValue = byteTransform.TransString(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
+                                recValue = byteTransform.TransString(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
                                 recValue = recValue.ToString().Replace("\0", "");
                                 if (recValue.ToString().Length > bufLength)
                                     recValue = recValue.ToString().Substring(0, bufLength);
@@ -781,7 +781,7 @@ namespace IxraDex.DeviceDriver
                         case "B":
                             try
                             {
-                                recValue = byteTransform.TransByte(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransByte(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -800,7 +800,7 @@ namespace IxraDex.DeviceDriver
                         case "W":
                             try
                             {
-                                recValue = byteTransform.TransUInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -819,7 +819,7 @@ namespace IxraDex.DeviceDriver
                         case "DOUBLE":
                             try
                             {
-                                recValue = byteTransform.TransDouble(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransDouble(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -839,7 +839,7 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // Byte offset from Index, not from AbsAddrDiff.
-                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, (myTagFormat).Index, myTagFormat.Length);
+                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
                                 recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
@@ -893,11 +893,11 @@ namespace IxraDex.DeviceDriver
                     // A null buffer still sends every tag through the switch, marked online.
                     if (recPlcBuffer == null)
                     {
-                        TagFormat nullTagFormat = ((TagFormat)tagName.Value);
+                        TagFormat nullTagFormat = (TagFormat)tagName.Value;
                         nullTagFormat.TagValue = "";
                     }
                     string keyName = tagName.Key.ToString();
-                    TagFormat myTagFormat = ((TagFormat)tagName.Value);
+                    TagFormat myTagFormat = (TagFormat)tagName.Value;
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     // The empty cases and unknown IDs leave TagValue "" and keep the old Code and
                     // Message.
@@ -913,8 +913,8 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // AbsAddrDiff 5 gives byte 10 as the start of the read.
-                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
-                                recValue = (rBuffer[(myTagFormat).BitIndex]);
+                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
+                                recValue = rBuffer[myTagFormat.BitIndex];
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -930,11 +930,11 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "WORD":    /// Int16
+                        case "WORD":    // Int16
 
                             try
                             {
-                                recValue = byteTransform.TransInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -950,11 +950,11 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "DWORD":   /// Int32
+                        case "DWORD":   // Int32
 
                             try
                             {
-                                recValue = byteTransform.TransInt32(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt32(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -974,7 +974,7 @@ namespace IxraDex.DeviceDriver
 
                             try
                             {
-                                recValue = byteTransform.TransSingle(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransSingle(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1001,7 +1001,7 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // Four words: AbsAddrDiff 6 reads bytes 12 to 19.
-                                recValue = byteTransform.TransUInt64(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt64(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1022,7 +1022,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 int bufLength = recPlcBuffer.Length;
                                 // BitIndex is the text length here.
-                                recValue = byteTransform.TransString(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
+                                recValue = byteTransform.TransString(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
                                 // All NULs go, not only the trailing padding.
                                 recValue = recValue.ToString().Replace("\0", "");
                                 if (recValue.ToString().Length > bufLength)
@@ -1049,7 +1049,7 @@ namespace IxraDex.DeviceDriver
                         case "B":
                             try
                             {
-                                recValue = byteTransform.TransByte(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransByte(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1068,7 +1068,7 @@ namespace IxraDex.DeviceDriver
                         case "W":
                             try
                             {
-                                recValue = byteTransform.TransUInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1087,7 +1087,7 @@ namespace IxraDex.DeviceDriver
                         case "DOUBLE":
                             try
                             {
-                                recValue = byteTransform.TransDouble(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransDouble(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1107,7 +1107,7 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // ASCII reads Length bytes from Index, with no doubling.
-                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, (myTagFormat).Index, myTagFormat.Length);
+                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
                                 recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
@@ -1163,11 +1163,11 @@ namespace IxraDex.DeviceDriver
                     // A null buffer still visits every tag and marks it online.
                     if (recPlcBuffer == null)
                     {
-                        TagFormat nullTagFormat = ((TagFormat)tagName.Value);
+                        TagFormat nullTagFormat = (TagFormat)tagName.Value;
                         nullTagFormat.TagValue = "";
                     }
                     string keyName = tagName.Key.ToString();
-                    TagFormat myTagFormat = ((TagFormat)tagName.Value);
+                    TagFormat myTagFormat = (TagFormat)tagName.Value;
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     object recValue = "";
                     switch (myTagFormat.TagType)
@@ -1181,8 +1181,8 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // Doubled word offset, with BitIndex choosing the bit.
-                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
-                                recValue = (rBuffer[(myTagFormat).BitIndex]);
+                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
+                                recValue = rBuffer[myTagFormat.BitIndex];
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1198,11 +1198,11 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "WORD":    /// Int16
+                        case "WORD":    // Int16
 
                             try
                             {
-                                recValue = byteTransform.TransInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1218,11 +1218,11 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "DWORD":   /// Int32
+                        case "DWORD":   // Int32
 
                             try
                             {
-                                recValue = byteTransform.TransInt32(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt32(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1242,7 +1242,7 @@ namespace IxraDex.DeviceDriver
 
                             try
                             {
-                                recValue = byteTransform.TransSingle(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransSingle(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1268,7 +1268,7 @@ namespace IxraDex.DeviceDriver
                         case "ULINT":
                             try
                             {
-                                recValue = byteTransform.TransUInt64(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt64(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1289,7 +1289,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 int bufLength = recPlcBuffer.Length;
                                 // BitIndex gives the text length.
-                                recValue = byteTransform.TransString(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
+                                recValue = byteTransform.TransString(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
                                 recValue = recValue.ToString().Replace("\0", "");
                                 if (recValue.ToString().Length > bufLength)
                                     recValue = recValue.ToString().Substring(0, bufLength);
@@ -1315,7 +1315,7 @@ namespace IxraDex.DeviceDriver
                         case "B":
                             try
                             {
-                                recValue = byteTransform.TransByte(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransByte(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1334,7 +1334,7 @@ namespace IxraDex.DeviceDriver
                         case "W":
                             try
                             {
-                                recValue = byteTransform.TransUInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1353,7 +1353,7 @@ namespace IxraDex.DeviceDriver
                         case "DOUBLE":
                             try
                             {
-                                recValue = byteTransform.TransDouble(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransDouble(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1374,7 +1374,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // Index is a byte offset for ASCII; the other branches double
                                 // AbsAddrDiff.
-                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, (myTagFormat).Index, myTagFormat.Length);
+                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
                                 recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
@@ -1430,11 +1430,11 @@ namespace IxraDex.DeviceDriver
                     // A null buffer does not stop the loop; tags are still marked online.
                     if (recPlcBuffer == null)
                     {
-                        TagFormat nullTagFormat = ((TagFormat)tagName.Value);
+                        TagFormat nullTagFormat = (TagFormat)tagName.Value;
                         nullTagFormat.TagValue = "";
                     }
                     string keyName = tagName.Key.ToString();
-                    TagFormat myTagFormat = ((TagFormat)tagName.Value);
+                    TagFormat myTagFormat = (TagFormat)tagName.Value;
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     object recValue = "";
                     switch (myTagFormat.TagType)
@@ -1448,8 +1448,8 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // Byte offset is AbsAddrDiff * 2: AbsAddrDiff 1 reads from byte 2.
-                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
-                                recValue = (rBuffer[(myTagFormat).BitIndex]);
+                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
+                                recValue = rBuffer[myTagFormat.BitIndex];
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1465,11 +1465,11 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "WORD":    /// Int16
+                        case "WORD":    // Int16
 
                             try
                             {
-                                recValue = byteTransform.TransInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1485,12 +1485,12 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "DWORD":   /// Int32
+                        case "DWORD":   // Int32
 
                             try
                             {
                                 // Two words from the doubled offset, in BADC order.
-                                recValue = byteTransform.TransInt32(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt32(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1510,7 +1510,7 @@ namespace IxraDex.DeviceDriver
 
                             try
                             {
-                                recValue = byteTransform.TransSingle(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransSingle(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1536,7 +1536,7 @@ namespace IxraDex.DeviceDriver
                         case "ULINT":
                             try
                             {
-                                recValue = byteTransform.TransUInt64(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt64(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1557,7 +1557,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 int bufLength = recPlcBuffer.Length;
                                 // BitIndex is the text length here.
-                                recValue = byteTransform.TransString(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
+                                recValue = byteTransform.TransString(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
                                 recValue = recValue.ToString().Replace("\0", "");
                                 if (recValue.ToString().Length > bufLength)
                                     recValue = recValue.ToString().Substring(0, bufLength);
@@ -1583,7 +1583,7 @@ namespace IxraDex.DeviceDriver
                         case "B":
                             try
                             {
-                                recValue = byteTransform.TransByte(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransByte(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1602,7 +1602,7 @@ namespace IxraDex.DeviceDriver
                         case "W":
                             try
                             {
-                                recValue = byteTransform.TransUInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1621,7 +1621,7 @@ namespace IxraDex.DeviceDriver
                         case "DOUBLE":
                             try
                             {
-                                recValue = byteTransform.TransDouble(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransDouble(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1641,7 +1641,7 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // ASCII is addressed by Index and Length, not by AbsAddrDiff.
-                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, (myTagFormat).Index, myTagFormat.Length);
+                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
                                 recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
@@ -1695,11 +1695,11 @@ namespace IxraDex.DeviceDriver
                     // A null buffer still sends every tag through decoding, marked online.
                     if (recPlcBuffer == null)
                     {
-                        TagFormat nullTagFormat = ((TagFormat)tagName.Value);
+                        TagFormat nullTagFormat = (TagFormat)tagName.Value;
                         nullTagFormat.TagValue = "";
                     }
                     string keyName = tagName.Key.ToString();
-                    TagFormat myTagFormat = ((TagFormat)tagName.Value);
+                    TagFormat myTagFormat = (TagFormat)tagName.Value;
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     object recValue = "";
                     switch (myTagFormat.TagType)
@@ -1713,8 +1713,8 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // AbsAddrDiff 8 reads from byte 16; BitIndex picks the bit.
-                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
-                                recValue = (rBuffer[(myTagFormat).BitIndex]);
+                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
+                                recValue = rBuffer[myTagFormat.BitIndex];
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1730,11 +1730,11 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "WORD":    /// Int16
+                        case "WORD":    // Int16
 
                             try
                             {
-                                recValue = byteTransform.TransInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1750,11 +1750,11 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "DWORD":   /// Int32
+                        case "DWORD":   // Int32
 
                             try
                             {
-                                recValue = byteTransform.TransInt32(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt32(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1774,7 +1774,7 @@ namespace IxraDex.DeviceDriver
 
                             try
                             {
-                                recValue = byteTransform.TransSingle(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransSingle(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1801,7 +1801,7 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // Four words from the doubled offset.
-                                recValue = byteTransform.TransUInt64(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt64(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1822,7 +1822,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 int bufLength = recPlcBuffer.Length;
                                 // BitIndex serves as the text length.
-                                recValue = byteTransform.TransString(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
+                                recValue = byteTransform.TransString(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
                                 recValue = recValue.ToString().Replace("\0", "");
                                 if (recValue.ToString().Length > bufLength)
                                     recValue = recValue.ToString().Substring(0, bufLength);
@@ -1848,7 +1848,7 @@ namespace IxraDex.DeviceDriver
                         case "B":
                             try
                             {
-                                recValue = byteTransform.TransByte(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransByte(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1867,7 +1867,7 @@ namespace IxraDex.DeviceDriver
                         case "W":
                             try
                             {
-                                recValue = byteTransform.TransUInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1886,7 +1886,7 @@ namespace IxraDex.DeviceDriver
                         case "DOUBLE":
                             try
                             {
-                                recValue = byteTransform.TransDouble(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransDouble(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1906,7 +1906,7 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // Index and Length address ASCII tags in bytes.
-                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, (myTagFormat).Index, myTagFormat.Length);
+                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
                                 recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
@@ -1960,11 +1960,11 @@ namespace IxraDex.DeviceDriver
                     // A null buffer still visits and marks every tag.
                     if (recPlcBuffer == null)
                     {
-                        TagFormat nullTagFormat = ((TagFormat)tagName.Value);
+                        TagFormat nullTagFormat = (TagFormat)tagName.Value;
                         nullTagFormat.TagValue = "";
                     }
                     string keyName = tagName.Key.ToString();
-                    TagFormat myTagFormat = ((TagFormat)tagName.Value);
+                    TagFormat myTagFormat = (TagFormat)tagName.Value;
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     object recValue = "";
                     switch (myTagFormat.TagType)
@@ -1978,8 +1978,8 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // Doubled word offset: AbsAddrDiff 9 reads from byte 18.
-                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
-                                recValue = (rBuffer[(myTagFormat).BitIndex]);
+                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
+                                recValue = rBuffer[myTagFormat.BitIndex];
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1995,11 +1995,11 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "WORD":    /// Int16
+                        case "WORD":    // Int16
 
                             try
                             {
-                                recValue = byteTransform.TransInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2015,11 +2015,11 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "DWORD":   /// Int32
+                        case "DWORD":   // Int32
 
                             try
                             {
-                                recValue = byteTransform.TransInt32(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt32(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2039,7 +2039,7 @@ namespace IxraDex.DeviceDriver
 
                             try
                             {
-                                recValue = byteTransform.TransSingle(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransSingle(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2065,7 +2065,7 @@ namespace IxraDex.DeviceDriver
                         case "ULINT":
                             try
                             {
-                                recValue = byteTransform.TransUInt64(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt64(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2086,7 +2086,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 int bufLength = recPlcBuffer.Length;
                                 // BitIndex is the text length here.
-                                recValue = byteTransform.TransString(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
+                                recValue = byteTransform.TransString(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
                                 recValue = recValue.ToString().Replace("\0", "");
                                 if (recValue.ToString().Length > bufLength)
                                     recValue = recValue.ToString().Substring(0, bufLength);
@@ -2112,7 +2112,7 @@ namespace IxraDex.DeviceDriver
                         case "B":
                             try
                             {
-                                recValue = byteTransform.TransByte(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransByte(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2131,7 +2131,7 @@ namespace IxraDex.DeviceDriver
                         case "W":
                             try
                             {
-                                recValue = byteTransform.TransUInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2150,7 +2150,7 @@ namespace IxraDex.DeviceDriver
                         case "DOUBLE":
                             try
                             {
-                                recValue = byteTransform.TransDouble(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransDouble(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2170,7 +2170,7 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // ASCII uses Index as a byte offset.
-                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, (myTagFormat).Index, myTagFormat.Length);
+                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
                                 recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
@@ -2224,11 +2224,11 @@ namespace IxraDex.DeviceDriver
                     // A null buffer still visits every tag, marked online.
                     if (recPlcBuffer == null)
                     {
-                        TagFormat nullTagFormat = ((TagFormat)tagName.Value);
+                        TagFormat nullTagFormat = (TagFormat)tagName.Value;
                         nullTagFormat.TagValue = "";
                     }
                     string keyName = tagName.Key.ToString();
-                    TagFormat myTagFormat = ((TagFormat)tagName.Value);
+                    TagFormat myTagFormat = (TagFormat)tagName.Value;
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     object recValue = "";
                     switch (myTagFormat.TagType)
@@ -2242,8 +2242,8 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // Doubled word offset, with BitIndex choosing the bit.
-                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
-                                recValue = (rBuffer[(myTagFormat).BitIndex]);
+                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
+                                recValue = rBuffer[myTagFormat.BitIndex];
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2259,11 +2259,11 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "WORD":    /// Int16
+                        case "WORD":    // Int16
 
                             try
                             {
-                                recValue = byteTransform.TransInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2279,11 +2279,11 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "DWORD":   /// Int32
+                        case "DWORD":   // Int32
 
                             try
                             {
-                                recValue = byteTransform.TransInt32(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransInt32(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2303,7 +2303,7 @@ namespace IxraDex.DeviceDriver
 
                             try
                             {
-                                recValue = byteTransform.TransSingle(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransSingle(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2329,7 +2329,7 @@ namespace IxraDex.DeviceDriver
                         case "ULINT":
                             try
                             {
-                                recValue = byteTransform.TransUInt64(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt64(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2350,7 +2350,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 int bufLength = recPlcBuffer.Length;
                                 // BitIndex gives the text length.
-                                recValue = byteTransform.TransString(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
+                                recValue = byteTransform.TransString(recPlcBuffer, myTagFormat.AbsAddrDiff * 2, myTagFormat.BitIndex, Encoding.ASCII);
                                 recValue = recValue.ToString().Replace("\0", "");
                                 if (recValue.ToString().Length > bufLength)
                                     recValue = recValue.ToString().Substring(0, bufLength);
@@ -2376,7 +2376,7 @@ namespace IxraDex.DeviceDriver
                         case "B":
                             try
                             {
-                                recValue = byteTransform.TransByte(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransByte(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2395,7 +2395,7 @@ namespace IxraDex.DeviceDriver
                         case "W":
                             try
                             {
-                                recValue = byteTransform.TransUInt16(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransUInt16(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2414,7 +2414,7 @@ namespace IxraDex.DeviceDriver
                         case "DOUBLE":
                             try
                             {
-                                recValue = byteTransform.TransDouble(recPlcBuffer, (myTagFormat).AbsAddrDiff * 2);
+                                recValue = byteTransform.TransDouble(recPlcBuffer, myTagFormat.AbsAddrDiff * 2);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2434,7 +2434,7 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // ASCII is addressed by Index and Length in bytes.
-                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, (myTagFormat).Index, myTagFormat.Length);
+                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
                                 recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
@@ -2494,7 +2494,7 @@ namespace IxraDex.DeviceDriver
                 foreach (KeyValuePair<string, object> tagName in cdPlcTag)
                 {
                     string keyName = tagName.Key.ToString();
-                    TagFormat myTagFormat = ((TagFormat)tagName.Value);
+                    TagFormat myTagFormat = (TagFormat)tagName.Value;
                     // IsOnLine is set before decoding and stays true even when this tag's decode
                     // fails.
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
@@ -2508,12 +2508,12 @@ namespace IxraDex.DeviceDriver
 
                             break;
 
-                        case "WORD":    /// Int16
+                        case "WORD":    // Int16
                             try
                             {
                                 // Index is already a byte offset here: Index 12 reads bytes 12 and
                                 // 13.
-                                recValue = byteTransform.TransInt16(recPlcBuffer, (myTagFormat).Index);
+                                recValue = byteTransform.TransInt16(recPlcBuffer, myTagFormat.Index);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2529,12 +2529,12 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "DWORD":   /// Int32
+                        case "DWORD":   // Int32
                             try
                             {
                                 // Int32 spans Index to Index + 3; a tag in the last three bytes of
                                 // the buffer throws and is caught below.
-                                recValue = byteTransform.TransInt32(recPlcBuffer, (myTagFormat).Index);
+                                recValue = byteTransform.TransInt32(recPlcBuffer, myTagFormat.Index);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2555,7 +2555,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // Single spans four bytes from Index, in the transform's default
                                 // order.
-                                recValue = byteTransform.TransSingle(recPlcBuffer, (myTagFormat).Index);
+                                recValue = byteTransform.TransSingle(recPlcBuffer, myTagFormat.Index);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2583,7 +2583,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // UInt64 spans eight bytes from Index: Index 16 reads bytes 16 to
                                 // 23.
-                                recValue = byteTransform.TransUInt64(recPlcBuffer, (myTagFormat).Index);
+                                recValue = byteTransform.TransUInt64(recPlcBuffer, myTagFormat.Index);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2617,13 +2617,13 @@ namespace IxraDex.DeviceDriver
                                         // Array.Copy throws when Index is at or past the end of
                                         // the buffer. The catch below turns that into this tag's
                                         // error code only.
-                                        Array.Copy(recPlcBuffer, (myTagFormat).Index, byteCount, 0, 1);
+                                        Array.Copy(recPlcBuffer, myTagFormat.Index, byteCount, 0, 1);
                                         // A single byte gives a count from 0 to 255. A count of 0
                                         // empties any text that was read.
                                         int count = Convert.ToInt32(byteCount[0]);
                                         // BitIndex is passed as the number of bytes to read after
                                         // the header, not as a bit position.
-                                        recValue = byteTransform.TransString(recPlcBuffer, (myTagFormat).Index + 1, myTagFormat.BitIndex, Encoding.ASCII); //"42 42 42 42 42 42 42 00" - > "BBBBBBBB"
+                                        recValue = byteTransform.TransString(recPlcBuffer, myTagFormat.Index + 1, myTagFormat.BitIndex, Encoding.ASCII); //"42 42 42 42 42 42 42 00" - > "BBBBBBBB"
                                         recValue = recValue.ToString().Replace("\0", "");
                                         // Worked case: header 05, then "HELLO" and three NULs,
                                         // with BitIndex 8. Removing the NULs leaves "HELLO" and
@@ -2658,9 +2658,9 @@ namespace IxraDex.DeviceDriver
                                     try
                                     {
                                         byte[] byteCount = new byte[2];
-                                        Array.Copy(recPlcBuffer, (myTagFormat).Index, byteCount, 0, 2);
+                                        Array.Copy(recPlcBuffer, myTagFormat.Index, byteCount, 0, 2);
                                         int count = Convert.ToInt32(byteCount[1]);
-                                        recValue = byteTransform.TransString(recPlcBuffer, (myTagFormat).Index + 2, myTagFormat.BitIndex, Encoding.ASCII); //"42 42 42 42 42 42 42 00" - > "BBBBBBBB"
+                                        recValue = byteTransform.TransString(recPlcBuffer, myTagFormat.Index + 2, myTagFormat.BitIndex, Encoding.ASCII); //"42 42 42 42 42 42 42 00" - > "BBBBBBBB"
                                         recValue = recValue.ToString().Replace("\0", "");
                                         // The count is applied after NULs are removed, so it
                                         // counts the characters that remain, not raw bytes.
@@ -2696,8 +2696,8 @@ namespace IxraDex.DeviceDriver
                                 // Reads from the byte at Index, and BitIndex picks the bit. A
                                 // BitIndex past the array TransBool returns throws, and only this
                                 // tag is marked failed.
-                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, (myTagFormat).Index, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
-                                recValue = (rBuffer[(myTagFormat).BitIndex]);
+                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, myTagFormat.Index, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
+                                recValue = rBuffer[myTagFormat.BitIndex];
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2724,7 +2724,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // A single byte at Index exactly; odd offsets are allowed here,
                                 // unlike the word-addressed converters.
-                                recValue = byteTransform.TransByte(recPlcBuffer, (myTagFormat).Index);
+                                recValue = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2745,7 +2745,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // Unsigned 16-bit. Two 0xFF bytes give 65535 here and -1 in the
                                 // WORD branch.
-                                recValue = byteTransform.TransUInt16(recPlcBuffer, (myTagFormat).Index);
+                                recValue = byteTransform.TransUInt16(recPlcBuffer, myTagFormat.Index);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2765,7 +2765,7 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // Double spans eight bytes from Index.
-                                recValue = byteTransform.TransDouble(recPlcBuffer, (myTagFormat).Index);
+                                recValue = byteTransform.TransDouble(recPlcBuffer, myTagFormat.Index);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2786,7 +2786,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // ASCII takes Length bytes from Index. NULs are kept, and
                                 // Encoding.ASCII turns any byte above 0x7F into '?'.
-                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, (myTagFormat).Index, myTagFormat.Length);
+                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
                                 recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
@@ -2848,11 +2848,11 @@ namespace IxraDex.DeviceDriver
                     // online and passed to its converter.
                     if (recPlcBuffer == null)
                     {
-                        TagFormat nullTagFormat = ((TagFormat)tagName.Value);
+                        TagFormat nullTagFormat = (TagFormat)tagName.Value;
                         nullTagFormat.TagValue = "";
                     }
                     string keyName = tagName.Key.ToString();
-                    TagFormat myTagFormat = ((TagFormat)tagName.Value);
+                    TagFormat myTagFormat = (TagFormat)tagName.Value;
                     myTagFormat.IsOnLine = true;    //올라간 값은 PLC On line이다.
                     object recValue = "";
                     // Matching is on the exact, case-sensitive text of TagType, so "B" and "W"
@@ -2863,12 +2863,12 @@ namespace IxraDex.DeviceDriver
 
                             break;
 
-                        case "WORD":    /// Int16
+                        case "WORD":    // Int16
                             try
                             {
                                 // IndexBytes is a byte offset: IndexBytes 20 reads bytes 20 and
                                 // 21.
-                                recValue = byteTransform.TransInt16(recPlcBuffer, (myTagFormat).IndexBytes);
+                                recValue = byteTransform.TransInt16(recPlcBuffer, myTagFormat.IndexBytes);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2884,11 +2884,11 @@ namespace IxraDex.DeviceDriver
                             }
                             break;
 
-                        case "DWORD":   /// Int32
+                        case "DWORD":   // Int32
                             try
                             {
                                 // Int32 spans IndexBytes to IndexBytes + 3.
-                                recValue = byteTransform.TransInt32(recPlcBuffer, (myTagFormat).IndexBytes);
+                                recValue = byteTransform.TransInt32(recPlcBuffer, myTagFormat.IndexBytes);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2907,7 +2907,7 @@ namespace IxraDex.DeviceDriver
                         case "REAL":
                             try
                             {
-                                recValue = byteTransform.TransSingle(recPlcBuffer, (myTagFormat).IndexBytes);
+                                recValue = byteTransform.TransSingle(recPlcBuffer, myTagFormat.IndexBytes);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2934,7 +2934,7 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // UInt64 spans eight bytes from IndexBytes.
-                                recValue = byteTransform.TransUInt64(recPlcBuffer, (myTagFormat).IndexBytes);
+                                recValue = byteTransform.TransUInt64(recPlcBuffer, myTagFormat.IndexBytes);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2967,9 +2967,9 @@ namespace IxraDex.DeviceDriver
                                         byte[] byteCount = new byte[1];
                                         // A header position past the end of the buffer makes
                                         // Array.Copy throw; the catch below marks only this tag.
-                                        Array.Copy(recPlcBuffer, (myTagFormat).IndexBytes, byteCount, 0, 1);
+                                        Array.Copy(recPlcBuffer, myTagFormat.IndexBytes, byteCount, 0, 1);
                                         int count = Convert.ToInt32(byteCount[0]);
-                                        recValue = byteTransform.TransString(recPlcBuffer, (myTagFormat).IndexBytes + 1, myTagFormat.BitIndex, Encoding.ASCII); //"42 42 42 42 42 42 42 00" - > "BBBBBBBB"
+                                        recValue = byteTransform.TransString(recPlcBuffer, myTagFormat.IndexBytes + 1, myTagFormat.BitIndex, Encoding.ASCII); //"42 42 42 42 42 42 42 00" - > "BBBBBBBB"
                                         recValue = recValue.ToString().Replace("\0", "");
                                         // Example: header 04 and the bytes "ABCDEF" with BitIndex
                                         // 6 give "ABCD".
@@ -3000,9 +3000,9 @@ namespace IxraDex.DeviceDriver
                                     try
                                     {
                                         byte[] byteCount = new byte[2];
-                                        Array.Copy(recPlcBuffer, (myTagFormat).IndexBytes, byteCount, 0, 2);
+                                        Array.Copy(recPlcBuffer, myTagFormat.IndexBytes, byteCount, 0, 2);
                                         int count = Convert.ToInt32(byteCount[1]);
-                                        recValue = byteTransform.TransString(recPlcBuffer, (myTagFormat).IndexBytes + 2, myTagFormat.BitIndex, Encoding.ASCII); //"42 42 42 42 42 42 42 00" - > "BBBBBBBB"
+                                        recValue = byteTransform.TransString(recPlcBuffer, myTagFormat.IndexBytes + 2, myTagFormat.BitIndex, Encoding.ASCII); //"42 42 42 42 42 42 42 00" - > "BBBBBBBB"
                                         recValue = recValue.ToString().Replace("\0", "");
                                         // The trim runs on the NUL-stripped text, so a count
                                         // larger than what remains keeps everything that was read.
@@ -3037,8 +3037,8 @@ namespace IxraDex.DeviceDriver
                             {
                                 // BitIndex selects the bit within what TransBool returns for the
                                 // byte at IndexBytes. Out of range throws and is caught below.
-                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, (myTagFormat).IndexBytes, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
-                                recValue = (rBuffer[(myTagFormat).BitIndex]);
+                                bool[] rBuffer = byteTransform.TransBool(recPlcBuffer, myTagFormat.IndexBytes, 1);  //byte포맷으로 BOOL을 물리적인 Byte으로 변환
+                                recValue = rBuffer[myTagFormat.BitIndex];
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -3064,7 +3064,7 @@ namespace IxraDex.DeviceDriver
                             try
                             {
                                 // One byte at IndexBytes; odd offsets are allowed.
-                                recValue = byteTransform.TransByte(recPlcBuffer, (myTagFormat).IndexBytes);
+                                recValue = byteTransform.TransByte(recPlcBuffer, myTagFormat.IndexBytes);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -3083,7 +3083,7 @@ namespace IxraDex.DeviceDriver
                         case "W":
                             try
                             {
-                                recValue = byteTransform.TransUInt16(recPlcBuffer, (myTagFormat).IndexBytes);
+                                recValue = byteTransform.TransUInt16(recPlcBuffer, myTagFormat.IndexBytes);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -3102,7 +3102,7 @@ namespace IxraDex.DeviceDriver
                         case "DOUBLE":
                             try
                             {
-                                recValue = byteTransform.TransDouble(recPlcBuffer, (myTagFormat).IndexBytes);
+                                recValue = byteTransform.TransDouble(recPlcBuffer, myTagFormat.IndexBytes);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -3124,7 +3124,7 @@ namespace IxraDex.DeviceDriver
                                 // This branch uses Index rather than IndexBytes, so an ASCII tag
                                 // needs Index filled in for this family. Bytes above 0x7F become
                                 // '?'.
-                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, (myTagFormat).Index, myTagFormat.Length);
+                                byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
                                 recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);

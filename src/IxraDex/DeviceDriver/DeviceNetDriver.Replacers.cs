@@ -104,10 +104,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			public TagReplacer01()
-			{
-			}
-
 			internal object Replace(string key, object oldValue)
 			{
 				// The old value is discarded even if it is newer than the captured tag.
@@ -118,10 +114,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class TagReplacer02
 		{
 			public TagFormat Tag;
-
-			public TagReplacer02()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
@@ -138,10 +130,6 @@ namespace IxraDex.DeviceDriver
 			public HDConnState State;
 
 			public string Text;
-
-			public ConnStateReplacer()
-			{
-			}
 
 			internal object ReplaceState(string key, object oldValue)
 			{
@@ -162,10 +150,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public string Value;
 
-			public StringReplacer()
-			{
-			}
-
 			internal string Replace(string key, string oldValue)
 			{
 				return this.Value;
@@ -175,10 +159,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class TagReplacer03
 		{
 			public TagFormat Tag;
-
-			public TagReplacer03()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
@@ -194,10 +174,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public ConcurrentDictionary<string, object> Tags;
 
-			public DictionaryReplacer1()
-			{
-			}
-
 			internal ConcurrentDictionary<string, object> Replace(string key, ConcurrentDictionary<string, object> oldValue)
 			{
 				return this.Tags;
@@ -207,10 +183,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class TagReplacer04
 		{
 			public TagFormat Tag;
-
-			public TagReplacer04()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
@@ -222,10 +194,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			public TagReplacer05()
-			{
-			}
-
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -235,10 +203,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class TagReplacer06
 		{
 			public TagFormat Tag;
-
-			public TagReplacer06()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
@@ -250,10 +214,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			public TagReplacer07()
-			{
-			}
-
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -263,10 +223,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class TagReplacer08
 		{
 			public TagFormat Tag;
-
-			public TagReplacer08()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
@@ -278,10 +234,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			public TagReplacer09()
-			{
-			}
-
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -291,10 +243,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class TagReplacer10
 		{
 			public TagFormat Tag;
-
-			public TagReplacer10()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
@@ -306,10 +254,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			public TagReplacer11()
-			{
-			}
-
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -319,10 +263,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class TagReplacer12
 		{
 			public TagFormat Tag;
-
-			public TagReplacer12()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
@@ -341,10 +281,6 @@ namespace IxraDex.DeviceDriver
 			public Func<string, object, object> FirstFactory;
 
 			public Func<string, object, object> SecondFactory;
-
-			public ConnStateMultiReplacer()
-			{
-			}
 
 			internal object ReplaceState1(string key, object oldValue)
 			{
@@ -365,10 +301,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class ObjectReplacer
 		{
 			public object Value;
-
-			public ObjectReplacer()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
@@ -391,10 +323,6 @@ namespace IxraDex.DeviceDriver
 			public string StopBitsText;
 
 			public string ParityText;
-
-			public SerialPortSettings()
-			{
-			}
 
 			/// <summary>
 			/// Every text field must be non-null. A null field throws NullReferenceException on the
@@ -445,10 +373,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			public TagReplacer13()
-			{
-			}
-
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -458,10 +382,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class TagReplacer14
 		{
 			public TagFormat Tag;
-
-			public TagReplacer14()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
@@ -473,10 +393,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			public TagReplacer15()
-			{
-			}
-
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -486,10 +402,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class TagReplacer16
 		{
 			public TagFormat Tag;
-
-			public TagReplacer16()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
@@ -501,10 +413,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			public TagReplacer17()
-			{
-			}
-
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -514,10 +422,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class TagReplacer18
 		{
 			public TagFormat Tag;
-
-			public TagReplacer18()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
@@ -529,10 +433,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			public TagReplacer19()
-			{
-			}
-
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -542,10 +442,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class TagReplacer20
 		{
 			public TagFormat Tag;
-
-			public TagReplacer20()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
@@ -557,10 +453,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			public TagReplacer21()
-			{
-			}
-
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -570,10 +462,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class TagReplacer22
 		{
 			public TagFormat Tag;
-
-			public TagReplacer22()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
@@ -585,10 +473,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			public TagReplacer23()
-			{
-			}
-
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -598,10 +482,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class TagReplacer24
 		{
 			public TagFormat Tag;
-
-			public TagReplacer24()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
@@ -613,10 +493,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public TagFormat Tag;
 
-			public TagReplacer25()
-			{
-			}
-
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tag;
@@ -626,10 +502,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class TagReplacer26
 		{
 			public TagFormat Tag;
-
-			public TagReplacer26()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
@@ -646,10 +518,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public ConcurrentDictionary<string, object> Tags;
 
-			public DictionaryObjectReplacer1()
-			{
-			}
-
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tags;
@@ -659,10 +527,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class DictionaryReplacer2
 		{
 			public ConcurrentDictionary<string, object> Tags;
-
-			public DictionaryReplacer2()
-			{
-			}
 
 			internal ConcurrentDictionary<string, object> Replace(string key, ConcurrentDictionary<string, object> oldValue)
 			{
@@ -674,10 +538,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public ConcurrentDictionary<string, object> Tags;
 
-			public DictionaryObjectReplacer2()
-			{
-			}
-
 			internal object Replace(string key, object oldValue)
 			{
 				return this.Tags;
@@ -688,10 +548,6 @@ namespace IxraDex.DeviceDriver
 		{
 			public ConcurrentDictionary<string, object> Tags;
 
-			public DictionaryReplacer3()
-			{
-			}
-
 			internal ConcurrentDictionary<string, object> Replace(string key, ConcurrentDictionary<string, object> oldValue)
 			{
 				return this.Tags;
@@ -701,10 +557,6 @@ namespace IxraDex.DeviceDriver
 		private sealed class DictionaryObjectReplacer3
 		{
 			public ConcurrentDictionary<string, object> Tags;
-
-			public DictionaryObjectReplacer3()
-			{
-			}
 
 			internal object Replace(string key, object oldValue)
 			{
