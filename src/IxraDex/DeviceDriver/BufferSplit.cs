@@ -288,7 +288,7 @@ namespace IxraDex.DeviceDriver
                                 // Length bytes, unlike the other branches. NULs are kept, and
                                 // Encoding.ASCII turns any byte above 0x7F into '?'.
                                 byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
-                                recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
+                                recValue = Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -571,7 +571,7 @@ namespace IxraDex.DeviceDriver
                                 // Index is used as a byte offset with Length bytes; no doubling
                                 // for ASCII.
                                 byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
-                                recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
+                                recValue = Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -840,7 +840,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // Byte offset from Index, not from AbsAddrDiff.
                                 byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
-                                recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
+                                recValue = Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1108,7 +1108,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // ASCII reads Length bytes from Index, with no doubling.
                                 byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
-                                recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
+                                recValue = Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1375,7 +1375,7 @@ namespace IxraDex.DeviceDriver
                                 // Index is a byte offset for ASCII; the other branches double
                                 // AbsAddrDiff.
                                 byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
-                                recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
+                                recValue = Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1642,7 +1642,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // ASCII is addressed by Index and Length, not by AbsAddrDiff.
                                 byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
-                                recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
+                                recValue = Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -1907,7 +1907,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // Index and Length address ASCII tags in bytes.
                                 byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
-                                recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
+                                recValue = Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2171,7 +2171,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // ASCII uses Index as a byte offset.
                                 byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
-                                recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
+                                recValue = Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2435,7 +2435,7 @@ namespace IxraDex.DeviceDriver
                             {
                                 // ASCII is addressed by Index and Length in bytes.
                                 byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
-                                recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
+                                recValue = Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -2787,7 +2787,7 @@ namespace IxraDex.DeviceDriver
                                 // ASCII takes Length bytes from Index. NULs are kept, and
                                 // Encoding.ASCII turns any byte above 0x7F into '?'.
                                 byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
-                                recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
+                                recValue = Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;
@@ -3125,7 +3125,7 @@ namespace IxraDex.DeviceDriver
                                 // needs Index filled in for this family. Bytes above 0x7F become
                                 // '?'.
                                 byte[] strBuffer = byteTransform.TransByte(recPlcBuffer, myTagFormat.Index, myTagFormat.Length);
-                                recValue = System.Text.Encoding.ASCII.GetString(strBuffer);
+                                recValue = Encoding.ASCII.GetString(strBuffer);
                                 int iErrCd; string sErrMsg;
                                 ErrorHandler.GetErrorContent(ErrorCode.NoError, out iErrCd, out sErrMsg);
                                 myTagFormat.Code = iErrCd;

@@ -207,21 +207,21 @@ namespace IxraDex.DeviceDriver
                             _flag = tmpConnSig.Write(tmpAdr, tmpBool).IsSuccess;
                             break;
                         case (int)Tag_DataType_Enum.String:
-                            String StringConvert = System.Convert.ToString(tmpValue);
+                            String StringConvert = Convert.ToString(tmpValue);
                             _flag = tmpConnSig.Write(tmpAdr, StringConvert).IsSuccess;
                             break;
                         case (int)Tag_DataType_Enum.ULLLong:
                             // Convert.To* throws on values that do not parse or do not fit, for
                             // example 70000 for UShort; nothing here catches it.
-                            ulong tmpUlong = System.Convert.ToUInt64(tmpValue);
+                            ulong tmpUlong = Convert.ToUInt64(tmpValue);
                             _flag = tmpConnSig.Write(tmpAdr, tmpUlong).IsSuccess;
                             break;
                         case (int)Tag_DataType_Enum.UShort:
-                            ushort tmpUshört = System.Convert.ToUInt16(tmpValue);
+                            ushort tmpUshört = Convert.ToUInt16(tmpValue);
                             _flag = tmpConnSig.Write(tmpAdr, tmpUshört).IsSuccess;
                             break;
                         case (int)Tag_DataType_Enum.Double:
-                            double tmpDouble = System.Convert.ToDouble(tmpValue);
+                            double tmpDouble = Convert.ToDouble(tmpValue);
                             _flag = tmpConnSig.Write(tmpAdr, tmpDouble).IsSuccess;
                             break;
                         // Bool tags are neither written nor read by these methods; use Coil for
@@ -229,15 +229,15 @@ namespace IxraDex.DeviceDriver
                         case (int)Tag_DataType_Enum.Bool:
                             break;
                         case (int)Tag_DataType_Enum.Int_16:
-                            short tmpShort = System.Convert.ToInt16(tmpValue);
+                            short tmpShort = Convert.ToInt16(tmpValue);
                             _flag = tmpConnSig.Write(tmpAdr, tmpShort).IsSuccess;
                             break;
                         case (int)Tag_DataType_Enum.Int:
-                            int tmpInt = System.Convert.ToInt32(tmpValue);
+                            int tmpInt = Convert.ToInt32(tmpValue);
                             _flag = tmpConnSig.Write(tmpAdr, tmpInt).IsSuccess;
                             break;
                         case (int)Tag_DataType_Enum.Float:
-                            float tmpFloat = System.Convert.ToSingle(tmpValue);
+                            float tmpFloat = Convert.ToSingle(tmpValue);
                             _flag = tmpConnSig.Write(tmpAdr, tmpFloat).IsSuccess;
                             break;
                         case (int)Tag_DataType_Enum.ByteArray:

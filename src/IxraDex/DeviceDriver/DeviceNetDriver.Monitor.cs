@@ -161,7 +161,7 @@ namespace IxraDex.DeviceDriver
                 e.TagValue = valueOut;//值
                 // The timestamp is local time at millisecond precision, in the same format that
                 // GetTime parses back.
-                e.TimeStamp = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff");//时间
+                e.TimeStamp = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff");//时间
                 e.TagQuality = "";//质量戳
                 e.TagTypeActual = tagFormat.TagType;
                 e.TagTypeID = tagFormat.TagTypeID;
@@ -224,7 +224,7 @@ namespace IxraDex.DeviceDriver
                 var tagFormat = (TagFormat)cdTag[tagID];
 
                 //保存当前时间
-                var tempTimeStamp = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff");
+                var tempTimeStamp = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff");
 
                 //保存上一次时间
                 var timeBefore = tagFormat.TimeStamp;

@@ -139,7 +139,7 @@ namespace IxraDex.DeviceDriver
             }
             // A null result means nothing was read in this cycle, so no change is recorded.
             if (tagList == null) return;
-            foreach (System.Collections.Generic.KeyValuePair<string, object> item in tagList)
+            foreach (KeyValuePair<string, object> item in tagList)
             {
 
                 // Every key in the fresh list must also exist in Cache_Tag, or the indexer throws
@@ -162,7 +162,7 @@ namespace IxraDex.DeviceDriver
                 {
                     // The timestamp has one-second resolution. Two changes within the same second
                     // get the same TimeStamp.
-                    string timeStamp_val = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                    string timeStamp_val = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
                     // The hold time must be taken from the old timestamp before TimeStamp is
                     // overwritten two lines below. Otherwise the hold time would be measured from
@@ -245,7 +245,7 @@ namespace IxraDex.DeviceDriver
                 ReadPLC_ByIpGroup_SIM(plcIp, groupId, out tagList);
             }
             if (tagList == null) return;
-            foreach (System.Collections.Generic.KeyValuePair<string, object> item in tagList)
+            foreach (KeyValuePair<string, object> item in tagList)
             {
 
                 Tf = (TagFormat)DriverCache[CacheType.Cache_Tag][item.Key.ToString()];
@@ -260,7 +260,7 @@ namespace IxraDex.DeviceDriver
 
                 if (Tf.TagValue.ToString() != Tf1.TagValue.ToString())
                 {
-                    string timeStamp_val = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                    string timeStamp_val = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
                     Tf1.TagKeepTime = GetTime(Tf.TimeStamp);
                     Tf1.TagValueBefore = Tf.TagValue;
@@ -336,7 +336,7 @@ namespace IxraDex.DeviceDriver
                 ReadPLC_ByIpGroup_SIM(plcIp, groupId, out tagList);
             }
             if (tagList == null) return;
-            foreach (System.Collections.Generic.KeyValuePair<string, object> item in tagList)
+            foreach (KeyValuePair<string, object> item in tagList)
             {
 
                 Tf = (TagFormat)DriverCache[CacheType.Cache_Tag][item.Key.ToString()];
@@ -351,7 +351,7 @@ namespace IxraDex.DeviceDriver
 
                 if (Tf.TagValue.ToString() != Tf1.TagValue.ToString())
                 {
-                    string timeStamp_val = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                    string timeStamp_val = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
                     Tf1.TagKeepTime = GetTime(Tf.TimeStamp);
                     Tf1.TagValueBefore = Tf.TagValue;
@@ -426,7 +426,7 @@ namespace IxraDex.DeviceDriver
                 ReadPLC_ByIpGroup_SIM(plcIp, groupId, out tagList);
             }
             if (tagList == null) return;
-            foreach (System.Collections.Generic.KeyValuePair<string, object> item in tagList)
+            foreach (KeyValuePair<string, object> item in tagList)
             {
 
                 Tf = (TagFormat)DriverCache[CacheType.Cache_Tag][item.Key.ToString()];
@@ -441,7 +441,7 @@ namespace IxraDex.DeviceDriver
 
                 if (Tf.TagValue.ToString() != Tf1.TagValue.ToString())
                 {
-                    string timeStamp_val = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                    string timeStamp_val = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
                     Tf1.TagKeepTime = GetTime(Tf.TimeStamp);
                     Tf1.TagValueBefore = Tf.TagValue;
@@ -540,40 +540,40 @@ namespace IxraDex.DeviceDriver
                             // and FormatException for non-numeric text. These exceptions leave the
                             // method. The byte is then widened to a short, so it occupies one full
                             // word on the PLC.
-                            byte tempByteWrite = System.Convert.ToByte(value);
+                            byte tempByteWrite = Convert.ToByte(value);
                             result = Plc.Write(TagReadWriteAdr, (short)tempByteWrite).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.UInt16:
-                            ushort tempUInt16Write = System.Convert.ToUInt16(value);
+                            ushort tempUInt16Write = Convert.ToUInt16(value);
                             result = Plc.Write(TagReadWriteAdr, tempUInt16Write).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.Double:
-                            double tempDoubleWrite = System.Convert.ToDouble(value);
+                            double tempDoubleWrite = Convert.ToDouble(value);
                             result = Plc.Write(TagReadWriteAdr, tempDoubleWrite).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.SByte:
                             // SByte tags take -128 to 127; the word written keeps the sign.
-                            sbyte tempSByteWrite = System.Convert.ToSByte(value);
+                            sbyte tempSByteWrite = Convert.ToSByte(value);
                             result = Plc.Write(TagReadWriteAdr, (short)tempSByteWrite).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.Int16:
-                            Int16 tempInt16Write = System.Convert.ToInt16(value);
+                            Int16 tempInt16Write = Convert.ToInt16(value);
                             result = Plc.Write(TagReadWriteAdr, tempInt16Write).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.Int32:
-                            Int32 tempInt32Write = System.Convert.ToInt32(value);
+                            Int32 tempInt32Write = Convert.ToInt32(value);
                             result = Plc.Write(TagReadWriteAdr, tempInt32Write).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.Single:
-                            float tempSingleWrite = System.Convert.ToSingle(value);
+                            float tempSingleWrite = Convert.ToSingle(value);
                             result = Plc.Write(TagReadWriteAdr, tempSingleWrite).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.String:
-                            string tempStringWrite = System.Convert.ToString(value);
+                            string tempStringWrite = Convert.ToString(value);
                             result = Plc.Write(TagReadWriteAdr, tempStringWrite).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.UInt64:
-                            ulong tempUInt64Write = System.Convert.ToUInt64(value);
+                            ulong tempUInt64Write = Convert.ToUInt64(value);
                             result = Plc.Write(TagReadWriteAdr, tempUInt64Write).IsSuccess;
                             break;
                         case (int)OmronFinsTypeCode.Byte_Arry:
