@@ -11,9 +11,9 @@ namespace DataTables
         /// <summary>
         /// List转DataTable
         /// </summary>
-        public static DataTable ToNamedDataTable<T>(this IList<T> _data, string DateTableName)
+        public static DataTable ToNamedDataTable<T>(this IList<T> _data, string DataTableName)
         {
-            DataTable dt = new DataTable(DateTableName);
+            DataTable dt = new DataTable(DataTableName);
             // Strings are treated like values here, because otherwise their properties, such as
             // Length, would become the columns.
             if (typeof(T).IsValueType || typeof(T).Equals(typeof(string)))

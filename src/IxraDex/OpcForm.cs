@@ -47,7 +47,7 @@ namespace IxraDex
                 thread_ShowMsg.Abort();
                 thread_ShowMsg = null;
             }
-            thread_ShowMsg = new System.Threading.Thread(ShowNewMsg);
+            thread_ShowMsg = new Thread(ShowNewMsg);
             thread_ShowMsg.IsBackground = true;
             thread_ShowMsg.Start();
             own_ShowMsg = thread_ShowMsg;
@@ -502,7 +502,7 @@ namespace IxraDex
                     ConcurrentDictionary<string, object> ReadPLC_Dictionary = null;
                     // FileTime values count 100-ns ticks. Dividing the difference by 10000 gives
                     // milliseconds: 2,500,000 ticks shows as 250 ms.
-                    long TimeLast0 = System.DateTime.Now.ToFileTimeUtc();
+                    long TimeLast0 = DateTime.Now.ToFileTimeUtc();
                     switch (readType)
                     {
                         case ReadType_GroupData:
@@ -547,7 +547,7 @@ namespace IxraDex
                             }
                     }
 
-                    long TimeLast1 = System.DateTime.Now.ToFileTimeUtc();
+                    long TimeLast1 = DateTime.Now.ToFileTimeUtc();
                     statusStrip1.Items[6].Text = "读取耗时:" + ((TimeLast1 - TimeLast0) / 10000).ToString() + "ms";
 
                     List<TagFormat> list = new List<TagFormat>();
@@ -702,7 +702,7 @@ namespace IxraDex
         private void Reload_IpTagInfo(string ipAddr, string tagName)
         {
             // Timing uses the same tick arithmetic as LoadTagList: tick difference / 10000 = ms.
-            long TimeLast0 = System.DateTime.Now.ToFileTimeUtc();
+            long TimeLast0 = DateTime.Now.ToFileTimeUtc();
             listView1.Items.Clear();
             string[] LVData = new string[14];
             ConcurrentDictionary<string, object> ReadPLC_Dictionary = null;
@@ -750,7 +750,7 @@ namespace IxraDex
             catch (Exception)
             {
             }
-            long TimeLast1 = System.DateTime.Now.ToFileTimeUtc();
+            long TimeLast1 = DateTime.Now.ToFileTimeUtc();
             statusStrip1.Items[6].Text = "读取耗时:" + ((TimeLast1 - TimeLast0) / 10000).ToString() + "ms";
         }
 
