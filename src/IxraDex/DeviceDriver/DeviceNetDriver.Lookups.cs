@@ -127,8 +127,7 @@ namespace IxraDex.DeviceDriver
             // Throws if the IP has no HdConnState entry; it does not return false for an unknown
             // IP.
             HDConnState hdConnState = (HDConnState)ipConnList[ip];
-            bool bExist = hdConnState.IsConnOnLine;
-            return bExist;
+            return hdConnState.IsConnOnLine;
         }
 
 

@@ -116,8 +116,7 @@ namespace IxraDex.DeviceDriver
             }
             var _ip = OpSeekIp(opName);
             //_ip 可能會有空值
-            bool _result = WritePLC_Bytes_Ip(_ip, startAddr, bytes);
-            return _result;
+            return WritePLC_Bytes_Ip(_ip, startAddr, bytes);
         }
         /// <summary>
         /// Writes a byte block starting at startAddr, with the handler chosen by the device type
@@ -315,32 +314,28 @@ namespace IxraDex.DeviceDriver
         /// </summary>
         public bool ReadQualityDataList(string opName, out ConcurrentDictionary<string, object> value)
         {
-            bool _result = Call_ReadQualityDataList(false, opName, out value);
-            return _result;
+            return Call_ReadQualityDataList(false, opName, out value);
         }
         /// <summary>
         /// Same reader with true, the single-tag mode.
         /// </summary>
         public bool ReadQualityDataList_SingleTag(string opName, out ConcurrentDictionary<string, object> value)
         {
-            bool _result = Call_ReadQualityDataList(true, opName, out value);
-            return _result;
+            return Call_ReadQualityDataList(true, opName, out value);
         }
         /// <summary>
         /// The Qd reader in multi-tag mode.
         /// </summary>
         public bool ReadQualityDataList_Qd(string opName, out ConcurrentDictionary<string, object> value)
         {
-            bool _result = Call_ReadQualityDataList_Qd(false, opName, out value);
-            return _result;
+            return Call_ReadQualityDataList_Qd(false, opName, out value);
         }
         /// <summary>
         /// The Qd reader in single-tag mode.
         /// </summary>
         public bool ReadQualityDataList_Qd_SingleTag(string opName, out ConcurrentDictionary<string, object> value)
         {
-            bool _result = Call_ReadQualityDataList_Qd(true, opName, out value);
-            return _result;
+            return Call_ReadQualityDataList_Qd(true, opName, out value);
         }
         #endregion
         #region  依Ip名稱讀取
@@ -349,16 +344,14 @@ namespace IxraDex.DeviceDriver
         /// </summary>
         public bool ReadIpDataList(string ip, out ConcurrentDictionary<string, object> value)
         {
-            bool _result = Call_ReadIpDataList(false, ip, out value);
-            return _result;
+            return Call_ReadIpDataList(false, ip, out value);
         }
         /// <summary>
         /// Same ip reader with true, the single-tag mode.
         /// </summary>
         public bool ReadIpDataList_SingleTag(string ip, out ConcurrentDictionary<string, object> value)
         {
-            bool _result = Call_ReadIpDataList(true, ip, out value);
-            return _result;
+            return Call_ReadIpDataList(true, ip, out value);
         }
         #endregion
         #endregion
