@@ -372,7 +372,7 @@ namespace IxraDex.DeviceDriver
 
                     switch (typeID)
                     {
-                        case 11:
+                        case (int)EnumTagTypeID.BOOL:
                             bool writeBool = false;
                             // Only true, t, false and f are accepted, in any letter case. Any
                             // other text returns false without writing.
@@ -395,7 +395,7 @@ namespace IxraDex.DeviceDriver
                             isSuccess = ofnsUdp.Write(adr, writeBool).IsSuccess;
                             break;
 
-                        case 17:
+                        case (int)EnumTagTypeID.BYTE:
                             // Type 17 values must fit a byte, 0 to 255, or Convert throws
                             // OverflowException. The byte is widened to a short, so one full word
                             // is written.
@@ -403,12 +403,12 @@ namespace IxraDex.DeviceDriver
                             isSuccess = ofnsUdp.Write(adr, (short)qty_byte).IsSuccess;
                             break;
 
-                        case 18:
+                        case (int)EnumTagTypeID.UINT16:
                             UInt16 qty1 = Convert.ToUInt16(writeValue);
                             isSuccess = ofnsUdp.Write(adr, qty1).IsSuccess;
                             break;
 
-                        case 19:
+                        case (int)EnumTagTypeID.DOUBLE:
                             double qty_double = Convert.ToDouble(writeValue);
                             isSuccess = ofnsUdp.Write(adr, qty_double).IsSuccess;
                             break;
@@ -420,34 +420,34 @@ namespace IxraDex.DeviceDriver
                             isSuccess = ofnsUdp.Write(adr, (short)qty_upbyte).IsSuccess;
                             break;
 
-                        case 2:
+                        case (int)EnumTagTypeID.INT16:
                             Int16 qty2 = Convert.ToInt16(writeValue);
 
                             isSuccess = ofnsUdp.Write(adr, qty2).IsSuccess;
                             break;
 
-                        case 3:
+                        case (int)EnumTagTypeID.INT32:
                             Int32 qty3 = Convert.ToInt32(writeValue);
 
                             isSuccess = ofnsUdp.Write(adr, qty3).IsSuccess;
                             break;
 
-                        case 4:
+                        case (int)EnumTagTypeID.FLOAT:
                             float qty4 = Convert.ToSingle(writeValue);
                             isSuccess = ofnsUdp.Write(adr, qty4).IsSuccess;
                             break;
 
-                        case 8:
+                        case (int)EnumTagTypeID.STRING:
                             string qty5 = Convert.ToString(writeValue);
                             isSuccess = ofnsUdp.Write(adr, qty5).IsSuccess;
                             break;
 
-                        case 7:
+                        case (int)EnumTagTypeID.UINT64:
                             UInt64 qty7 = Convert.ToUInt64(writeValue);
                             isSuccess = ofnsUdp.Write(adr, qty7).IsSuccess;
                             break;
 
-                        case 21:
+                        case (int)EnumTagTypeID.BYTES:
                             // Each character is encoded as one ASCII byte, and the byte count
                             // follows the text length. For example, "AB" writes 2 bytes.
                             byte[] buffer = Encoding.ASCII.GetBytes(writeValue.ToString());
@@ -535,47 +535,47 @@ namespace IxraDex.DeviceDriver
                     Int32 typeID = tagValue.TagTypeID;
                     switch (typeID)
                     {
-                        case 11:
+                        case (int)EnumTagTypeID.BOOL:
                             isSuccess = this.GetOperateValue_Fins<bool>(ofnsUdp.ReadBool(adr), ref tagValue);
                             break;
 
-                        case 17:
+                        case (int)EnumTagTypeID.BYTE:
                             break;
 
-                        case 18:
+                        case (int)EnumTagTypeID.UINT16:
                             isSuccess = this.GetOperateValue_Fins<UInt16>(ofnsUdp.ReadUInt16(adr), ref tagValue);
                             break;
 
-                        case 19:
+                        case (int)EnumTagTypeID.DOUBLE:
                             isSuccess = this.GetOperateValue_Fins<Double>(ofnsUdp.ReadDouble(adr), ref tagValue);
                             break;
 
                         case 16:   //这是UBYTE型
                             break;
 
-                        case 2:
+                        case (int)EnumTagTypeID.INT16:
                             isSuccess = this.GetOperateValue_Fins<Int16>(ofnsUdp.ReadInt16(adr), ref tagValue);
                             break;
 
-                        case 3:
+                        case (int)EnumTagTypeID.INT32:
                             isSuccess = this.GetOperateValue_Fins<Int32>(ofnsUdp.ReadInt32(adr), ref tagValue);
                             break;
 
-                        case 4:
+                        case (int)EnumTagTypeID.FLOAT:
                             isSuccess = this.GetOperateValue_Fins<Single>(ofnsUdp.ReadFloat(adr), ref tagValue);
                             break;
 
-                        case 8:
+                        case (int)EnumTagTypeID.STRING:
                             // For strings and byte arrays the configured tag Length sets how much
                             // is read. It is cast to ushort, so it must lie from 0 to 65535.
                             isSuccess = this.GetOperateValue_Fins<String>(ofnsUdp.ReadString(adr, (ushort)tagValue.Length), ref tagValue);
                             break;
 
-                        case 7:
+                        case (int)EnumTagTypeID.UINT64:
                             isSuccess = this.GetOperateValue_Fins<UInt64>(ofnsUdp.ReadUInt64(adr), ref tagValue);
                             break;
 
-                        case 21:
+                        case (int)EnumTagTypeID.BYTES:
                             isSuccess = this.GetOperateValue_Fins<byte[]>(ofnsUdp.Read(adr, (ushort)tagValue.Length), ref tagValue);
                             break;
                     }

@@ -106,29 +106,29 @@ namespace IxraDex.DeviceDriver
                     // 8 STRING, 11 BOOL, 16/17 single byte, 18 UINT16, 19 DOUBLE, 21 BYTES.
                     // Unlisted type IDs write nothing.
                     switch (typeID) {
-                        case 2:
+                        case (int)EnumTagTypeID.INT16:
                             // Convert throws on values out of range or unparsable for the target
                             // type, for example 40000 for INT16; the exception reaches the caller.
                             short int16Value = Convert.ToInt16(value);
                             result = plc.Write(address, int16Value).IsSuccess;
                             break;
-                        case 3:
+                        case (int)EnumTagTypeID.INT32:
                             int int32Value = Convert.ToInt32(value);
                             result = plc.Write(address, int32Value).IsSuccess;
                             break;
-                        case 4:
+                        case (int)EnumTagTypeID.FLOAT:
                             float floatValue = Convert.ToSingle(value);
                             result = plc.Write(address, floatValue).IsSuccess;
                             break;
-                        case 7:
+                        case (int)EnumTagTypeID.UINT64:
                             UInt64 uint64Value = Convert.ToUInt64(value);
                             result = plc.Write(address, uint64Value).IsSuccess;
                             break;
-                        case 8:
+                        case (int)EnumTagTypeID.STRING:
                             string stringValue = Convert.ToString(value);
                             result = plc.Write(address, stringValue).IsSuccess;
                             break;
-                        case 11:
+                        case (int)EnumTagTypeID.BOOL:
                             bool boolValue = false;
                             // A null value throws here. Text other than on/off/true/false
                             // (case-insensitive) writes nothing, so "1" or "yes" is silently
@@ -155,19 +155,19 @@ namespace IxraDex.DeviceDriver
                             // keeps its sign, so -1 goes out as 0xFFFF.
                             result = plc.Write(address, Convert.ToInt16(byteValue)).IsSuccess;
                             break;
-                        case 17:
+                        case (int)EnumTagTypeID.BYTE:
                             byte byteValue2 = Convert.ToByte(value);
                             result = plc.Write(address, Convert.ToInt16(byteValue2)).IsSuccess;
                             break;
-                        case 18:
+                        case (int)EnumTagTypeID.UINT16:
                             UInt16 uint16Value = Convert.ToUInt16(value);
                             result = plc.Write(address, uint16Value).IsSuccess;
                             break;
-                        case 19:
+                        case (int)EnumTagTypeID.DOUBLE:
                             double doubleValue = Convert.ToDouble(value);
                             result = plc.Write(address, doubleValue).IsSuccess;
                             break;
-                        case 21:
+                        case (int)EnumTagTypeID.BYTES:
                             string bytesText = value.ToString();
                             // ASCII encoding turns any character above 127 into '?', so non-ASCII
                             // text is not written as given.
@@ -223,47 +223,47 @@ namespace IxraDex.DeviceDriver
                     string address = tag.TagDbAndStartAdrWrite;
                     int typeID = tag.TagTypeID;
                     switch (typeID) {
-                        case 2:
+                        case (int)EnumTagTypeID.INT16:
                             OperateResult<short> int16Result = plc.ReadInt16(address);
                             result = templatereadtag<short>(int16Result, ref tag);
                             break;
-                        case 3:
+                        case (int)EnumTagTypeID.INT32:
                             OperateResult<int> int32Result = plc.ReadInt32(address);
                             result = templatereadtag<int>(int32Result, ref tag);
                             break;
-                        case 4:
+                        case (int)EnumTagTypeID.FLOAT:
                             OperateResult<float> floatResult = plc.ReadFloat(address);
                             result = templatereadtag<float>(floatResult, ref tag);
                             break;
-                        case 7:
+                        case (int)EnumTagTypeID.UINT64:
                             OperateResult<UInt64> uint64Result = plc.ReadUInt64(address);
                             result = templatereadtag<UInt64>(uint64Result, ref tag);
                             break;
-                        case 8:
+                        case (int)EnumTagTypeID.STRING:
                             // Length is cast to ushort, so values above 65535 wrap; for example
                             // 65536 becomes 0.
                             OperateResult<string> stringResult = plc.ReadString(address, (ushort)tag.Length);
                             result = templatereadtag<string>(stringResult, ref tag);
                             break;
-                        case 11:
+                        case (int)EnumTagTypeID.BOOL:
                             OperateResult<bool> boolResult = plc.ReadBool(address);
                             result = templatereadtag<bool>(boolResult, ref tag);
                             break;
                         case 16:
-                        case 17:
+                        case (int)EnumTagTypeID.BYTE:
                             // Byte tags are written as one word, so they are read as one word.
                             OperateResult<short> byteResult = plc.ReadInt16(address);
                             result = templatereadtag<short>(byteResult, ref tag);
                             break;
-                        case 18:
+                        case (int)EnumTagTypeID.UINT16:
                             OperateResult<ushort> uint16Result = plc.ReadUInt16(address);
                             result = templatereadtag<ushort>(uint16Result, ref tag);
                             break;
-                        case 19:
+                        case (int)EnumTagTypeID.DOUBLE:
                             OperateResult<double> doubleResult = plc.ReadDouble(address);
                             result = templatereadtag<double>(doubleResult, ref tag);
                             break;
-                        case 21:
+                        case (int)EnumTagTypeID.BYTES:
                             OperateResult<byte[]> bytesResult = plc.Read(address, (ushort)tag.Length);
                             result = templatereadtag<byte[]>(bytesResult, ref tag);
                             break;
@@ -581,22 +581,22 @@ namespace IxraDex.DeviceDriver
             string address = tag.TagDbAndStartAdrWrite;
             // Type IDs follow the same mapping as WriteTag_Fins; unlisted IDs write nothing.
             switch (tag.TagTypeID) {
-                case 2:
+                case (int)EnumTagTypeID.INT16:
                     result = plc.Write(address, Convert.ToInt16(value)).IsSuccess;
                     break;
-                case 3:
+                case (int)EnumTagTypeID.INT32:
                     result = plc.Write(address, Convert.ToInt32(value)).IsSuccess;
                     break;
-                case 4:
+                case (int)EnumTagTypeID.FLOAT:
                     result = plc.Write(address, Convert.ToSingle(value)).IsSuccess;
                     break;
-                case 7:
+                case (int)EnumTagTypeID.UINT64:
                     result = plc.Write(address, Convert.ToUInt64(value)).IsSuccess;
                     break;
-                case 8:
+                case (int)EnumTagTypeID.STRING:
                     result = plc.Write(address, Convert.ToString(value)).IsSuccess;
                     break;
-                case 11:
+                case (int)EnumTagTypeID.BOOL:
                     string boolText = value.ToString().ToLower();
                     // Only on/off/true/false, case-insensitive, are written; any other text is
                     // ignored, and a null value throws.
@@ -611,18 +611,18 @@ namespace IxraDex.DeviceDriver
                     // Convert.ToSByte throws for values outside -128..127 before the widening.
                     result = plc.Write(address, (short)Convert.ToSByte(value)).IsSuccess;
                     break;
-                case 17:
+                case (int)EnumTagTypeID.BYTE:
                     // Convert.ToByte throws for values outside 0..255 before the widening to
                     // short.
                     result = plc.Write(address, (short)Convert.ToByte(value)).IsSuccess;
                     break;
-                case 18:
+                case (int)EnumTagTypeID.UINT16:
                     result = plc.Write(address, Convert.ToUInt16(value)).IsSuccess;
                     break;
-                case 19:
+                case (int)EnumTagTypeID.DOUBLE:
                     result = plc.Write(address, Convert.ToDouble(value)).IsSuccess;
                     break;
-                case 21:
+                case (int)EnumTagTypeID.BYTES:
                     // Non-ASCII characters become '?' in the bytes written.
                     result = plc.Write(address, Encoding.ASCII.GetBytes(value.ToString())).IsSuccess;
                     break;

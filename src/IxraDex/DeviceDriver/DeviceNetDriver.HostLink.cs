@@ -259,7 +259,7 @@ namespace IxraDex.DeviceDriver
                     // writing anything.
                     switch(tagTypeId)
                     {
-                        case 11:
+                        case (int)EnumTagTypeID.BOOL:
                             bool boolValue = false;
                             // Boolean input is matched case-insensitively against "1", "true", "0"
                             // and "false". Any other text returns without writing.
@@ -278,7 +278,7 @@ namespace IxraDex.DeviceDriver
                             }
                             result = plc.Write(address, boolValue).IsSuccess;
                             break;
-                        case 17:
+                        case (int)EnumTagTypeID.BYTE:
                             // Convert throws on out-of-range input. For example, 300 raises
                             // OverflowException for a byte, and nothing here catches it.
                             byte byteValue17 = Convert.ToByte(value);
@@ -286,11 +286,11 @@ namespace IxraDex.DeviceDriver
                             // address.
                             result = plc.Write(address, (short)byteValue17).IsSuccess;
                             break;
-                        case 18:
+                        case (int)EnumTagTypeID.UINT16:
                             ushort ushortValue = Convert.ToUInt16(value);
                             result = plc.Write(address, ushortValue).IsSuccess;
                             break;
-                        case 19:
+                        case (int)EnumTagTypeID.DOUBLE:
                             double doubleValue = Convert.ToDouble(value);
                             result = plc.Write(address, doubleValue).IsSuccess;
                             break;
@@ -298,27 +298,27 @@ namespace IxraDex.DeviceDriver
                             sbyte byteValue16 = Convert.ToSByte(value);
                             result = plc.Write(address, (short)byteValue16).IsSuccess;
                             break;
-                        case 2:
+                        case (int)EnumTagTypeID.INT16:
                             short shortValue = Convert.ToInt16(value);
                             result = plc.Write(address, shortValue).IsSuccess;
                             break;
-                        case 3:
+                        case (int)EnumTagTypeID.INT32:
                             int intValue = Convert.ToInt32(value);
                             result = plc.Write(address, intValue).IsSuccess;
                             break;
-                        case 4:
+                        case (int)EnumTagTypeID.FLOAT:
                             float floatValue = Convert.ToSingle(value);
                             result = plc.Write(address, floatValue).IsSuccess;
                             break;
-                        case 8:
+                        case (int)EnumTagTypeID.STRING:
                             string stringValue = Convert.ToString(value);
                             result = plc.Write(address, stringValue).IsSuccess;
                             break;
-                        case 7:
+                        case (int)EnumTagTypeID.UINT64:
                             ulong ulongValue = Convert.ToUInt64(value);
                             result = plc.Write(address, ulongValue).IsSuccess;
                             break;
-                        case 21:
+                        case (int)EnumTagTypeID.BYTES:
                             // ASCII encoding turns non-ASCII characters into '?', one byte per
                             // character.
                             byte[] bytesValue = Encoding.ASCII.GetBytes(value.ToString());
@@ -382,39 +382,39 @@ namespace IxraDex.DeviceDriver
                     tagTypeId = TagFormat.TagTypeID;
                     switch(tagTypeId)
                     {
-                        case 11:
+                        case (int)EnumTagTypeID.BOOL:
                             result = templatereadtag<bool>(plc.ReadBool(address), ref TagFormat);
                             break;
-                        case 17:
+                        case (int)EnumTagTypeID.BYTE:
                             // Byte tags are written as one word, so they are read as one word.
                             result = templatereadtag<short>(plc.ReadInt16(address), ref TagFormat);
                             break;
-                        case 18:
+                        case (int)EnumTagTypeID.UINT16:
                             result = templatereadtag<ushort>(plc.ReadUInt16(address), ref TagFormat);
                             break;
-                        case 19:
+                        case (int)EnumTagTypeID.DOUBLE:
                             result = templatereadtag<double>(plc.ReadDouble(address), ref TagFormat);
                             break;
                         case 16:
                             result = templatereadtag<short>(plc.ReadInt16(address), ref TagFormat);
                             break;
-                        case 2:
+                        case (int)EnumTagTypeID.INT16:
                             result = templatereadtag<short>(plc.ReadInt16(address), ref TagFormat);
                             break;
-                        case 3:
+                        case (int)EnumTagTypeID.INT32:
                             result = templatereadtag<int>(plc.ReadInt32(address), ref TagFormat);
                             break;
-                        case 4:
+                        case (int)EnumTagTypeID.FLOAT:
                             result = templatereadtag<float>(plc.ReadFloat(address), ref TagFormat);
                             break;
-                        case 8:
+                        case (int)EnumTagTypeID.STRING:
                             // Length is cast to ushort, so values above 65535 wrap around.
                             result = templatereadtag<string>(plc.ReadString(address, (ushort)TagFormat.Length), ref TagFormat);
                             break;
-                        case 7:
+                        case (int)EnumTagTypeID.UINT64:
                             result = templatereadtag<ulong>(plc.ReadUInt64(address), ref TagFormat);
                             break;
-                        case 21:
+                        case (int)EnumTagTypeID.BYTES:
                             result = templatereadtag<byte[]>(plc.Read(address, (ushort)TagFormat.Length), ref TagFormat);
                             break;
                     }
@@ -655,7 +655,7 @@ namespace IxraDex.DeviceDriver
                     tagTypeId = tag.TagTypeID;
                     switch(tagTypeId)
                     {
-                        case 11:
+                        case (int)EnumTagTypeID.BOOL:
                             bool boolValue = false;
                             // Same boolean text rule as the HostLink write: only 1/true/0/false,
                             // case-insensitive.
@@ -674,17 +674,17 @@ namespace IxraDex.DeviceDriver
                             }
                             result = client.WriteNode(nodeId, boolValue);
                             break;
-                        case 17:
+                        case (int)EnumTagTypeID.BYTE:
                             byte byteValue17 = Convert.ToByte(value);
                             // Here the byte is written as a byte node value, not widened to short
                             // as on HostLink.
                             result = client.WriteNode(nodeId, byteValue17);
                             break;
-                        case 18:
+                        case (int)EnumTagTypeID.UINT16:
                             ushort ushortValue = Convert.ToUInt16(value);
                             result = client.WriteNode(nodeId, ushortValue);
                             break;
-                        case 19:
+                        case (int)EnumTagTypeID.DOUBLE:
                             double doubleValue = Convert.ToDouble(value);
                             result = client.WriteNode(nodeId, doubleValue);
                             break;
@@ -692,27 +692,27 @@ namespace IxraDex.DeviceDriver
                             sbyte byteValue16 = Convert.ToSByte(value);
                             result = client.WriteNode(nodeId, byteValue16);
                             break;
-                        case 2:
+                        case (int)EnumTagTypeID.INT16:
                             short shortValue = Convert.ToInt16(value);
                             result = client.WriteNode(nodeId, shortValue);
                             break;
-                        case 3:
+                        case (int)EnumTagTypeID.INT32:
                             int intValue = Convert.ToInt32(value);
                             result = client.WriteNode(nodeId, intValue);
                             break;
-                        case 4:
+                        case (int)EnumTagTypeID.FLOAT:
                             float floatValue = Convert.ToSingle(value);
                             result = client.WriteNode(nodeId, floatValue);
                             break;
-                        case 8:
+                        case (int)EnumTagTypeID.STRING:
                             string stringValue = Convert.ToString(value);
                             result = client.WriteNode(nodeId, stringValue);
                             break;
-                        case 7:
+                        case (int)EnumTagTypeID.UINT64:
                             ulong ulongValue = Convert.ToUInt64(value);
                             result = client.WriteNode(nodeId, ulongValue);
                             break;
-                        case 21:
+                        case (int)EnumTagTypeID.BYTES:
                             // Non-ASCII characters become '?' before the byte array is written.
                             byte[] bytesValue = Encoding.ASCII.GetBytes(value.ToString());
                             result = client.WriteNode(nodeId, bytesValue);

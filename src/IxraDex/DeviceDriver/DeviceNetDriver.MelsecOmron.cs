@@ -76,17 +76,17 @@ namespace IxraDex.DeviceDriver
                     // Undefined code in place.
                     switch (type)
                     {
-                        case 11: { returnValue = templatereadtag<bool>(melsecMcOp.ReadBool(address), ref tagFormat); } break;
-                        case 18: { returnValue = templatereadtag<ushort>(melsecMcOp.ReadUInt16(address), ref tagFormat); } break;
-                        case 19: { returnValue = templatereadtag<double>(melsecMcOp.ReadDouble(address), ref tagFormat); } break;
-                        case 2: { returnValue = templatereadtag<short>(melsecMcOp.ReadInt16(address), ref tagFormat); } break;
-                        case 3: { returnValue = templatereadtag<int>(melsecMcOp.ReadInt32(address), ref tagFormat); } break;
-                        case 4: { returnValue = templatereadtag<float>(melsecMcOp.ReadFloat(address), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.BOOL: { returnValue = templatereadtag<bool>(melsecMcOp.ReadBool(address), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.UINT16: { returnValue = templatereadtag<ushort>(melsecMcOp.ReadUInt16(address), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.DOUBLE: { returnValue = templatereadtag<double>(melsecMcOp.ReadDouble(address), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.INT16: { returnValue = templatereadtag<short>(melsecMcOp.ReadInt16(address), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.INT32: { returnValue = templatereadtag<int>(melsecMcOp.ReadInt32(address), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.FLOAT: { returnValue = templatereadtag<float>(melsecMcOp.ReadFloat(address), ref tagFormat); } break;
                         // Length is cast to ushort, so a cached Length above 65535 wraps; for
                         // example 70000 becomes 4464.
-                        case 8: { returnValue = templatereadtag<string>(melsecMcOp.ReadString(address, (ushort)tagFormat.Length), ref tagFormat); } break;
-                        case 7: { returnValue = templatereadtag<ulong>(melsecMcOp.ReadUInt64(address), ref tagFormat); } break;
-                        case 21: { returnValue = templatereadtag<byte[]>(melsecMcOp.Read(address, (ushort)tagFormat.Length), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.STRING: { returnValue = templatereadtag<string>(melsecMcOp.ReadString(address, (ushort)tagFormat.Length), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.UINT64: { returnValue = templatereadtag<ulong>(melsecMcOp.ReadUInt64(address), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.BYTES: { returnValue = templatereadtag<byte[]>(melsecMcOp.Read(address, (ushort)tagFormat.Length), ref tagFormat); } break;
                         default: { } break;
                     }
 
@@ -345,7 +345,7 @@ namespace IxraDex.DeviceDriver
 
                     switch (type)
                     {
-                        case 11:
+                        case (int)EnumTagTypeID.BOOL:
                             bool setOpen = false;
                             // Only "1", "0", "true" and "false" (any case) are accepted for bools;
                             // anything else returns false without writing.
@@ -362,37 +362,37 @@ namespace IxraDex.DeviceDriver
                                     return returnValue;
                             }
                             returnValue = melsecMcOp.Write(address, setOpen).IsSuccess; break;
-                        case 17:
+                        case (int)EnumTagTypeID.BYTE:
                             // Types 17 and 16 are both written as one 16-bit word holding the byte
                             // value; Convert.ToByte throws OverflowException outside 0..255, for
                             // example 300 or -1, and Convert.ToSByte outside -128..127.
                             byte writebyte = Convert.ToByte(tagValue);
                             returnValue = melsecMcOp.Write(address, (short)writebyte).IsSuccess; break;
-                        case 18:
+                        case (int)EnumTagTypeID.UINT16:
                             ushort writeuint16 = Convert.ToUInt16(tagValue);
                             returnValue = melsecMcOp.Write(address, writeuint16).IsSuccess; break;
-                        case 19:
+                        case (int)EnumTagTypeID.DOUBLE:
                             double writedouble = Convert.ToDouble(tagValue);
                             returnValue = melsecMcOp.Write(address, writedouble).IsSuccess; break;
                         case 16:
                             sbyte writesbyte = Convert.ToSByte(tagValue);
                             returnValue = melsecMcOp.Write(address, (short)writesbyte).IsSuccess; break;
-                        case 2:
+                        case (int)EnumTagTypeID.INT16:
                             short writeint16 = Convert.ToInt16(tagValue);
                             returnValue = melsecMcOp.Write(address, writeint16).IsSuccess; break;
-                        case 3:
+                        case (int)EnumTagTypeID.INT32:
                             int writeint32 = Convert.ToInt32(tagValue);
                             returnValue = melsecMcOp.Write(address, writeint32).IsSuccess; break;
-                        case 4:
+                        case (int)EnumTagTypeID.FLOAT:
                             float writefloat = Convert.ToSingle(tagValue);
                             returnValue = melsecMcOp.Write(address, writefloat).IsSuccess; break;
-                        case 8:
+                        case (int)EnumTagTypeID.STRING:
                             string writestring = Convert.ToString(tagValue);
                             returnValue = melsecMcOp.Write(address, writestring).IsSuccess; break;
-                        case 7:
+                        case (int)EnumTagTypeID.UINT64:
                             ulong writeuint64 = Convert.ToUInt64(tagValue);
                             returnValue = melsecMcOp.Write(address, writeuint64).IsSuccess; break;
-                        case 21:
+                        case (int)EnumTagTypeID.BYTES:
                             // Raw bytes are written from the ASCII text of the value, so non-ASCII
                             // characters become '?'.
                             byte[] writebyt = Encoding.ASCII.GetBytes(tagValue.ToString());
@@ -459,15 +459,15 @@ namespace IxraDex.DeviceDriver
 
                     switch (type)
                     {
-                        case 11: { returnValue = templatereadtag<bool>(omronFinsNetOp.ReadBool(address), ref tagFormat); } break;
-                        case 18: { returnValue = templatereadtag<ushort>(omronFinsNetOp.ReadUInt16(address), ref tagFormat); } break;
-                        case 19: { returnValue = templatereadtag<double>(omronFinsNetOp.ReadDouble(address), ref tagFormat); } break;
-                        case 2: { returnValue = templatereadtag<short>(omronFinsNetOp.ReadInt16(address), ref tagFormat); } break;
-                        case 3: { returnValue = templatereadtag<int>(omronFinsNetOp.ReadInt32(address), ref tagFormat); } break;
-                        case 4: { returnValue = templatereadtag<float>(omronFinsNetOp.ReadFloat(address), ref tagFormat); } break;
-                        case 8: { returnValue = templatereadtag<string>(omronFinsNetOp.ReadString(address, (ushort)tagFormat.Length), ref tagFormat); } break;
-                        case 7: { returnValue = templatereadtag<ulong>(omronFinsNetOp.ReadUInt64(address), ref tagFormat); } break;
-                        case 21: { returnValue = templatereadtag<byte[]>(omronFinsNetOp.Read(address, (ushort)tagFormat.Length), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.BOOL: { returnValue = templatereadtag<bool>(omronFinsNetOp.ReadBool(address), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.UINT16: { returnValue = templatereadtag<ushort>(omronFinsNetOp.ReadUInt16(address), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.DOUBLE: { returnValue = templatereadtag<double>(omronFinsNetOp.ReadDouble(address), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.INT16: { returnValue = templatereadtag<short>(omronFinsNetOp.ReadInt16(address), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.INT32: { returnValue = templatereadtag<int>(omronFinsNetOp.ReadInt32(address), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.FLOAT: { returnValue = templatereadtag<float>(omronFinsNetOp.ReadFloat(address), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.STRING: { returnValue = templatereadtag<string>(omronFinsNetOp.ReadString(address, (ushort)tagFormat.Length), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.UINT64: { returnValue = templatereadtag<ulong>(omronFinsNetOp.ReadUInt64(address), ref tagFormat); } break;
+                        case (int)EnumTagTypeID.BYTES: { returnValue = templatereadtag<byte[]>(omronFinsNetOp.Read(address, (ushort)tagFormat.Length), ref tagFormat); } break;
                         default: { } break;
                     }
 

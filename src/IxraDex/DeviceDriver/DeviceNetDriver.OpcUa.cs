@@ -66,24 +66,24 @@ namespace IxraDex.DeviceDriver
 
                     switch (tagType)
                     {
-                        case 11: //Bool
+                        case (int)EnumTagTypeID.BOOL: //Bool
                             value = Convert.ToBoolean(PLCConnClient.ReadNode(new NodeId(strDbAdr)).WrappedValue.Value);
                             success = ExtractLockValue(value, ref TagValue);
 
                             break;
-                        case 17: //Byte
+                        case (int)EnumTagTypeID.BYTE: //Byte
                             value = Convert.ToByte(PLCConnClient.ReadNode(new NodeId(strDbAdr)).WrappedValue.Value);
 
                             success = ExtractLockValue(value, ref TagValue);
 
                             break;
-                        case 18: //UShort
+                        case (int)EnumTagTypeID.UINT16: //UShort
                             value = Convert.ToUInt16(PLCConnClient.ReadNode(new NodeId(strDbAdr)).WrappedValue.Value);
 
                             success = ExtractLockValue(value, ref TagValue);
 
                             break;
-                        case 19: //UInt
+                        case (int)EnumTagTypeID.DOUBLE: //UInt
                             // Type 19 is widened to double, so the stored value is a double rather
                             // than an unsigned integer.
                             value = Convert.ToDouble(PLCConnClient.ReadNode(new NodeId(strDbAdr)).WrappedValue.Value);
@@ -96,45 +96,45 @@ namespace IxraDex.DeviceDriver
                             success = ExtractLockValue(value, ref TagValue);
 
                             break;
-                        case 2:  //Short
+                        case (int)EnumTagTypeID.INT16:  //Short
                             value = Convert.ToInt16(PLCConnClient.ReadNode(new NodeId(strDbAdr)).WrappedValue.Value);
 
                             success = ExtractLockValue(value, ref TagValue);
 
                             break;
-                        case 3:  //Int
+                        case (int)EnumTagTypeID.INT32:  //Int
                             value = Convert.ToInt32(PLCConnClient.ReadNode(new NodeId(strDbAdr)).WrappedValue.Value);
                             success = ExtractLockValue(value, ref TagValue);
 
                             break;
-                        case 4: //Float
+                        case (int)EnumTagTypeID.FLOAT: //Float
                             // Float is parsed from the text form of the value, which depends on
                             // the current culture's decimal separator.
                             value = float.Parse(PLCConnClient.ReadNode(new NodeId(strDbAdr)).WrappedValue.Value.ToString());
                             success = ExtractLockValue(value, ref TagValue);
 
                             break;
-                        case 8: //String
+                        case (int)EnumTagTypeID.STRING: //String
                             value = PLCConnClient.ReadNode(new NodeId(strDbAdr)).WrappedValue.Value.ToString();
                             success = ExtractLockValue(value, ref TagValue);
 
                             break;
-                        case 7: //ULong
+                        case (int)EnumTagTypeID.UINT64: //ULong
                             value = Convert.ToUInt64(PLCConnClient.ReadNode(new NodeId(strDbAdr)).WrappedValue.Value);
                             success = ExtractLockValue(value, ref TagValue);
                             break;
-                        case 21://byte数组
+                        case (int)EnumTagTypeID.BYTES://byte数组
                             // A value that is not a byte array becomes null here, and
                             // ExtractLockValue then throws on ToString.
                             value = PLCConnClient.ReadNode(new NodeId(strDbAdr)).WrappedValue.Value as byte[];
                             success = ExtractLockValue(value, ref TagValue);
                             break;
-                        case 31://配方
+                        case (int)EnumTagTypeID.OBJECT://配方
                             // Type 31 keeps the whole DataValue rather than its wrapped value.
                             value = PLCConnClient.ReadNode(new NodeId(strDbAdr)).Value;
                             success = ExtractLockValue(value, ref TagValue);
                             break;
-                        case 41://function方法
+                        case (int)EnumTagTypeID.METHOD://function方法
                             // The address holds three parts split on '^': object node id, method
                             // node id and a UInt16 argument; fewer than three parts throws before
                             // the try block.

@@ -161,7 +161,7 @@ namespace IxraDex.DeviceDriver
                     // through and returns false without writing anything.
                     switch (datatype)
                     {
-                        case 11:// NetTagFormat.TypeBool: 
+                        case (int)EnumTagTypeID.BOOL:// NetTagFormat.TypeBool: 
                             {
                                 bool blnTemp = false;
                                 // Only "true", "1", "false" and "0" are accepted, in any case. Any
@@ -191,7 +191,7 @@ namespace IxraDex.DeviceDriver
                                 break;
                             }
 
-                        case 17:// NetTagFormat.TypeByte: 
+                        case (int)EnumTagTypeID.BYTE:// NetTagFormat.TypeByte: 
                             {
                                 // The Convert.To* calls throw on text that cannot be parsed or on
                                 // values out of range, for example 300 for a byte. Those
@@ -201,14 +201,14 @@ namespace IxraDex.DeviceDriver
                                 break;
                             }
 
-                        case 18:// NetTagFormat.TypeUshort: 
+                        case (int)EnumTagTypeID.UINT16:// NetTagFormat.TypeUshort: 
                             {
                                 ushort dtemp = Convert.ToUInt16(tagvalue);
                                 blnReturn = siem.Write(address, dtemp).IsSuccess;
                                 break;
                             }
 
-                        case 19:// NetTagFormat.TypeDouble: 
+                        case (int)EnumTagTypeID.DOUBLE:// NetTagFormat.TypeDouble: 
                             {
                                 double dtemp = Convert.ToDouble(tagvalue);
                                 blnReturn = siem.Write(address, dtemp).IsSuccess;
@@ -224,42 +224,42 @@ namespace IxraDex.DeviceDriver
                                 break;
                             }
 
-                        case 2:// NetTagFormat.TypeShort: 
+                        case (int)EnumTagTypeID.INT16:// NetTagFormat.TypeShort: 
                             {
                                 short dtemp = Convert.ToInt16(tagvalue);
                                 blnReturn = siem.Write(address, dtemp).IsSuccess;
                                 break;
                             }
 
-                        case 3:// NetTagFormat.TypeInteger: 
+                        case (int)EnumTagTypeID.INT32:// NetTagFormat.TypeInteger: 
                             {
                                 int dtemp = Convert.ToInt32(tagvalue);
                                 blnReturn = siem.Write(address, dtemp).IsSuccess;
                                 break;
                             }
 
-                        case 4:// NetTagFormat.TypeFloat: 
+                        case (int)EnumTagTypeID.FLOAT:// NetTagFormat.TypeFloat: 
                             {
                                 float dtemp = Convert.ToSingle(tagvalue);
                                 blnReturn = siem.Write(address, dtemp).IsSuccess;
                                 break;
                             }
 
-                        case 8:// NetTagFormat.TypeString: 
+                        case (int)EnumTagTypeID.STRING:// NetTagFormat.TypeString: 
                             {
                                 string dtemp = Convert.ToString(tagvalue);
                                 blnReturn = siem.Write(address, dtemp).IsSuccess;
                                 break;
                             }
 
-                        case 7:// NetTagFormat.TypeULong: 
+                        case (int)EnumTagTypeID.UINT64:// NetTagFormat.TypeULong: 
                             {
                                 ulong dtemp = Convert.ToUInt64(tagvalue);
                                 blnReturn = siem.Write(address, dtemp).IsSuccess;
                                 break;
                             }
 
-                        case 21:// NetTagFormat.TypeBytes: 
+                        case (int)EnumTagTypeID.BYTES:// NetTagFormat.TypeBytes: 
                             {
                                 // The value is written as its ASCII bytes. Non-ASCII characters
                                 // become '?', and the byte count follows the text length, not
@@ -331,7 +331,7 @@ namespace IxraDex.DeviceDriver
 
                         switch (datatype)
                         {
-                            case 11:// NetTagFormat.TypeBool: 
+                            case (int)EnumTagTypeID.BOOL:// NetTagFormat.TypeBool: 
                                 {
                                     // Bool tags are read from the write address, unlike the other
                                     // types, which are read from TagDbAndStartAdr.
@@ -340,19 +340,19 @@ namespace IxraDex.DeviceDriver
                                     break;
                                 }
 
-                            case 17:// NetTagFormat.TypeByte: 
+                            case (int)EnumTagTypeID.BYTE:// NetTagFormat.TypeByte: 
                                 {
                                     blnReturn = templatereadtag(siemplc.ReadByte(address), ref tagformat);
                                     break;
                                 }
 
-                            case 18:// NetTagFormat.TypeUshort: 
+                            case (int)EnumTagTypeID.UINT16:// NetTagFormat.TypeUshort: 
                                 {
                                     blnReturn = templatereadtag(siemplc.ReadUInt16(address), ref tagformat);
                                     break;
                                 }
 
-                            case 19:// NetTagFormat.TypeDouble: 
+                            case (int)EnumTagTypeID.DOUBLE:// NetTagFormat.TypeDouble: 
                                 {
                                     blnReturn = templatereadtag(siemplc.ReadDouble(address), ref tagformat);
                                     break;
@@ -364,37 +364,37 @@ namespace IxraDex.DeviceDriver
                                     break;
                                 }
 
-                            case 2:// NetTagFormat.TypeShort: 
+                            case (int)EnumTagTypeID.INT16:// NetTagFormat.TypeShort: 
                                 {
                                     blnReturn = templatereadtag(siemplc.ReadInt16(address), ref tagformat);
                                     break;
                                 }
 
-                            case 3:// NetTagFormat.TypeInteger: 
+                            case (int)EnumTagTypeID.INT32:// NetTagFormat.TypeInteger: 
                                 {
                                     blnReturn = templatereadtag(siemplc.ReadInt32(address), ref tagformat);
                                     break;
                                 }
 
-                            case 4:// NetTagFormat.TypeFloat: 
+                            case (int)EnumTagTypeID.FLOAT:// NetTagFormat.TypeFloat: 
                                 {
                                     blnReturn = templatereadtag(siemplc.ReadFloat(address), ref tagformat);
                                     break;
                                 }
 
-                            case 8:// NetTagFormat.TypeString: 
+                            case (int)EnumTagTypeID.STRING:// NetTagFormat.TypeString: 
                                 {
                                     blnReturn = templatereadtag(siemplc.ReadString(address), ref tagformat);
                                     break;
                                 }
 
-                            case 7:// NetTagFormat.TypeULong: 
+                            case (int)EnumTagTypeID.UINT64:// NetTagFormat.TypeULong: 
                                 {
                                     blnReturn = templatereadtag(siemplc.ReadUInt64(address), ref tagformat);
                                     break;
                                 }
 
-                            case 21:// NetTagFormat.TypeBytes: 
+                            case (int)EnumTagTypeID.BYTES:// NetTagFormat.TypeBytes: 
                                 {
                                     // A byte-array read takes tagformat.Length bytes, cast to
                                     // ushort. Lengths above 65535 wrap around.

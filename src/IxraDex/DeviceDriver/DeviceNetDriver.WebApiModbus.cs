@@ -393,7 +393,7 @@ namespace IxraDex.DeviceDriver
                     string address = tagInfo.TagDbAndStartAdrWrite.ToString();
                     switch (tagInfo.TagTypeID)
                     {
-                        case 11: //bool
+                        case (int)EnumTagTypeID.BOOL: //bool
                             bool v_1;
                             // Only "true", "false", "1" and "0" are accepted, in any letter case.
                             // Anything else returns false and nothing is written.
@@ -410,40 +410,40 @@ namespace IxraDex.DeviceDriver
                             }
                             bol = tag_device.Write(address, v_1).IsSuccess;
                             break;
-                        case 17: //int8
+                        case (int)EnumTagTypeID.BYTE: //int8
                             break;
-                        case 18: //uint16
+                        case (int)EnumTagTypeID.UINT16: //uint16
                             // Values outside 0..65535 throw OverflowException instead of wrapping.
                             ushort v_3 = Convert.ToUInt16(Tag_Value);
                             bol = tag_device.Write(address, v_3).IsSuccess;
                             break;
-                        case 19: //double
+                        case (int)EnumTagTypeID.DOUBLE: //double
                             double v_4 = Convert.ToDouble(Tag_Value);
                             bol = tag_device.Write(address, v_4).IsSuccess;
                             break;
                         case 16: //int64
                             break;
-                        case 2: //int16
+                        case (int)EnumTagTypeID.INT16: //int16
                             short v_2 = Convert.ToInt16(Tag_Value);
                             bol = tag_device.Write(address, v_2).IsSuccess;
                             break;
-                        case 3: //int32
+                        case (int)EnumTagTypeID.INT32: //int32
                             int v_6 = Convert.ToInt32(Tag_Value);
                             bol = tag_device.Write(address, v_6).IsSuccess;
                             break;
-                        case 4: //float
+                        case (int)EnumTagTypeID.FLOAT: //float
                             float v_7 = Convert.ToSingle(Tag_Value);
                             bol = tag_device.Write(address, v_7).IsSuccess;
                             break;
-                        case 8: //string
+                        case (int)EnumTagTypeID.STRING: //string
                             string v_5 = Convert.ToString(Tag_Value);
                             bol = tag_device.Write(address, v_5).IsSuccess;
                             break;
-                        case 7: //uint64
+                        case (int)EnumTagTypeID.UINT64: //uint64
                             ulong v_8 = Convert.ToUInt64(Tag_Value);
                             bol = tag_device.Write(address, v_8).IsSuccess;
                             break;
-                        case 21: //byte[]
+                        case (int)EnumTagTypeID.BYTES: //byte[]
                             // ASCII encoding turns every non-ASCII character into '?', one byte
                             // per character, so "ab" becomes two bytes.
                             byte[] v_9 = System.Text.Encoding.ASCII.GetBytes(Tag_Value.ToString());
@@ -494,37 +494,37 @@ namespace IxraDex.DeviceDriver
                     // code set above triggers the alarm below.
                     switch (tagFormat.TagTypeID)
                     {
-                        case 11:
+                        case (int)EnumTagTypeID.BOOL:
                             result = templatereadtag(device.ReadBool(address), ref tagFormat);
                             break;
-                        case 17: //int8
+                        case (int)EnumTagTypeID.BYTE: //int8
                             break;
-                        case 18://uint16   
+                        case (int)EnumTagTypeID.UINT16://uint16   
                             result = templatereadtag(device.ReadUInt16(address), ref tagFormat);
                             break;
-                        case 19://double
+                        case (int)EnumTagTypeID.DOUBLE://double
                             result = templatereadtag(device.ReadDouble(address), ref tagFormat); 
                             break;
                         case 16://int64
                             break;
-                        case 2://int16   
+                        case (int)EnumTagTypeID.INT16://int16   
                             result = templatereadtag(device.ReadInt16(address), ref tagFormat);
                             break;
-                        case 3://int32 
+                        case (int)EnumTagTypeID.INT32://int32 
                             result = templatereadtag(device.ReadInt32(address), ref tagFormat);
                             break;
-                        case 4://float  
+                        case (int)EnumTagTypeID.FLOAT://float  
                             result = templatereadtag(device.ReadFloat(address), ref tagFormat);
                             break;
-                        case 8://string     
+                        case (int)EnumTagTypeID.STRING://string     
                             // Length is cast to ushort, so a configured length above 65535 wraps;
                             // 65536 becomes 0.
                             result = templatereadtag(device.ReadString(address, (ushort)tagFormat.Length), ref tagFormat);
                             break;
-                        case 7:    //uint64
+                        case (int)EnumTagTypeID.UINT64:    //uint64
                             result = templatereadtag(device.ReadUInt64(address), ref tagFormat);
                             break;
-                        case 21: //byte[]  
+                        case (int)EnumTagTypeID.BYTES: //byte[]  
                             result = templatereadtag(device.Read(address, (ushort)tagFormat.Length), ref tagFormat);
                             break;
                     }
@@ -570,35 +570,35 @@ namespace IxraDex.DeviceDriver
                 string address = tagFormat.TagDbAndStartAdr;
                 switch (tagFormat.TagTypeID)
                 {
-                    case 11:
+                    case (int)EnumTagTypeID.BOOL:
                         result = templatereadtag(device.ReadBool(address), ref tagFormat);
                         break;
-                    case 17: //int8
+                    case (int)EnumTagTypeID.BYTE: //int8
                         break;
-                    case 18://uint16   
+                    case (int)EnumTagTypeID.UINT16://uint16   
                         result = templatereadtag(device.ReadUInt16(address), ref tagFormat);
                         break;
-                    case 19://double
+                    case (int)EnumTagTypeID.DOUBLE://double
                         result = templatereadtag(device.ReadDouble(address), ref tagFormat);
                         break;
                     case 16://int64
                         break;
-                    case 2://int16   
+                    case (int)EnumTagTypeID.INT16://int16   
                         result = templatereadtag(device.ReadInt16(address), ref tagFormat);
                         break;
-                    case 3://int32 
+                    case (int)EnumTagTypeID.INT32://int32 
                         result = templatereadtag(device.ReadInt32(address), ref tagFormat);
                         break;
-                    case 4://float  
+                    case (int)EnumTagTypeID.FLOAT://float  
                         result = templatereadtag(device.ReadFloat(address), ref tagFormat);
                         break;
-                    case 8://string     
+                    case (int)EnumTagTypeID.STRING://string     
                         result = templatereadtag(device.ReadString(address, (ushort)tagFormat.Length), ref tagFormat);
                         break;
-                    case 7:    //uint64
+                    case (int)EnumTagTypeID.UINT64:    //uint64
                         result = templatereadtag(device.ReadUInt64(address), ref tagFormat);
                         break;
-                    case 21: //byte[]  
+                    case (int)EnumTagTypeID.BYTES: //byte[]  
                         result = templatereadtag(device.Read(address, (ushort)tagFormat.Length), ref tagFormat);
                         break;
                 }
