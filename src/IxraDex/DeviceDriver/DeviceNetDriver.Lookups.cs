@@ -553,9 +553,9 @@ namespace IxraDex.DeviceDriver
                     }
                     tagFormat.Length = Convert.ToInt32(Convert.ToDouble(dataTable.Rows[i]["Length"]));
                     string strTagDbAndStartAdrWrite = "";
-                    // Type 11 tags outside "mes" DBs that have a bit get ".bit" added to the write
+                    // BOOL tags outside "mes" DBs that have a bit get ".bit" added to the write
                     // address; every other tag writes to the plain read address.
-                    if (tagFormat.TagTypeID == 11)
+                    if (tagFormat.TagTypeID == (int)EnumTagTypeID.BOOL)
                     {
                         if (tagOPCAdrStr.ToLower().Contains("mes"))
                         {
