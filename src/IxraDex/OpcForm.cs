@@ -618,7 +618,7 @@ namespace IxraDex
                     {
                         string[] data = new string[6];
                         // An OPC address that contains "DB" is shown as it is. Otherwise the write
-                        // start address is shown. For TagTypeID 8 the bit is added, so start
+                        // start address is shown. For a STRING tag the bit is added, so start
                         // address X with BitIndex 3 shows as "X.3".
                         if (item.TagOPCAdrStr.ToString().Contains("DB"))
                         {
@@ -626,7 +626,7 @@ namespace IxraDex
                         }
                         else
                         {
-                            if (item.TagTypeID == 8)
+                            if (item.TagTypeID == (int)EnumTagTypeID.STRING)
                             {
                                 data[0] = item.TagType + ":" + item.TagDbAndStartAdrWrite + "." + item.BitIndex.ToString();
                             }

@@ -836,9 +836,9 @@ namespace IxraDex
                     }
                     else
                     {
-                        // Type IDs 8 and 11 show a bit index after the start address, for example
+                        // STRING and BOOL tags show a bit index after the start address, for example
                         // "Bool:DB1.10.3".
-                        if (tagFormat.TagTypeID == 8 || tagFormat.TagTypeID == 11)
+                        if (tagFormat.TagTypeID == (int)EnumTagTypeID.STRING || tagFormat.TagTypeID == (int)EnumTagTypeID.BOOL)
                         {
                             newRow[0] = $"{tagFormat.TagType}:{tagFormat.TagDbAndStartAdr}.{tagFormat.BitIndex.ToString()}";
                         }
