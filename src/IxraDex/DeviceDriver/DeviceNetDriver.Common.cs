@@ -16,19 +16,6 @@ namespace IxraDex.DeviceDriver
         /// <summary>Log name of the read and write errors of the Omron and Melsec families.</summary>
         private const string strLogName_ERR = "DeviceNetDriver_ERR";
 
-        // The spellings of true and false that the Inovance bit write takes.
-        private const string Inovance_WriteTag_0 = "true";
-        private const string Inovance_WriteTag_1 = "1";
-        private const string Inovance_WriteTag_2 = "false";
-        private const string Inovance_WriteTag_3 = "0";
-
-        // The parts of the Inovance read failure message, in the form of the other families'.
-        private const string Inovance_ReadTag_0 = "IP[";
-        private const string Inovance_ReadTag_1 = "] ADR[";
-        private const string Inovance_ReadTag_2 = "] CODE[";
-        private const string Inovance_ReadTag_3 = "]";
-        private const string Inovance_ReadTag_4 = "标签缓存中 无此TagID的定义 Can't Find TagID ";
-
         /// <summary>
         /// Probes a device through one of its tags: true when the tag reads without error.
         /// </summary>

@@ -193,12 +193,12 @@ namespace IxraDex.DeviceDriver
                             // without writing.
                             switch (tmpValue.ToString().ToLower())
                             {
-                                case Inovance_WriteTag_0:
-                                case Inovance_WriteTag_1:
+                                case "true":
+                                case "1":
                                     tmpBool = true;
                                     break;
-                                case Inovance_WriteTag_2:
-                                case Inovance_WriteTag_3:
+                                case "false":
+                                case "0":
                                     tmpBool = false;
                                     break;
                                 default:
@@ -333,7 +333,7 @@ namespace IxraDex.DeviceDriver
                     // here; the offline branch returns false without a log line.
                     if (tmpValue.Code != 0)
                     {
-                        string tmpLogMessage = Inovance_ReadTag_0 + tmpTagID.ToString() + Inovance_ReadTag_1 + tmpValue.TagDbAndStartAdr + Inovance_ReadTag_2+ tmpValue.Code.ToString() + Inovance_ReadTag_3;
+                        string tmpLogMessage = "IP[" + tmpTagID.ToString() + "] ADR[" + tmpValue.TagDbAndStartAdr + "] CODE[" + tmpValue.Code.ToString() + "]";
                         tmpValue.Message = tmpLogMessage;
                         MesMonitorLog.WriteLog(Enum_LogType.Alarm, "DeviceNetDriver_Log", tmpLogMessage);
                     }
@@ -345,7 +345,7 @@ namespace IxraDex.DeviceDriver
             }
             else
             {
-                MesMonitorLog.WriteLog(Enum_LogType.Alarm, "DeviceNetDriver_Log", Inovance_ReadTag_4 + tmpTagID);
+                MesMonitorLog.WriteLog(Enum_LogType.Alarm, "DeviceNetDriver_Log", "标签缓存中 无此TagID的定义 Can't Find TagID " + tmpTagID);
             }
             return _returnFlag;
         }
