@@ -35,20 +35,20 @@ namespace IxraDex.DeviceDriver
                             foreach (KeyValuePair<string, object> keyPort in (ConcurrentDictionary<string, object>)(ncache[ncache_Key]))
                             {
                                 string keyPort_Key = keyPort.Key.ToString();
-                                List<string> dll_LogicIpPort = new List<string>();
-                                dll_LogicIpPort.Add(ncache_Key);
-                                dll_LogicIpPort.Add(keyPort_Key);
-                                Thread thread_DLL = new Thread(new ParameterizedThreadStart(MonitorIpGroup));
+                                List<string> ipPort = new List<string>();
+                                ipPort.Add(ncache_Key);
+                                ipPort.Add(keyPort_Key);
+                                Thread monitorThread = new Thread(new ParameterizedThreadStart(MonitorIpGroup));
                                 // Background threads do not keep the process alive after the forms
                                 // close.
-                                thread_DLL.IsBackground = true;
+                                monitorThread.IsBackground = true;
                                 // Every started thread is kept in threadList, so all monitors for
                                 // all addresses can be reached from one list.
-                                this.threadList.Add(thread_DLL);
-                                thread_DLL.Start(dll_LogicIpPort);
+                                this.threadList.Add(monitorThread);
+                                monitorThread.Start(ipPort);
                                 // This only drops the local reference. The thread keeps the list
                                 // it was given in Start.
-                                dll_LogicIpPort = null;
+                                ipPort = null;
                             }
                         }
                         catch { }
@@ -225,8 +225,8 @@ namespace IxraDex.DeviceDriver
                     // The address and its JSON are passed as one string joined by a separator. The
                     // receiving thread must split on the same separator, so an address must not
                     // contain it.
-                    var _Lips = _Key + global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(18408) + json_ip;
-                    _tAddTempIP.Start(_Lips);
+                    var ipAndJson = _Key + global::T9ceBA7grnU26IGcDIh.wExGJT7j5ui5EYQ9tEG.kvdyvCJPog(18408) + json_ip;
+                    _tAddTempIP.Start(ipAndJson);
                 }
             }
             catch (Exception ex)
