@@ -7,13 +7,14 @@ using System.Collections.Generic;
 using System.IO.Ports;
 using System.Threading;
 using System.Threading.Tasks;
+using OpcBasic;
 
 namespace IxraDex.DeviceDriver
 {
     /// <summary>
     /// 网口通訊類
     /// </summary>
-    public partial class DeviceNetDriver : OpcBasic.DriverInterface
+    public partial class DeviceNetDriver : DriverInterface
     {
         /// <summary>
         /// 按设备类型创建连接
@@ -545,18 +546,18 @@ namespace IxraDex.DeviceDriver
             List<string> Rlist = (List<string>)state;
             string ip = Rlist[0];
             string groupname = Rlist[1];
-            ConcurrentDictionary<string, Object> IpGroupMonitorDic = DriverCache[OpcBasic.CacheType.Cache_IpGroupMonitorList];
+            ConcurrentDictionary<string, Object> IpGroupMonitorDic = DriverCache[CacheType.Cache_IpGroupMonitorList];
             ConcurrentDictionary<string, Object> grouplistDic = (ConcurrentDictionary<string, Object>)IpGroupMonitorDic[ip];
             ConcurrentDictionary<string, Object> groupDic = (ConcurrentDictionary<string, Object>)grouplistDic[groupname];
-            string[] tagAdrList = (string[])groupDic[OpcBasic.CacheType.TagAdrList];
-            ushort[] tagAdrListLength = (ushort[])groupDic[OpcBasic.CacheType.TagAdrListLength];
-            ConcurrentDictionary<string, Object> tagAdrListTagFormatDic = (ConcurrentDictionary<string, Object>)groupDic[OpcBasic.CacheType.TagAdrListTagFormat];
+            string[] tagAdrList = (string[])groupDic[CacheType.TagAdrList];
+            ushort[] tagAdrListLength = (ushort[])groupDic[CacheType.TagAdrListLength];
+            ConcurrentDictionary<string, Object> tagAdrListTagFormatDic = (ConcurrentDictionary<string, Object>)groupDic[CacheType.TagAdrListTagFormat];
             // The 1000 default is always overwritten by the cached interval; the cast requires the
             // cached value to be a boxed int.
             int interval = 1000;
-            interval = (int)groupDic[OpcBasic.CacheType.GroupMonitorInterval];
+            interval = (int)groupDic[CacheType.GroupMonitorInterval];
             int isMonit = 0;
-            isMonit = (int)groupDic[OpcBasic.CacheType.GroupIsMonitor];
+            isMonit = (int)groupDic[CacheType.GroupIsMonitor];
             // Only groups flagged 1 are polled; any other value ends the method at once.
             if (isMonit == 1)
             {

@@ -2,10 +2,11 @@ using System;
 using System.Collections.Concurrent;
 using HslCommunication.ModBus;
 using HslCommunication.Profinet.Inovance;
+using OpcBasic;
 
 namespace IxraDex.DeviceDriver
 {
-    public partial class DeviceNetDriver : OpcBasic.DriverInterface
+    public partial class DeviceNetDriver : DriverInterface
     {
         public bool Call_ReadQualityDataList_Qd(bool isSingleTagRead, string opName, out ConcurrentDictionary<string, object> value)
         {
@@ -174,10 +175,10 @@ namespace IxraDex.DeviceDriver
             bool _flag = false;
             // Writes look the tag up in Cache_Tag by id; an unknown id only logs and returns
             // false.
-            ConcurrentDictionary<string, object> _TagSeekList = DriverCache[OpcBasic.CacheType.Cache_Tag];
+            ConcurrentDictionary<string, object> _TagSeekList = DriverCache[CacheType.Cache_Tag];
             if (_TagSeekList.ContainsKey(tmpTagID.ToString()))
             {
-                OpcBasic.TagFormat tmpTag = (OpcBasic.TagFormat)_TagSeekList[tmpTagID.ToString()];
+                TagFormat tmpTag = (TagFormat)_TagSeekList[tmpTagID.ToString()];
                 InovanceTcpNet tmpConnSig = (InovanceTcpNet)TagIDSeekConn(tmpTagID);
                 if (tmpConnSig == null) { return false; }
                 if (IsOnLinePLC(tmpConnSig.IpAddress))
@@ -262,14 +263,14 @@ namespace IxraDex.DeviceDriver
         /// <summary>
         /// 设备读域方法通用(返回值用,配方码表分组)
         /// </summary>
-        private bool Inovance_ReadTag(string tmpTagID, out OpcBasic.TagFormat tmpValue)
+        private bool Inovance_ReadTag(string tmpTagID, out TagFormat tmpValue)
         {
             bool _returnFlag = false;
-            tmpValue = default(OpcBasic.TagFormat);
-            ConcurrentDictionary<string, object> _TagSeekList = DriverCache[OpcBasic.CacheType.Cache_Tag];
+            tmpValue = default(TagFormat);
+            ConcurrentDictionary<string, object> _TagSeekList = DriverCache[CacheType.Cache_Tag];
             if (_TagSeekList.ContainsKey(tmpTagID.ToString()))
             {
-                tmpValue = (OpcBasic.TagFormat)_TagSeekList[tmpTagID.ToString()];
+                tmpValue = (TagFormat)_TagSeekList[tmpTagID.ToString()];
                 //默认默认tmpValue.Code返回系统连接错误值
                 ErrorHandler.GetErrorContent(ErrorCode.Undefined, out int tmpCode, out string tmpMsg);
                 tmpValue.TagValue = tmpCode.ToString();
@@ -356,11 +357,11 @@ namespace IxraDex.DeviceDriver
         {
             cdPhyMagazine = null;
             //===读取码表:工序分区的码表====================================================================
-            ConcurrentDictionary<string, object> _CacheOpQualityDataList = DriverCache[OpcBasic.CacheType.Cache_OpQualityDataList];
+            ConcurrentDictionary<string, object> _CacheOpQualityDataList = DriverCache[CacheType.Cache_OpQualityDataList];
             // The indexer throws KeyNotFoundException when the operation name is not in the table,
             // and this method has no try block, so the exception reaches the caller.
             ConcurrentDictionary<string, object> _TagIpList = (ConcurrentDictionary<string, object>)_CacheOpQualityDataList[tmpOpName];
-            ConcurrentDictionary<string, object> cdCartonMagazine = (ConcurrentDictionary<string, object>)_TagIpList[OpcBasic.CacheType.TagAdrListTagFormat];
+            ConcurrentDictionary<string, object> cdCartonMagazine = (ConcurrentDictionary<string, object>)_TagIpList[CacheType.TagAdrListTagFormat];
             //===读取地址块============================================================================
             bool readResult = ReadTagList_InovanceTcpNet(ref cdCartonMagazine, out string _errorMessage);
             //===发送数据====================================================================
@@ -374,9 +375,9 @@ namespace IxraDex.DeviceDriver
         {
             cdPhyMagazine = null;
             //===读取码表:工序分区的码表====================================================================
-            ConcurrentDictionary<string, object> _CacheOpQualityDataList = DriverCache[OpcBasic.CacheType.Cache_OpQualityDataList_Qd];
+            ConcurrentDictionary<string, object> _CacheOpQualityDataList = DriverCache[CacheType.Cache_OpQualityDataList_Qd];
             ConcurrentDictionary<string, object> _TagIpList = (ConcurrentDictionary<string, object>)_CacheOpQualityDataList[tmpOpName];
-            ConcurrentDictionary<string, object> cdCartonMagazine = (ConcurrentDictionary<string, object>)_TagIpList[OpcBasic.CacheType.TagAdrListTagFormat];
+            ConcurrentDictionary<string, object> cdCartonMagazine = (ConcurrentDictionary<string, object>)_TagIpList[CacheType.TagAdrListTagFormat];
             //===读取地址块============================================================================
             bool readResult = ReadTagList_InovanceTcpNet(ref cdCartonMagazine, out string _errorMessage);
             //===发送数据======================================================================
@@ -391,9 +392,9 @@ namespace IxraDex.DeviceDriver
             ConcurrentDictionary<string, object> cdCarton = new ConcurrentDictionary<string, object>();
             cdPhyMagazine = null;
             //===读取码表:工序分区的码表====================================================================
-            ConcurrentDictionary<string, object> _CacheOpQualityDataList = DriverCache[OpcBasic.CacheType.Cache_IpSeekList];
+            ConcurrentDictionary<string, object> _CacheOpQualityDataList = DriverCache[CacheType.Cache_IpSeekList];
             ConcurrentDictionary<string, object> _TagIpList = (ConcurrentDictionary<string, object>)_CacheOpQualityDataList[tmpIp];
-            ConcurrentDictionary<string, object> cdCartonMagazine = (ConcurrentDictionary<string, object>)_TagIpList[OpcBasic.CacheType.TagAdrListTagFormat];
+            ConcurrentDictionary<string, object> cdCartonMagazine = (ConcurrentDictionary<string, object>)_TagIpList[CacheType.TagAdrListTagFormat];
             //===读取地址块============================================================================
             bool readResult = ReadTagList_InovanceTcpNet(ref cdCartonMagazine, out string _errorMessage);
             //===发送数据======================================================================
@@ -408,10 +409,10 @@ namespace IxraDex.DeviceDriver
             try
             {
                 //===读取码表:IP分组监控的码表====================================================================
-                ConcurrentDictionary<string, object> _CacheIpGroupMonitorList = DriverCache[OpcBasic.CacheType.Cache_IpGroupMonitorList];
+                ConcurrentDictionary<string, object> _CacheIpGroupMonitorList = DriverCache[CacheType.Cache_IpGroupMonitorList];
                 ConcurrentDictionary<string, object> _GroupList = (ConcurrentDictionary<string, object>)_CacheIpGroupMonitorList[tmpIp];
                 ConcurrentDictionary<string, object> _TagIpList = (ConcurrentDictionary<string, object>)_GroupList[tmpGroup];
-                ConcurrentDictionary<string, object> cdCartonMagazine = (ConcurrentDictionary<string, object>)_TagIpList[OpcBasic.CacheType.TagAdrListTagFormat];
+                ConcurrentDictionary<string, object> cdCartonMagazine = (ConcurrentDictionary<string, object>)_TagIpList[CacheType.TagAdrListTagFormat];
                 //===读取地址块============================================================================
                 bool readResult = ReadTagList_InovanceTcpNet(ref cdCartonMagazine, out string _errorMessage);
                 //===发送数据======================================================================
@@ -434,12 +435,12 @@ namespace IxraDex.DeviceDriver
                 foreach (var tag in cdPlcTag)
                 {
                     string _tagNameID = tag.Key.ToString();
-                    OpcBasic.TagFormat _tag = (OpcBasic.TagFormat)tag.Value;
+                    TagFormat _tag = (TagFormat)tag.Value;
                     // Each tag is re-read through Inovance_ReadTag by its key, so the key must
                     // also exist in the Cache_Tag table; if it does not, the returned TagFormat is
                     // default and the next line throws, which is caught below and turns the whole
                     // list result into null and false.
-                    Inovance_ReadTag(_tagNameID, out OpcBasic.TagFormat tagreturnValue);
+                    Inovance_ReadTag(_tagNameID, out TagFormat tagreturnValue);
                     _tag.TagValue = tagreturnValue.TagValue;
                     _tag.Code = tagreturnValue.Code;
                     _tag.Message = tagreturnValue.Message;
